@@ -1,0 +1,20 @@
+using UnityEngine;
+using UnityEngine.Networking;
+
+/// <summary>
+/// Debug overlay that prints this machine's IP address.
+/// </summary>
+public class ShowIP : MonoBehaviour {
+	public ShowIP()
+	{
+	}
+
+	void OnGUI()
+	{
+		// The legacy Network API reports the local address here.
+		string ip = Network.player.ipAddress;
+		int port = 443;
+
+		GUI.Label(new Rect(140.0f, 20.0f, 250, 40), "IP Address:" + ip);
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class Stage01 : Stage {
+
+	public Stage01()
+	{
+	}
+}
