@@ -110,4 +110,38 @@ public class BallShooter_Network : NetworkBehaviour
 			yield return null;
 		}
 	}
+
+	static int kRpcRpcNewBall;
+
+	protected static void InvokeRpcRpcNewBall(NetworkBehaviour obj, NetworkReader reader)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("RPC RpcNewBall called on server.");
+			return;
+		}
+		((BallShooter_Network)obj).RpcNewBall();
+	}
+
+	public void CallRpcNewBall()
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("RPC Function RpcNewBall called on client.");
+			return;
+		}
+		NetworkWriter writer = new NetworkWriter();
+		writer.Write((short)0);
+		writer.Write((short)2);
+		writer.WritePackedUInt32((uint)kRpcRpcNewBall);
+		writer.Write(GetComponent<NetworkIdentity>().netId);
+		SendRPCInternal(writer, 0, "RpcNewBall");
+	}
+
+	static BallShooter_Network()
+	{
+		kRpcRpcNewBall = -1479682644;
+		NetworkBehaviour.RegisterRpcDelegate(typeof(BallShooter_Network), kRpcRpcNewBall, new NetworkBehaviour.CmdDelegate(InvokeRpcRpcNewBall));
+		NetworkCRC.RegisterBehaviour("BallShooter_Network", 0);
+	}
 }

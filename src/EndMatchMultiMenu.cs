@@ -203,4 +203,73 @@ public class EndMatchMultiMenu : NetworkBehaviour
 		// Show the disconnect screen.
 		Show("DISCONNECT", "--", true, true);
 	}
+
+	static int kRpcRpcInitialize;
+	static int kRpcRpcShow;
+
+	protected static void InvokeRpcRpcInitialize(NetworkBehaviour obj, NetworkReader reader)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("RPC RpcInitialize called on server.");
+			return;
+		}
+		((EndMatchMultiMenu)obj).RpcInitialize(reader.ReadPackedUInt32(), reader.ReadPackedUInt32(), reader.ReadString(), reader.ReadString());
+	}
+
+	protected static void InvokeRpcRpcShow(NetworkBehaviour obj, NetworkReader reader)
+	{
+		if (!NetworkClient.active)
+		{
+			Debug.LogError("RPC RpcShow called on server.");
+			return;
+		}
+		((EndMatchMultiMenu)obj).RpcShow((int)reader.ReadPackedUInt32(), (int)reader.ReadPackedUInt32(), reader.ReadBoolean());
+	}
+
+	public void CallRpcInitialize(uint playerID, uint opponentID, string playerName, string opponentName)
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("RPC Function RpcInitialize called on client.");
+			return;
+		}
+		NetworkWriter writer = new NetworkWriter();
+		writer.Write((short)0);
+		writer.Write((short)2);
+		writer.WritePackedUInt32((uint)kRpcRpcInitialize);
+		writer.Write(GetComponent<NetworkIdentity>().netId);
+		writer.WritePackedUInt32(playerID);
+		writer.WritePackedUInt32(opponentID);
+		writer.Write(playerName);
+		writer.Write(opponentName);
+		SendRPCInternal(writer, 0, "RpcInitialize");
+	}
+
+	public void CallRpcShow(int playerScore, int opponentScore, bool won)
+	{
+		if (!NetworkServer.active)
+		{
+			Debug.LogError("RPC Function RpcShow called on client.");
+			return;
+		}
+		NetworkWriter writer = new NetworkWriter();
+		writer.Write((short)0);
+		writer.Write((short)2);
+		writer.WritePackedUInt32((uint)kRpcRpcShow);
+		writer.Write(GetComponent<NetworkIdentity>().netId);
+		writer.WritePackedUInt32((uint)playerScore);
+		writer.WritePackedUInt32((uint)opponentScore);
+		writer.Write(won);
+		SendRPCInternal(writer, 0, "RpcShow");
+	}
+
+	static EndMatchMultiMenu()
+	{
+		kRpcRpcInitialize = -2099173163;
+		NetworkBehaviour.RegisterRpcDelegate(typeof(EndMatchMultiMenu), kRpcRpcInitialize, new NetworkBehaviour.CmdDelegate(InvokeRpcRpcInitialize));
+		kRpcRpcShow = 347590658;
+		NetworkBehaviour.RegisterRpcDelegate(typeof(EndMatchMultiMenu), kRpcRpcShow, new NetworkBehaviour.CmdDelegate(InvokeRpcRpcShow));
+		NetworkCRC.RegisterBehaviour("EndMatchMultiMenu", 0);
+	}
 }

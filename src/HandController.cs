@@ -6,6 +6,8 @@ using Valve.VR;
 
 public class HandController : MonoBehaviour
 {
+    public enum ControllerInfo { Left, Right }
+
     public delegate void PaddleTriggerPressedDown();
 
     public event PaddleTriggerPressedDown PaddleTriggerPressedDownEvent;

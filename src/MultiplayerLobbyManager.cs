@@ -105,6 +105,62 @@ public class MultiplayerLobbyManager : NetworkLobbyManager
         StartClient();
     }
 
+    /// <summary>
+    /// Joins the first quick match with a free seat, or creates one for the next player to find.
+    /// </summary>
+    public void QuickMatch()
+    {
+        m_QuickMatch = true;
+        matchMaker.ListMatches(0, 10, string.Empty, true, 0, QUICK_DOMAIN, (success, extendedInfo, matchList) =>
+        {
+            MatchInfoSnapshot open = success ? matchList.Find(m => m.currentSize < m.maxSize) : null;
+            if (open != null)
+                matchMaker.JoinMatch(open.networkId, string.Empty, string.Empty, string.Empty, 0, QUICK_DOMAIN, OnMatchJoined);
+            else
+                matchMaker.CreateMatch("QuickMatch", matchSize, true, string.Empty, string.Empty, string.Empty, 0, QUICK_DOMAIN, OnMatchCreate);
+        });
+    }
+
+    /// <summary>
+    /// The password is the match's name in the private domain, so only a player given it finds the
+    /// match.
+    /// </summary>
+    public void CreateNamedMatch(string matchName)
+    {
+        m_QuickMatch = false;
+        matchMaker.CreateMatch(matchName, matchSize, true, string.Empty, string.Empty, string.Empty, 0, PRIVATE_DOMAIN, OnMatchCreate);
+    }
+
+    public void JoinNamedMatch(string matchName)
+    {
+        matchMaker.ListMatches(0, 10, matchName, true, 0, PRIVATE_DOMAIN, (success, extendedInfo, matchList) =>
+        {
+            MatchInfoSnapshot match = success ? matchList.Find(m => m.name == matchName) : null;
+            if (match != null)
+                matchMaker.JoinMatch(match.networkId, string.Empty, string.Empty, string.Empty, 0, PRIVATE_DOMAIN, OnMatchJoined);
+            else
+                OnMatchJoined(false, "No match named " + matchName, null);
+        });
+    }
+
+    /// <summary>
+    /// Leaves the session; OnStopHost/OnStopClient then call onStop. A match this host created is
+    /// taken off the matchmaker first, and OnDestroyMatch stops the host.
+    /// </summary>
+    public void Stop(CP_Util.Callback onStop)
+    {
+        m_OnStopCallback = onStop;
+        if (m_CreatedMatchInfo != null)
+        {
+            matchMaker.DestroyMatch(m_CreatedMatchInfo.networkId, m_QuickMatch ? QUICK_DOMAIN : PRIVATE_DOMAIN, OnDestroyMatch);
+            m_CreatedMatchInfo = null;
+        }
+        else if (m_Host)
+            StopHost();
+        else
+            StopClient();
+    }
+
     public void AIGame()
     {
         m_LAN = true;

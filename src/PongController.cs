@@ -5,9 +5,9 @@ using UnityEngine;
 /// </summary>
 public class PongController : MonoBehaviour
 {
-	[SerializeField] private Paddle m_Paddle;
+	[SerializeField] private PongPaddle m_Paddle;
 
-    public Paddle Paddle
+    public PongPaddle Paddle
     {
         get { return m_Paddle; }
     }

@@ -427,11 +427,11 @@ public class PowerUpTutorial : Singleton<PowerUpTutorial>
     }
 
     /// <summary>
-    /// The SIZE index is passed after the grip click, then the alert restarts from a clean state.
+    /// The NONE index is passed after the grip click, then the alert restarts from a clean state.
     /// </summary>
     public void GripsClicked()
     {
-        SwitchSelectable((int)PowerUpTypes.SIZE);
+        SwitchSelectable((int)PowerUpTypes.NONE);
         StopAlertVibration();
         StartAlertVibration();
     }

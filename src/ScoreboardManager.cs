@@ -15,7 +15,7 @@ public class ScoreboardManager : NetworkBehaviour {
     [SyncVar(hook = "ScoresChanged")] PlayerScores m_Scores;
 
 
-    struct PlayerScores
+    public struct PlayerScores
     {
         public int scoreOne;
         public int scoreTwo;

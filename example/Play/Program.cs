@@ -1,0 +1,35 @@
+// The host's part of the player: registers the scenes and prefabs that the scripts load, loads the
+// scene named on the command line, feeds the input script and runs frames until the script ends or
+// the game quits.
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        if (args.Length < 1)
+        {
+            Console.WriteLine("usage: Play <Scene> [input-script]");
+            return 2;
+        }
+        Start();
+        InputScript script = new InputScript(args.Length > 1 ? File.ReadAllLines(args[1]) : new string[0]);
+        SceneManager.LoadScene(args[0]);
+        while (!Host.QuitRequested && !script.Done)
+        {
+            script.Apply(Time.time);
+            Host.Frame();
+        }
+        return 0;
+    }
+
+    // A fresh world with every scene and prefab registered and the headset on.
+    public static void Start()
+    {
+        Host.Reset();
+        SteamVR.enabled = true;
+    }
+}

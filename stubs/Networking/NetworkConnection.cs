@@ -1,0 +1,115 @@
+// Stand-in for Unity's UNET NetworkConnection and PlayerController. A remote connection is a TCP
+// socket carrying frames of [int32 length][message]; the host's own client and server are joined by
+// a pair of local connections that hand each message straight to the other side.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.Sockets;
+
+namespace UnityEngine.Networking
+{
+    public class NetworkConnection
+    {
+        public int connectionId;
+        public string address;
+        public bool isReady;
+        public List<PlayerController> playerControllers = new List<PlayerController>();
+
+        Socket m_Socket;
+        internal Action<byte[]> m_Local;
+        readonly List<byte> m_Inbox = new List<byte>();
+
+        internal NetworkConnection(int id, string address, Socket socket)
+        {
+            connectionId = id;
+            this.address = address;
+            m_Socket = socket;
+        }
+
+        public bool isConnected { get { return m_Socket != null || m_Local != null; } }
+
+        internal void Send(byte[] message)
+        {
+            if (m_Local != null)
+            {
+                m_Local(message);
+                return;
+            }
+            try
+            {
+                m_Socket?.Send(BitConverter.GetBytes(message.Length).Concat(message).ToArray());
+            }
+            catch (SocketException)
+            {
+                // The next Receive reports the connection gone.
+            }
+        }
+
+        // Adds the whole messages that have arrived; false once the connection is gone.
+        internal bool Receive(List<byte[]> messages)
+        {
+            if (m_Socket == null)
+                return m_Local != null;
+            bool open;
+            try
+            {
+                byte[] buffer = new byte[8192];
+                while (m_Socket.Available > 0)
+                    m_Inbox.AddRange(buffer.Take(m_Socket.Receive(buffer)));
+                open = !(m_Socket.Poll(0, SelectMode.SelectRead) && m_Socket.Available == 0);
+            }
+            catch (SocketException)
+            {
+                open = false;
+            }
+            while (m_Inbox.Count >= 4)
+            {
+                int length = BitConverter.ToInt32(m_Inbox.GetRange(0, 4).ToArray(), 0);
+                if (m_Inbox.Count < 4 + length)
+                    break;
+                messages.Add(m_Inbox.GetRange(4, length).ToArray());
+                m_Inbox.RemoveRange(0, 4 + length);
+            }
+            return open;
+        }
+
+        public void Disconnect()
+        {
+            m_Socket?.Close();
+            m_Socket = null;
+            m_Local = null;
+        }
+
+        internal static NetworkWriter Message(short type)
+        {
+            NetworkWriter writer = new NetworkWriter();
+            writer.Write((short)0);
+            writer.Write(type);
+            return writer;
+        }
+    }
+
+    public class PlayerController
+    {
+        public short playerControllerId = -1;
+        public GameObject gameObject;
+
+        public PlayerController() { }
+
+        public PlayerController(GameObject go, short playerControllerId)
+        {
+            gameObject = go;
+            this.playerControllerId = playerControllerId;
+        }
+
+        public bool IsValid { get { return gameObject != null; } }
+
+        // Puts the player at its controller id's place in players, as UNET indexes them.
+        internal static void Set(List<PlayerController> players, GameObject go, short playerControllerId)
+        {
+            while (players.Count <= playerControllerId)
+                players.Add(new PlayerController());
+            players[playerControllerId] = new PlayerController(go, playerControllerId);
+        }
+    }
+}
