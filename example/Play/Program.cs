@@ -31,5 +31,11 @@ public static class Program
     {
         Host.Reset();
         SteamVR.enabled = true;
+        LobbyScenes.Register();
+        ArcadeScenes.Register();
+        EndlessScenes.Register();
+        TutorialScenes.Register();
+        SmallScenes.Register();
+        MultiplayerScenes.Register();
     }
 }

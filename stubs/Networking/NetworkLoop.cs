@@ -1,5 +1,5 @@
-// Part of the UNET stand-in: polls the server, the clients and pending scene loads at the start of
-// every frame, and clears all networking state when the host resets its world.
+// Stand-in for Unity's UNET update loop: polls the clients, the server and pending scene loads at
+// the start of every frame (Host.BeforeFrame), and clears all networking state on Host.Resetting.
 using System.Linq;
 
 namespace UnityEngine.Networking

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public static class ArcadeScenes
+{
+    public static void Register()
+    {
+    }
+}

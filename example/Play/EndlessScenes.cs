@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public static class EndlessScenes
+{
+    public static void Register()
+    {
+    }
+}

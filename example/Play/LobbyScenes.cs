@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public static class LobbyScenes
+{
+    public static void Register()
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public static class MultiplayerScenes
+{
+    public static void Register()
+    {
+    }
+}

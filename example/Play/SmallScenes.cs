@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public static class SmallScenes
+{
+    public static void Register()
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public static class TutorialScenes
+{
+    public static void Register()
+    {
+    }
+}
