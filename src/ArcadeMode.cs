@@ -32,9 +32,6 @@ public class ArcadeMode : Singleton<ArcadeMode>
 	// Use this for initialization
 	void Start () 
 	{
-		//save the player id
-		Datastore.Set("chosen_playerID", 1);
-		// Player id 1 is stored on every start; ArcadeLeaderboard.RecordScore reads it back.
 		m_PC = GameObject.FindObjectOfType<PlayerController>();
 		// check if a level has been loaded from the menus
 		// else default to level 1
@@ -150,8 +147,8 @@ public class ArcadeMode : Singleton<ArcadeMode>
         // destroy delayed wave
 		Destroy(oldWave);
 
-		// The final wave's blocks start hidden.
-		if (WaveIndex == Waves.Count - 1)
+		// The tutorial's final wave starts hidden; its TutorialGameOverZone shows it.
+		if (WaveIndex == Waves.Count - 1 && FindObjectOfType<TutorialGameOverZone>())
 		{
 			CurrentWave.HideBlocks();
 		}

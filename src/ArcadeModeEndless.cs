@@ -65,7 +65,9 @@ public class ArcadeModeEndless : Singleton<ArcadeModeEndless>
 
     public void GameOver()
     {
-        SetState(ArcadeState.GameLose);
+        // Blocks entering the game-over zone in the same step each call this; the first ends it.
+        if (InGame())
+            SetState(ArcadeState.GameLose);
     }
 
     public bool InGame()

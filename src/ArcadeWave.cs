@@ -27,7 +27,7 @@ public class ArcadeWave : MonoBehaviour {
         }
 	}
 
-    void Update()
+    protected virtual void Update()
     {
         //eliminate blocks that have been destroyed over the course of the round
         Blocks.RemoveAll(item => item == null);

@@ -132,10 +132,11 @@ public class AudioManager : Singleton<AudioManager>
     void UpdateCurrentMusicTrackIndex()
     {
         // The number is read by trimming the characters of "GameTrack" from the front of the clip
-        // name, e.g. "GameTrack02" gives 2. When nothing plays the index is -1, so Next goes to
+        // name, e.g. "GameTrack02" gives 2. When nothing or another clip plays the index is -1, so Next goes to
         // track 0 if it exists, or else to 1.
-        currentMusicTrackIndex = m_MusicSource.isPlaying
-                            ? int.Parse(m_MusicSource.clip.name.TrimStart("GameTrack".ToCharArray()))
+        int index;
+        currentMusicTrackIndex = m_MusicSource.isPlaying && int.TryParse(m_MusicSource.clip.name.TrimStart("GameTrack".ToCharArray()), out index)
+                            ? index
                             : -1;
     }
 

@@ -95,9 +95,9 @@ public class BallVelocityNet : NetworkBehaviour
         if (isServer) {
             uint[] targetArr = GenerateTargets(m_StartPosition, Direction);
             float[] times = GetTimes(targetArr);
-            RpcSyncNetTargets(targetArr, times, m_Elapsed);
+            CallRpcSyncNetTargets(targetArr, times, m_Elapsed);
             SetTargets(targetArr, times);
-            RpcSetOwner(ownerID);
+            CallRpcSetOwner(ownerID);
         }
     }
 
@@ -257,7 +257,7 @@ public class BallVelocityNet : NetworkBehaviour
             float[] times = GetTimes(targetArr);
             SetTargets(targetArr, times);
             SetIgnore();
-            m_LocalPlayer.CmdSetBallTarget(targetArr, times, m_Elapsed);
+            m_LocalPlayer.CallCmdSetBallTarget(targetArr, times, m_Elapsed);
         }
         else {
             Debug.LogError("local player null");
@@ -279,7 +279,7 @@ public class BallVelocityNet : NetworkBehaviour
         // hitter.
         NetworkSpeed = (byte) (Speed + SPEED_GROWTH);
         SetTargets(targets, times);
-        RpcSyncNetTargets(targets, times, elapsed);
+        CallRpcSyncNetTargets(targets, times, elapsed);
         PlayPaddleHitSFX();
     }
 
@@ -289,16 +289,16 @@ public class BallVelocityNet : NetworkBehaviour
         int rand = UnityEngine.Random.Range(1, 5);
         switch (rand) {
             case 1:
-                NetworkSound.Instance.RpcPlaySFX("Audio/Sfx/DorreZa/CP_SFX_PaddleHit_E_01");
+                NetworkSound.Instance.CallRpcPlaySFX("Audio/Sfx/DorreZa/CP_SFX_PaddleHit_E_01");
                 break;
             case 2:
-                NetworkSound.Instance.RpcPlaySFX("Audio/Sfx/DorreZa/CP_SFX_PaddleHit_E_02");
+                NetworkSound.Instance.CallRpcPlaySFX("Audio/Sfx/DorreZa/CP_SFX_PaddleHit_E_02");
                 break;
             case 3:
-                NetworkSound.Instance.RpcPlaySFX("Audio/Sfx/DorreZa/CP_SFX_PaddleHit_E_03");
+                NetworkSound.Instance.CallRpcPlaySFX("Audio/Sfx/DorreZa/CP_SFX_PaddleHit_E_03");
                 break;
             case 4:
-                NetworkSound.Instance.RpcPlaySFX("Audio/Sfx/DorreZa/CP_SFX_PaddleHit_E_04");
+                NetworkSound.Instance.CallRpcPlaySFX("Audio/Sfx/DorreZa/CP_SFX_PaddleHit_E_04");
                 break;
         }
     }
@@ -366,7 +366,7 @@ public class BallVelocityNet : NetworkBehaviour
         // The goal number is 0-based and the player ID 1-based; only the player whose goal was
         // reached asks for the ball to be destroyed.
         if (goal.GetComponent<Goal>().m_GoalNum + 1 == m_LocalPlayer.PlayerID) {
-            m_LocalPlayer.CmdDestroyBall(goal);
+            m_LocalPlayer.CallCmdDestroyBall(goal);
         }
     }
 

@@ -109,6 +109,7 @@ public class EndMatchMultiMenu : NetworkBehaviour
 		// automatically.
 		if (gameObject.activeInHierarchy)
 		{
+			TweenInImmediate();
 			StartCoroutine(TweenIn(fast));
 		}
 		Showing = true;

@@ -33,13 +33,22 @@ public class EnergyController : Singleton<EnergyController>
     public bool debugEnergy = false;
     int m_OrbsCollected = 0;
 
-    /// <summary>
-    /// Lower-case name, so Unity never calls this as OnEnable; the start value is set only by
-    /// Reset.
-    /// </summary>
-    void onEnable()
+    void OnEnable()
     {
         m_CurrentEnergy = START_ENERGY;
+        HandController.EnergyCollectedEvent += EnergyCollected;
+    }
+
+    void OnDisable()
+    {
+        HandController.EnergyCollectedEvent -= EnergyCollected;
+    }
+
+    // An orb that touches a paddle gives its energy and bursts.
+    void EnergyCollected(Energy energy)
+    {
+        Gain(energy.EnergyType == EnergyType.SMALL ? Energy.SMALL_ENERGY : energy.EnergyType == EnergyType.LARGE ? Energy.LARGE_ENERGY : Energy.MEDIUM_ENERGY);
+        energy.Explode();
     }
 
     // Update is called once per frame
@@ -94,9 +103,7 @@ public class EnergyController : Singleton<EnergyController>
     }
     public void Use(float cost)
     {
-        // Reads the CurrentEnergy property, not m_CurrentEnergy, so the check does not see the
-        // real total.
-        if (CurrentEnergy - cost < 0)
+        if (m_CurrentEnergy - cost < 0)
         {
             return;
         }

@@ -11,7 +11,10 @@ public class ExplodeBlock : Block
     /// </summary>
     private const float CELL_SIZE = 3f;
 
+    private const int BLOCKS_AT_ONCE = 40;
+
     private float m_Radius = CELL_SIZE;
+    private static int s_Depth, s_Reached;
 
     public override void Awake()
     {
@@ -34,12 +37,25 @@ public class ExplodeBlock : Block
         // isHit is set here first, so a chained explosion cannot come back to this block.
         base.Break();
 
+        s_Depth++;
         foreach (Block block in FindObjectsOfType<Block>())
         {
-            if (block != this && Vector3.Distance(block.transform.position, transform.position) <= m_Radius)
+            if (block != this && !block.isHit && Vector3.Distance(block.transform.position, transform.position) <= m_Radius)
             {
+                s_Reached++;
                 block.HitByExplosion();
             }
+        }
+
+        // The first explosion of a chain counts every block the chain reached, for the forty-block
+        // achievement.
+        if (--s_Depth == 0)
+        {
+            if (s_Reached >= BLOCKS_AT_ONCE && Singleton<ArcadeModeEndless>.IsValid())
+            {
+                Singleton<ArcadeModeEndless>.I.DemoAchievment();
+            }
+            s_Reached = 0;
         }
     }
 }

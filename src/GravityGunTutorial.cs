@@ -67,8 +67,9 @@ public class GravityGunTutorial : ArcadeWave
     /// Each frame, steps the prompts from the idle ball's velocity and its distance to the left
     /// paddle.
     /// </summary>
-    private void Update()
+    protected override void Update()
     {
+        base.Update();
         // Any non-zero y and z velocity together counts as the ball being pulled.
         if (IdleBall.Velocity.y != 0)
         {
@@ -162,10 +163,7 @@ public class GravityGunTutorial : ArcadeWave
     /// </summary>
     private void GivePowerUps()
     {
-        Singleton<ArcadeMode>.I.m_PC.GetLeftPaddle().ActivePowerUp = new GravityPaddlePU();
-        Singleton<ArcadeMode>.I.m_PC.GetRightPaddle().ActivePowerUp = new GravityPaddlePU();
-
-        Singleton<ArcadeMode>.I.m_PC.GetRightPaddle().ActivePowerUp.OnActivate(1000);
-        Singleton<ArcadeMode>.I.m_PC.GetLeftPaddle().ActivePowerUp.OnActivate(1000);
+        StartCoroutine(Singleton<ArcadeMode>.I.m_PC.GetLeftPaddle().SetPowerUpEvent(PowerUpTypes.GravityGun));
+        StartCoroutine(Singleton<ArcadeMode>.I.m_PC.GetRightPaddle().SetPowerUpEvent(PowerUpTypes.GravityGun));
     }
 }

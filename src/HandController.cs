@@ -299,8 +299,6 @@ public class HandController : MonoBehaviour
         Energy e = other.gameObject.GetComponent<Energy>();
         if (e != null)
         {
-            // EnergyCollectedEvent is invoked without a null check, so a collected energy with no
-            // subscriber throws.
             EnergyCollectedEvent(e);
         }
     }

@@ -46,12 +46,14 @@ public class LaserPointer : MonoBehaviour
         if (m_Target != null && m_TrackedObject != null &&
             SteamVR_Controller.Input((int)m_TrackedObject.index).GetPressDown(SteamVR_Controller.ButtonMask.Trigger))
         {
+            // A click that hides this pointer clears m_Target, so the clicked target is kept.
+            Transform clicked = m_Target;
             if (TriggerClicked != null)
             {
-                TriggerClicked(this, m_Target);
+                TriggerClicked(this, clicked);
             }
 
-            RaycastSelectable selectable = m_Target.GetComponent<RaycastSelectable>();
+            RaycastSelectable selectable = clicked.GetComponent<RaycastSelectable>();
             if (selectable)
             {
                 selectable.OnSelect();

@@ -398,7 +398,7 @@ public class LobbyMenu : MonoBehaviour
                 SceneTransitionManager.I.LoadScene(MultiplayerScene);
                 break;
             case LobbyState.TrainingSelect:
-                SceneTransitionManager.I.LoadScene(TrainingScene);
+                ConfigLevels();
                 break;
             case LobbyState.Exit:
                 StartCoroutine("SelectLevel");

@@ -26,7 +26,7 @@ public class NetworkChecker : NetworkLobbyManager {
         {
             // Polls every 5 seconds. The loop never ends on its own; it stops only when the object
             // is disabled or destroyed.
-            matchMaker.ListMatches(0, -1, "", true, 0, 0, OnMatchList);
+            matchMaker.ListMatches(0, -1, "", true, 0, MultiplayerLobbyManager.QUICK_DOMAIN, OnMatchList);
 
             yield return new WaitForSeconds(5);
         }

@@ -70,6 +70,13 @@ public class NetworkPlayer : NetworkBehaviour
     public override void OnStartLocalPlayer()
     {
         base.OnStartLocalPlayer();
+        // A person's rig stands at the seat the lobby spawned this player at.
+        if (!m_AI)
+        {
+            Transform rig = FindObjectOfType<PlayerControllerNet>().transform;
+            rig.position = transform.position;
+            rig.rotation = transform.rotation;
+        }
         CallCmdSetReady();
     }
 

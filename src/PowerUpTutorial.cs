@@ -127,7 +127,7 @@ public class PowerUpTutorial : Singleton<PowerUpTutorial>
         }
 
         // Energy stays full during the BigPaddle step until a rocket is fired.
-        if(powerUpIndex == 1 && MaxEnergy)
+        if(powerUpIndex == (int)PowerUpTypes.BigPaddle && MaxEnergy)
         {
             Singleton<EnergyController>.I.m_CurrentEnergy = 100f;
         }
@@ -170,8 +170,8 @@ public class PowerUpTutorial : Singleton<PowerUpTutorial>
                 case PowerUpTypes.BigPaddle:
                     InstructionController.InfoText.text = BIGPADDLE_TEXT;
                     StartCoroutine(Singleton<PowerUpTutorialUI>.I.Tween(Singleton<PowerUpTutorialUI>.I.RadialMenuBox, false));
-                    // Index 0 also starts the grip instructions in ShowNextIcon.
-                    StartCoroutine(ShowNextIcon(0));
+                    // The NONE icon also starts the grip instructions in ShowNextIcon.
+                    StartCoroutine(ShowNextIcon((int)PowerUpTypes.NONE));
                     break;
 
                 case PowerUpTypes.LaserGun:
@@ -218,7 +218,7 @@ public class PowerUpTutorial : Singleton<PowerUpTutorial>
 
 
     /// <summary>
-    /// After the text delay, highlights the menu icon at index; for index 0 it also asks for a grip
+    /// After the text delay, highlights the menu icon at index; for the NONE icon it also asks for a grip
     /// click on the hand that still holds a power-up.
     /// </summary>
     public IEnumerator ShowNextIcon(int index)
@@ -227,7 +227,7 @@ public class PowerUpTutorial : Singleton<PowerUpTutorial>
 
         nextIconShowing = true;
         Singleton<PowerUpTutorialUI>.I.SetActiveMenuIcon(index);
-        if (index == 0)
+        if (index == (int)PowerUpTypes.NONE)
         {
             ActiveController.gripsClicked = false;
             InstructionController.gripsClicked = false;
@@ -377,11 +377,11 @@ public class PowerUpTutorial : Singleton<PowerUpTutorial>
             StopAlertVibration();
             if (playerController.GetLeftPaddle().ActivePowerUp.Type == PowerUpTypes.LaserGun)
             {
-                SwitchSelectable((int)PowerUpTypes.LaserGun);
+                SwitchSelectable((int)PowerUpTypes.GravityGun);
             }
             else if (playerController.GetLeftPaddle().ActivePowerUp.Type == PowerUpTypes.GravityGun)
             {
-                SwitchSelectable((int)PowerUpTypes.GravityGun);
+                SwitchSelectable((int)PowerUpTypes.Rocket);
             }
             else if (playerController.GetLeftPaddle().ActivePowerUp.Type == PowerUpTypes.Rocket)
             {
@@ -400,11 +400,11 @@ public class PowerUpTutorial : Singleton<PowerUpTutorial>
             if (playerController.GetRightPaddle().ActivePowerUp.Type == PowerUpTypes.LaserGun)
             {
                 Debug.Log("in here sel");
-                SwitchSelectable((int)PowerUpTypes.LaserGun);
+                SwitchSelectable((int)PowerUpTypes.GravityGun);
             }
             else if(playerController.GetRightPaddle().ActivePowerUp.Type == PowerUpTypes.GravityGun)
             {
-                SwitchSelectable((int)PowerUpTypes.GravityGun);
+                SwitchSelectable((int)PowerUpTypes.Rocket);
             }
             else if (playerController.GetRightPaddle().ActivePowerUp.Type == PowerUpTypes.Rocket)
             {
@@ -414,14 +414,14 @@ public class PowerUpTutorial : Singleton<PowerUpTutorial>
     }
 
     /// <summary>
-    /// The first touchpad hold moves the hint to the NONE icon; later holds are ignored.
+    /// The first touchpad hold moves the hint to the BigPaddle icon; later holds are ignored.
     /// </summary>
     public void TouchPadHeldFirstTime()
     {
         if (!held)
         {
             InstructionController.InfoText.text = TOUCH_TEXT;
-            SwitchSelectable((int)PowerUpTypes.NONE);
+            SwitchSelectable((int)PowerUpTypes.BigPaddle);
             held = true;
         }
     }

@@ -82,13 +82,13 @@ public class PowerUpTutorialUI : Singleton<PowerUpTutorialUI>
 
     public void ShowGripInstructions()
     {
-        NextIconText.GetComponentInChildren<TextMesh>().text = GRIP_TEXT;
         foreach (GameObject menu in ControllerModelMenus)
         {
             menu.SetActive(false);
         }
         StartCoroutine(Tween(InstructionText, false));
         StartCoroutine(Tween(NextIconText, true));
+        NextIconText.GetComponentInChildren<TextMesh>().text = GRIP_TEXT;
     }
 
     /// <summary>

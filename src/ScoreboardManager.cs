@@ -39,6 +39,7 @@ public class ScoreboardManager : NetworkBehaviour {
         scores.gamesOne = games01;
         scores.gamesTwo = games02;
         m_Scores = scores;
+        SetDirtyBit(1u);
 
         // The hook does not fire on the machine that set the value, so the display is refreshed
         // directly.
@@ -50,6 +51,17 @@ public class ScoreboardManager : NetworkBehaviour {
         foreach (Scoreboard3D scoreboard in m_Scoreboards) {
             scoreboard.SetScore(m_Scores.scoreOne, m_Scores.scoreTwo, m_Scores.gamesOne, m_Scores.gamesTwo);
         }
+    }
+
+    public override bool OnSerialize(NetworkWriter writer, bool forceAll)
+    {
+        Unity.GeneratedNetworkCode._WritePlayerScores_ScoreboardManager(writer, m_Scores);
+        return true;
+    }
+
+    public override void OnDeserialize(NetworkReader reader, bool initialState)
+    {
+        ScoresChanged(Unity.GeneratedNetworkCode._ReadPlayerScores_ScoreboardManager(reader));
     }
 
     void ScoresChanged(PlayerScores newScores)

@@ -67,9 +67,7 @@ public class SpectatorGUI : MonoBehaviour
     {
         buttonText = TOOGLE_TEXT_SHOW;
         cycleText = CYCLE_START;
-        // The wave timer is read through the singleton, which creates an empty
-        // ArcadeUIManagerEndless if none is in the scene.
-        TimerText = Singleton<ArcadeUIManagerEndless>.I.WaveTimerText.text;
+        TimerText = WaveTimer();
         // Every child camera is added to Cameras and switched off, so the list holds the children
         // in hierarchy order.
         foreach (Transform Cam in this.transform)
@@ -82,7 +80,14 @@ public class SpectatorGUI : MonoBehaviour
     void Update()
     {
         // The text is copied each frame so TimerText follows the wave timer.
-        TimerText = Singleton<ArcadeUIManagerEndless>.I.WaveTimerText.text;
+        TimerText = WaveTimer();
+    }
+
+    // Only the endless scene has a wave timer; in the other solo scenes the text stays as it is.
+    string WaveTimer()
+    {
+        ArcadeUIManagerEndless ui = FindObjectOfType<ArcadeUIManagerEndless>();
+        return ui != null ? ui.WaveTimerText.text : TimerText;
     }
 
     void OnGUI()

@@ -53,14 +53,13 @@ public class TutorialTouchPadMenu : TouchPadMenu
                         if (!hidingMenu)
                             StartCoroutine(HideUIButtons());
 
-                        // A grip while already on the plain paddle only counts when the next-icon
-                        // prompt is up. Otherwise the grip just switches back to NONE.
-                        if (HandController.ActivePowerUp.Type == PowerUpTypes.NONE)
+                        if (HandController.ActivePowerUp.Type != PowerUpTypes.NONE)
                         {
                             if (Singleton<PowerUpTutorial>.I.nextIconShowing)
                             {
                                 StartCoroutine(HandController.SetPowerUpEvent(PowerUpTypes.NONE));
                                 Singleton<PowerUpTutorial>.I.GripsClicked();
+                                StartCoroutine(ReturnedToNormalPaddle());
                             }
                         }
                         else
@@ -186,7 +185,7 @@ public class TutorialTouchPadMenu : TouchPadMenu
 
             Singleton<PowerUpTutorialUI>.I.HideInstructionShowNext();
             Singleton<PowerUpTutorialUI>.I.SetActiveMenuIcon(3);
-            Singleton<PowerUpTutorial>.I.SwitchSelectable(2);
+            Singleton<PowerUpTutorial>.I.SwitchSelectable(3);
 
             Singleton<PowerUpTutorialUI>.I.RightRenderModel.BlinkTrigger();
             Singleton<PowerUpTutorialUI>.I.LeftRenderModel.BlinkTrigger();

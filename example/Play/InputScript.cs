@@ -99,18 +99,20 @@ public class InputScript
         }
     }
 
-    // The hand is put just ahead of the nearest ball along its path, so the ball runs into the paddle.
+    // The hand stays at its depth and moves to where the nearest ball coming toward the player will
+    // cross it, so the ball runs into the paddle; a ball going away is left alone.
     private static void KeepOnBall(Transform hand)
     {
-        Rigidbody nearest = null;
+        BallVelocity nearest = null;
         foreach (BallVelocity ball in UnityEngine.Object.FindObjectsOfType<BallVelocity>())
         {
-            Rigidbody body = ball.GetComponent<Rigidbody>();
-            if (nearest == null || Vector3.Distance(body.transform.position, hand.position) < Vector3.Distance(nearest.transform.position, hand.position))
-                nearest = body;
+            if (nearest == null || Vector3.Distance(ball.transform.position, hand.position) < Vector3.Distance(nearest.transform.position, hand.position))
+                nearest = ball;
         }
-        if (nearest != null)
-            hand.position = nearest.transform.position + nearest.velocity * 0.04f;
+        if (nearest == null || nearest.Velocity.z >= 0) return;
+        Vector3 at = nearest.transform.position;
+        float t = Mathf.Max(0, (hand.position.z - at.z) / nearest.Velocity.z);
+        hand.position = new Vector3(at.x + nearest.Velocity.x * t, at.y + nearest.Velocity.y * t, hand.position.z);
     }
 
     private static SteamVR_Controller.Device Device(string hand)

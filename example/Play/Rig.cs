@@ -25,6 +25,28 @@ public static class Rig
         return pc;
     }
 
+    // The touchpad's radial power-up menu on each controller (arcade and endless scenes): its slots in
+    // PowerUpTypes order around the pad, BigPaddle at the right (1, 0), then counter-clockwise.
+    public static void AddTouchPadMenus(PlayerController pc)
+    {
+        foreach (HandController hand in new[] { pc.GetLeftPaddle(), pc.GetRightPaddle() })
+        {
+            GameObject go = Child(hand.transform.parent.gameObject, "TouchPadMenu", Vector3.zero);
+            TouchPadMenu menu = go.AddComponent<TouchPadMenu>();
+            menu.HandController = hand;
+            menu.UIButtons = Child(go, "UIButtons", Vector3.zero);
+            menu.ActiveMat = new Material();
+            menu.DefaultMat = new Material();
+            menu.PowerUpSlots = new System.Collections.Generic.List<GameObject>();
+            for (PowerUpTypes type = PowerUpTypes.BigPaddle; type < PowerUpTypes.NONE; type++)
+            {
+                GameObject slot = Child(menu.UIButtons, type.ToString(), Vector3.zero);
+                slot.AddComponent<MeshRenderer>();
+                menu.PowerUpSlots.Add(slot);
+            }
+        }
+    }
+
     public static GameObject Child(GameObject parent, string name, Vector3 localPosition)
     {
         GameObject go = new GameObject(name);
@@ -38,8 +60,9 @@ public static class Rig
         return hand.transform.parent.Find("Pointer").gameObject;
     }
 
-    // The hand's paddles face forward (their normal, local up, along +z) from a kinematic body, so
-    // a ball's collisions and an energy orb's trigger reach the HandController.
+    // The hand is turned so that its up, the paddles' normal, faces forward (+z); it carries the
+    // kinematic body, so a ball's collisions (Collision.gameObject is the body's object: PaddleVelocity,
+    // the Paddle tag) and an energy orb's trigger reach it and its HandController. The guns face +z.
     private static HandController Hand(GameObject root, string side, SteamVR_TrackedObject.EIndex index, Vector3 position)
     {
         GameObject controller = Child(root, "Controller (" + side.ToLower() + ")", position);
@@ -47,7 +70,10 @@ public static class Rig
         Child(controller, "Pointer", Vector3.zero).AddComponent<LaserPointer>();
 
         GameObject handGO = Child(controller, side + "Paddle", Vector3.zero);
+        handGO.transform.localRotation = Quaternion.Euler(90, 0, 0);
+        handGO.tag = Tag.Paddle;
         handGO.AddComponent<Rigidbody>().isKinematic = true;
+        handGO.AddComponent<PaddleVelocity>();
         handGO.AddComponent<Animation>();
         handGO.AddComponent<AudioSource>();
         HandController hand = handGO.AddComponent<HandController>();
@@ -60,12 +86,14 @@ public static class Rig
         }
 
         hand.BigPaddleObject = PowerUp<BigPaddle>(Paddle(handGO, "BigPaddle", new Vector3(0.3f, 0.04f, 0.3f)));
-        hand.GravityGunObject = PowerUp<GravityGun>(Child(handGO, "GravityGun", new Vector3(0, 0, 0.3f)));
-        LaserGun laserGun = PowerUp<LaserGun>(Child(handGO, "LaserGun", Vector3.zero));
+        hand.GravityGunObject = PowerUp<GravityGun>(Gun(handGO, "GravityGun", 0.3f));
+        LaserGun laserGun = PowerUp<LaserGun>(Gun(handGO, "LaserGun", 0));
         laserGun.m_LaserPrototype = Shot<Laser>(laserGun.gameObject, "Laser");
         hand.LaserGunObject = laserGun;
-        RocketLauncher launcher = PowerUp<RocketLauncher>(Child(handGO, "RocketLauncher", Vector3.zero));
+        RocketLauncher launcher = PowerUp<RocketLauncher>(Gun(handGO, "RocketLauncher", 0));
         launcher.m_RocketPrototype = Shot<Rocket>(launcher.gameObject, "Rocket");
+        launcher.ShootFX = Child(launcher.gameObject, "ShootFX", Vector3.zero);
+        launcher.ShootFX.SetActive(false);
         hand.RocketLauncherObject = launcher;
         return hand;
     }
@@ -74,10 +102,16 @@ public static class Rig
     {
         GameObject paddle = Child(hand, name, Vector3.zero);
         paddle.tag = Tag.Paddle;
-        paddle.transform.localRotation = Quaternion.Euler(90, 0, 0);
         paddle.AddComponent<BoxCollider>().size = size;
         paddle.AddComponent<PaddleVelocity>();
         return paddle;
+    }
+
+    private static GameObject Gun(GameObject hand, string name, float ahead)
+    {
+        GameObject gun = Child(hand, name, new Vector3(0, ahead, 0));
+        gun.transform.localRotation = Quaternion.Euler(-90, 0, 0);
+        return gun;
     }
 
     private static T PowerUp<T>(GameObject go) where T : PaddlePowerUp

@@ -26,6 +26,8 @@ namespace UnityEngine.Networking
             m_Socket = socket;
         }
 
+        internal bool HasSocket { get { return m_Socket != null; } }
+
         public bool isConnected { get { return m_Socket != null || m_Local != null; } }
 
         internal void Send(byte[] message)

@@ -110,7 +110,9 @@ namespace UnityEngine.Networking
             {
                 if (!player.IsValid || player.gameObject.GetComponent<NetworkLobbyPlayer>() == null)
                     continue;
-                GameObject gamePlayer = (GameObject)Instantiate(gamePlayerPrefab);
+                Transform start = NetworkStartPosition.Next();
+                GameObject gamePlayer = start == null ? (GameObject)Instantiate(gamePlayerPrefab)
+                    : (GameObject)Instantiate(gamePlayerPrefab, start.position, start.rotation);
                 if (OnLobbyServerSceneLoadedForPlayer(player.gameObject, gamePlayer))
                     NetworkServer.ReplacePlayerForConnection(conn, gamePlayer, player.playerControllerId);
             }

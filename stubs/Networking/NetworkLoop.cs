@@ -7,6 +7,8 @@ namespace UnityEngine.Networking
     internal static class NetworkLoop
     {
         static bool s_Hooked;
+        static readonly System.Diagnostics.Stopwatch s_Clock = System.Diagnostics.Stopwatch.StartNew();
+        static long s_Last;
 
         internal static void Hook()
         {
@@ -17,8 +19,17 @@ namespace UnityEngine.Networking
             Host.Resetting += Reset;
         }
 
+        // While a socket is open the frames keep to real time (0.02 s each), so that two processes
+        // play together; tests in host mode may turn this off (Host.NetworkRealTime).
         static void Tick()
         {
+            if (Host.NetworkRealTime && NetworkServer.HasSocket() | NetworkClient.allClients.Exists(c => c.HasSocket()))
+            {
+                long wait = s_Last + (long)(Time.Step * 1000) - s_Clock.ElapsedMilliseconds;
+                if (wait > 0)
+                    System.Threading.Thread.Sleep((int)wait);
+            }
+            s_Last = s_Clock.ElapsedMilliseconds;
             NetworkManager.FinishLoadScene();
             foreach (NetworkClient client in NetworkClient.allClients.ToList())
                 client.Update();
@@ -35,6 +46,7 @@ namespace UnityEngine.Networking
                 client.Shutdown();
             ClientScene.Reset();
             NetworkManager.Reset();
+            NetworkStartPosition.Reset();
         }
     }
 }

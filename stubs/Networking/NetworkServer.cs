@@ -41,6 +41,8 @@ namespace UnityEngine.Networking
             return true;
         }
 
+        internal static bool HasSocket() { return s_Listener != null || s_Connections.Exists(conn => conn.HasSocket); }
+
         public static void Shutdown()
         {
             foreach (NetworkConnection conn in s_Connections)

@@ -62,9 +62,22 @@ namespace UnityEngine
                 foreach (Type need in new[] { r.m_Type0, r.m_Type1 })
                     if (need != null && !need.IsAbstract && GetComponent(need) == null) AddComponent(need);
             if (typeof(Transform).IsAssignableFrom(type)) return ReplaceTransform(type);
-            Component c = Attach((Component)Activator.CreateInstance(type, true));
+            Component c = Attach(Create(type));
             if (activeInHierarchy && Engine.s_Defer == 0) Engine.Wake(c);
             return c;
+        }
+
+        // As in Unity, a script with only constructors taking arguments is still made (by its nearest
+        // base type's parameterless constructor).
+        static Component Create(Type type)
+        {
+            const System.Reflection.BindingFlags any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+            if (type.GetConstructor(any, null, Type.EmptyTypes, null) != null) return (Component)Activator.CreateInstance(type, true);
+            object c = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+            Type t = type.BaseType;
+            while (t.GetConstructor(any, null, Type.EmptyTypes, null) == null) t = t.BaseType;
+            t.GetConstructor(any, null, Type.EmptyTypes, null).Invoke(c, null);
+            return (Component)c;
         }
 
         internal Component Attach(Component c)

@@ -17,6 +17,8 @@ namespace UnityEngine
         public static bool QuitRequested { get; internal set; }
         public static List<string> Output { get; } = new List<string>();
         public static Vector3 MousePosition { get; set; }
+        // Networked frames keep to real time while a socket is open (two processes); tests may turn it off.
+        public static bool NetworkRealTime { get; set; } = true;
 
         // A fresh world: every object dropped without messages, time 0, no scenes, prefabs, input or output.
         public static void Reset()

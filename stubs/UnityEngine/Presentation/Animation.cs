@@ -20,6 +20,16 @@ namespace UnityEngine
             set { m_Clip = value; }
         }
 
+        public bool playAutomatically;
+
+        // As in Unity, the default clip plays whenever the object is shown, where the host turned
+        // playAutomatically on.
+        void OnEnable()
+        {
+            if (playAutomatically)
+                Play();
+        }
+
         public bool isPlaying
         {
             get { return m_Playing != null && Time.time + 1e-4f < m_End; }

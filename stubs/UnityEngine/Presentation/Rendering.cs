@@ -115,9 +115,13 @@ namespace UnityEngine
         }
     }
 
+    // A panel the player sees: shown and hidden print one line.
     public class Canvas : Behaviour
     {
         public Camera worldCamera;
+
+        void OnEnable() { Host.Print("canvas shown: " + gameObject.name); }
+        void OnDisable() { Host.Print("canvas hidden: " + gameObject.name); }
     }
 
     // Plays once when its object wakes and is alive for its duration unless it loops.

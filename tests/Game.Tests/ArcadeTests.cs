@@ -1,0 +1,195 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class ArcadeTests
+{
+    // The arcade scene after the left pointer pressed start, with the right paddle put on the balls'
+    // line or left aside.
+    static ArcadeMode Started(bool keep = true)
+    {
+        Fresh.Start();
+        File.Delete("playerprefs.txt");
+        SceneManager.LoadScene("Arcade");
+        Run("0.4 point left StartButton", "0.5 press left trigger", "0.6 release left trigger",
+            "3.32 keep right " + (keep ? "ball" : "off"), "3.34 keep right off", "3.4 wait");
+        return Object.FindObjectOfType<ArcadeMode>();
+    }
+
+    // Feeds an input script as the program does; times are from the start of the run.
+    static void Run(params string[] lines)
+    {
+        InputScript script = new InputScript(lines);
+        while (!script.Done)
+        {
+            script.Apply(Time.time);
+            Host.Frame();
+        }
+    }
+
+    static void Touchpad(string x, string y)
+    {
+        float t = Time.time + 0.02f;
+        Run(t + " touch right " + x + " " + y, t + " press right touchpad", (t + 0.1f) + " release right touchpad", (t + 0.3f) + " wait");
+    }
+
+    static void Trigger()
+    {
+        float t = Time.time + 0.02f;
+        Run(t + " press right trigger", (t + 0.1f) + " release right trigger");
+    }
+
+    [Fact]
+    public void LevelOneIsWonThroughItsWavesAndSaved()
+    {
+        ArcadeMode mode = Started();
+        Host.Seconds(25);
+
+        Assert.Equal(1, PlayerPrefs.GetInt("ArcadeLevel"));
+        Assert.Equal(2, mode.CurrentLevel);
+        Assert.Null(mode.CurrentWave);
+        Assert.True(Singleton<ArcadeUIManager>.I.NextLevelButton.activeSelf);
+        Assert.Contains("anim WaveCleared: WaveCleared", Host.Output);
+        Assert.Contains("audio: play Happy End Music V1 on AudioManager", Host.Output);
+    }
+
+    [Fact]
+    public void BlocksReachingTheZoneLoseTheLevel()
+    {
+        ArcadeMode mode = Started(false);
+        Host.Seconds(42);
+
+        Assert.False(mode.PlayingWave);
+        Assert.True(Singleton<ArcadeUIManager>.I.GameOverMenu.activeSelf);
+        Assert.True(Singleton<ArcadeScoreManager>.I.CurrentBalls < 0);
+        Assert.False(PlayerPrefs.HasKey("ArcadeLevel"));
+        Assert.Contains("audio: play Sad End Music V1 on AudioManager", Host.Output);
+    }
+
+    [Fact]
+    public void PowerUpsSpendEnergyAndTheEmptyBigPaddleSwitchesBack()
+    {
+        Started();
+        HandController hand = Object.FindObjectOfType<PlayerController>().GetRightPaddle();
+        EnergyController energy = Singleton<EnergyController>.I;
+        Assert.Equal(50, energy.m_CurrentEnergy);
+
+        Touchpad("0", "-1");
+        Assert.Equal(PowerUpTypes.LaserGun, hand.ActivePowerUp.Type);
+        Trigger();
+        Assert.Equal(40, energy.m_CurrentEnergy);
+        Assert.NotEmpty(Object.FindObjectsOfType<Laser>());
+
+        // An orb that reaches the paddle gives 20.
+        Run((Time.time + 0.02f) + " press right grip", (Time.time + 0.12f) + " release right grip", (Time.time + 0.3f) + " wait");
+        Assert.Null(hand.ActivePowerUp);
+        Object.Instantiate(Resources.Load<GameObject>("InGame/Energy_Medium"), hand.transform.position + new Vector3(0, 0, 0.3f), Quaternion.identity);
+        Host.Frames(2);
+        Assert.Equal(60, energy.m_CurrentEnergy);
+
+        energy.m_CurrentEnergy = 0;
+        Touchpad("1", "0");
+        Host.Seconds(0.2f);
+        Assert.Null(hand.ActivePowerUp);
+        Assert.True(hand.DefaultPaddles[0].activeSelf);
+        Assert.Equal(Vector3.one, hand.BigPaddleObject.transform.localScale);
+    }
+
+    [Fact]
+    public void PauseStopsTheBallAndResumesItAfterTheCountdown()
+    {
+        ArcadeMode mode = Started();
+        Host.Seconds(4);
+        BallVelocity ball = Object.FindObjectOfType<BallVelocity>();
+        Vector3 velocity = ball.Velocity;
+
+        Run((Time.time + 0.02f) + " press right menu", (Time.time + 0.12f) + " release right menu", (Time.time + 0.5f) + " wait");
+        Assert.False(mode.PlayingWave);
+        Assert.False(ball.gameObject.activeSelf);
+        Assert.NotNull(Object.FindObjectOfType<PauseUIHandler>());
+
+        Object.FindObjectOfType<PauseUIHandler>().UnPause();
+        Host.Seconds(0.5f);
+        Assert.False(ball.gameObject.activeSelf);
+        Host.Seconds(0.6f);
+        Assert.True(mode.PlayingWave);
+        Assert.True(ball.gameObject.activeSelf);
+        Assert.Equal(velocity, ball.Velocity);
+    }
+
+    [Fact]
+    public void LevelWavesLoadInNameOrderFromTheChosenLevel()
+    {
+        Fresh.Start();
+        Datastore.Set("chosen_level", 2);
+        SceneManager.LoadScene("Arcade");
+        Host.Frames(2);
+        Datastore.Remove("chosen_level");
+        ArcadeMode mode = Object.FindObjectOfType<ArcadeMode>();
+
+        Assert.Equal(new[] { 3, 4 }, mode.Waves.ConvertAll(w => w.waveID));
+        Assert.True(mode.CheckIfNextLevel());
+        mode.CurrentLevel = 1;
+        mode.LoadLevelWaves();
+        Assert.Equal(new[] { 1, 2 }, mode.Waves.ConvertAll(w => w.waveID));
+        mode.CurrentLevel = 9;
+        mode.LoadLevelWaves();
+        Assert.Equal(new[] { 1, 2 }, mode.Waves.ConvertAll(w => w.waveID));
+        Assert.False(mode.CheckIfNextLevel());
+    }
+
+    [Fact]
+    public void TheAvatarChosenInTheLobbyPicksTheDefaultPaddle()
+    {
+        Fresh.Start();
+        Datastore.Set("chosen_playerID", 3);
+        SceneManager.LoadScene("Arcade");
+        Run("0.4 point left StartButton", "0.5 press left trigger", "0.6 release left trigger", "1 wait");
+        Datastore.Remove("chosen_playerID");
+
+        Assert.True(Object.FindObjectOfType<PlayerController>().GetRightPaddle().DefaultPaddles[2].activeSelf);
+    }
+
+    [Fact]
+    public void EnergyIsUsedDrainedGainedAndKeptWithinItsBar()
+    {
+        Fresh.Start();
+        SceneManager.LoadScene("Arcade");
+        Host.Frame();
+        EnergyController energy = Singleton<EnergyController>.I;
+        Assert.Equal(50, energy.m_CurrentEnergy);
+
+        energy.Use(10);
+        Assert.Equal(40, energy.m_CurrentEnergy);
+        energy.Use(100);
+        Assert.Equal(40, energy.m_CurrentEnergy);
+
+        energy.Drain(true, Hand_Vive.LEFT, 20);
+        Host.Seconds(1);
+        energy.Drain(false, Hand_Vive.LEFT);
+        Assert.Equal(20, energy.m_CurrentEnergy, 1);
+
+        energy.Gain(Energy.LARGE_ENERGY * 4);
+        Host.Frame();
+        Assert.Equal(100, energy.m_CurrentEnergy);
+    }
+
+    [Theory]
+    [InlineData(0, 0, -5, 0, 0, -20)]
+    [InlineData(0, 0, 100, 0, 0, 60)]
+    [InlineData(30, 0, 1, 30, 0, 20)]
+    public void BallSpeedIsHeldBetweenItsLimits(float x, float y, float z, float ex, float ey, float ez)
+    {
+        Fresh.Start();
+        GameObject go = new GameObject("Ball");
+        go.AddComponent<Rigidbody>().useGravity = false;
+        BallVelocity ball = go.AddComponent<BallVelocity>();
+        ball.StartVelocity = new Vector3(x, y, z);
+        Host.Frames(2);
+
+        Assert.Equal(ex, ball.Velocity.x, 3);
+        Assert.Equal(ey, ball.Velocity.y, 3);
+        Assert.Equal(ez, ball.Velocity.z, 3);
+    }
+}

@@ -1,0 +1,160 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Valve.VR;
+using Xunit;
+
+public class LobbyTests
+{
+    // The lobby with a saved name, so LobbyMenu starts behind the Steam check.
+    static void StartLobby(int arcadeLevel = 0)
+    {
+        Fresh.Start();
+        File.Delete("playerprefs.txt");
+        PlayerPrefs.SetString("player_name", "Ann");
+        PlayerPrefs.SetInt("ArcadeLevel", arcadeLevel);
+        SceneManager.LoadScene("Lobby");
+        Host.Frames(2);
+    }
+
+    // Points the right laser at the button and clicks the trigger.
+    static void Click(string button, int framesAfter = 2)
+    {
+        InputScript.Hand("right").LookAt(Named(button).transform.position);
+        Host.Frame();
+        SteamVR_Controller.Input(2).SetPress(EVRButtonId.k_EButton_SteamVR_Trigger, true);
+        Host.Frame();
+        SteamVR_Controller.Input(2).SetPress(EVRButtonId.k_EButton_SteamVR_Trigger, false);
+        Host.Frames(framesAfter);
+    }
+
+    static GameObject Named(string name)
+    {
+        return System.Array.Find(Object.FindObjectsOfType<Transform>(), t => t.name == name)?.gameObject;
+    }
+
+    [Fact]
+    public void NameAvatarAndSinglePlayerLoadTheChosenScene()
+    {
+        StartLobby();
+        Assert.Equal("Ann", Object.FindObjectOfType<LobbyMenu>().NameField.text);
+
+        Click("NameButton");
+        SteamVR.instance.overlay.Type("Robin\n");
+        Click("Singleplayer");
+        Click("Avatar2", 110);
+        Click("Back", 30);
+        Click("Avatar3", 110);
+        Click("Ready", 30);
+
+        Assert.Equal("Robin", PlayerPrefs.GetString("player_name"));
+        Assert.Equal(3, Datastore.Get<int>("chosen_playerID"));
+        Assert.Contains("canvas shown: AvatarName3", Host.Output);
+        Assert.Equal("Endless", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void LevelsOpenUpToTheSavedLevelAndNoSavedNameQuitsAtTheSteamCheck()
+    {
+        StartLobby(1);
+        Click("Training");
+        LevelButton[] levels = Object.FindObjectOfType<LobbyMenu>().LevelButtons;
+        Assert.Equal(new[] { true, true, false, false, false }, System.Array.ConvertAll(levels, l => l.EnabledState.activeSelf));
+
+        Click("Level2", 130);
+        Assert.Equal(2, Datastore.Get<int>("chosen_level"));
+        Assert.Equal("Arcade", SceneManager.GetActiveScene().name);
+
+        Fresh.Start();
+        File.Delete("playerprefs.txt");
+        SceneManager.LoadScene("Lobby");
+        Host.Frame();
+        Assert.True(Host.QuitRequested);
+    }
+
+    [Fact]
+    public void MusicPlayerStepsThroughTheGameTracksAndWraps()
+    {
+        StartLobby();
+        TextMesh name = Object.FindObjectOfType<MusicPlayerUI>().m_TrackNameTxt;
+        Click("MusicNext");
+        Click("MusicNext");
+        Click("MusicNext");
+        Assert.Equal("Silicon Sparks", name.text);
+        Click("MusicNext");
+        Assert.Equal("Digital Showdown", name.text);
+        Click("MusicPrev");
+        Assert.Equal("Silicon Sparks", name.text);
+    }
+
+    [Fact]
+    public void UnderAMenuTrackOrEndTuneNextAndPrevStartTheFirstAndLastGameTrack()
+    {
+        StartLobby();
+        MusicPlayerUI player = Object.FindObjectOfType<MusicPlayerUI>();
+        AudioManager.I.PlayMusic("Audio/Music/MenuTrack01");
+        player.OnClickNext();
+        Assert.Equal("Digital Showdown", player.m_TrackNameTxt.text);
+        AudioManager.I.PlayMusic("Audio/Music/Happy End Music V1", false);
+        Assert.Equal(string.Empty, AudioManager.I.GetCurrentMusicTrackName());
+        player.OnClickPrev();
+        Assert.Equal("Silicon Sparks", player.m_TrackNameTxt.text);
+    }
+
+    [Fact]
+    public void SoundsShareFivePooledSourcesAndAOneShotTrackFallsBackToTheLastLoop()
+    {
+        StartLobby();
+        AudioManager audio = AudioManager.I;
+        AudioClip[] clips = new AudioClip[6];
+        for (int i = 0; i < 6; i++)
+        {
+            clips[i] = new AudioClip { name = "clip" + i };
+            audio.PlaySFX(clips[i]);
+        }
+        AudioSource[] sources = audio.GetComponents<AudioSource>();
+        Assert.Equal(new[] { "clip5", "clip1", "clip2", "clip3", "clip4" }, System.Array.ConvertAll(sources[1..], s => s.clip.name));
+        audio.StopSFX(clips[2]);
+        Assert.False(sources[3].isPlaying);
+        audio.PlaySFX3D(clips[0], new Vector3(1, 2, 3));
+        Assert.Equal(new Vector3(1, 2, 3), Named("One shot audio").transform.position);
+
+        audio.PlayMusic("Audio/Music/GameTracks/GameTrack02");
+        audio.PlayMusic("Audio/Music/Happy End Music V1", false);
+        Host.Seconds(2.1f);
+        Assert.True(sources[0].isPlaying && sources[0].loop);
+        Assert.Equal("GameTrack02", sources[0].clip.name);
+        Assert.Null(Named("One shot audio"));
+    }
+
+    [Fact]
+    public void GameManagerStartsGameModesShowsTheHeadsetMessageAndReloadsScenes()
+    {
+        StartLobby();
+        GameManager gm = GameManager.I;
+        Click("StartSingleGame");
+        Assert.Equal(gm.transform, Object.FindObjectOfType<SinglePlayerGame>().transform.parent);
+        Click("ShowHMDMessage");
+        Click("HideHMDMessage");
+        Click("ShowHMDMessage");
+        Assert.Equal(new[] { "canvas shown: RemoveHMDMessage(Clone)", "canvas hidden: RemoveHMDMessage(Clone)", "canvas shown: RemoveHMDMessage(Clone)" },
+            Host.Output.FindAll(l => l.Contains("RemoveHMDMessage")));
+
+        Host.SetKey(KeyCode.F2, true);
+        Host.Frame();
+        Host.SetKey(KeyCode.F2, false);
+        Host.Frame();
+        Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+        Host.SetKey(KeyCode.F1, true);
+        Host.Frame();
+        Host.SetKey(KeyCode.F1, false);
+        Host.Frame();
+        Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
+        Assert.Same(gm, GameManager.I);
+
+        Fresh.Start();
+        Host.Build(() => Host.Set(new GameObject("GameManager").AddComponent<GameManager>(), "isNetworkedGame", true));
+        Host.Frame();
+        Assert.Equal(GameManager.I.transform, Object.FindObjectOfType<MultiplayerGame>().transform.parent);
+    }
+}
