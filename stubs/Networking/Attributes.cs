@@ -8,10 +8,10 @@ namespace UnityEngine.Networking
     public class SyncVarAttribute : Attribute { public string hook; }
 
     [AttributeUsage(AttributeTargets.Method)]
-    public class CommandAttribute : Attribute { public int channel; }
+    public class CommandAttribute : Attribute { }
 
     [AttributeUsage(AttributeTargets.Method)]
-    public class ClientRpcAttribute : Attribute { public int channel; }
+    public class ClientRpcAttribute : Attribute { }
 
     [AttributeUsage(AttributeTargets.Class)]
     public class NetworkSettingsAttribute : Attribute

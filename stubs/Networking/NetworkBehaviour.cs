@@ -18,7 +18,6 @@ namespace UnityEngine.Networking
         NetworkIdentity identity { get { return GetComponent<NetworkIdentity>(); } }
 
         public bool isServer { get { return identity != null && identity.isServer; } }
-        public bool isClient { get { return identity != null && identity.isClient; } }
         public bool isLocalPlayer { get { return identity != null && identity.isLocalPlayer; } }
         public bool hasAuthority { get { return identity != null && identity.hasAuthority; } }
         public NetworkInstanceId netId { get { return identity == null ? new NetworkInstanceId() : identity.netId; } }

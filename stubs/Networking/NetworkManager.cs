@@ -9,7 +9,6 @@ namespace UnityEngine.Networking
     public class NetworkManager : MonoBehaviour
     {
         public static NetworkManager singleton;
-        public static string networkSceneName = "";
         static string s_LoadingScene;
 
         public string networkAddress = "localhost";
@@ -23,8 +22,6 @@ namespace UnityEngine.Networking
         public string matchHost;
         public uint matchSize = 4;
         public NetworkMatch matchMaker;
-        public MatchInfo matchInfo;
-        public List<MatchInfoSnapshot> matches;
 
         public NetworkClient client;
         public bool isNetworkActive;
@@ -32,7 +29,6 @@ namespace UnityEngine.Networking
         internal static void Reset()
         {
             singleton = null;
-            networkSceneName = "";
             s_LoadingScene = null;
         }
 
@@ -73,7 +69,6 @@ namespace UnityEngine.Networking
 
         public NetworkClient StartClient(MatchInfo info)
         {
-            matchInfo = info;
             networkAddress = info.address;
             networkPort = info.port;
             return StartClient();
@@ -92,7 +87,6 @@ namespace UnityEngine.Networking
 
         public NetworkClient StartHost(MatchInfo info)
         {
-            matchInfo = info;
             networkPort = info.port;
             return StartHost();
         }
@@ -113,7 +107,6 @@ namespace UnityEngine.Networking
             if (client == null)
                 NetworkIdentity.Reset();
             StopMatchMaker();
-            networkSceneName = "";
             LoadOfflineScene();
         }
 
@@ -149,15 +142,12 @@ namespace UnityEngine.Networking
             if (matchMaker != null)
                 Destroy(matchMaker);
             matchMaker = null;
-            matchInfo = null;
-            matches = null;
         }
 
         public virtual void ServerChangeScene(string newSceneName)
         {
             NetworkServer.SetAllClientsNotReady();
             ClientScene.SetNotReady();
-            networkSceneName = newSceneName;
             NetworkWriter writer = NetworkConnection.Message(MsgType.Scene);
             writer.Write(newSceneName);
             foreach (NetworkConnection conn in NetworkServer.connections)
@@ -172,7 +162,6 @@ namespace UnityEngine.Networking
         internal void ClientChangeScene(string newSceneName)
         {
             ClientScene.SetNotReady();
-            networkSceneName = newSceneName;
             s_LoadingScene = newSceneName;
             SceneManager.LoadScene(newSceneName);
         }
@@ -256,7 +245,6 @@ namespace UnityEngine.Networking
 
         public virtual void OnMatchList(bool success, string extendedInfo, List<MatchInfoSnapshot> matchList)
         {
-            matches = matchList;
         }
 
         public virtual void OnMatchJoined(bool success, string extendedInfo, MatchInfo matchInfo)

@@ -86,8 +86,6 @@ namespace UnityEngine.Networking
         public override bool Equals(object obj) { return obj is NetworkInstanceId && ((NetworkInstanceId)obj).Value == Value; }
         public override int GetHashCode() { return (int)Value; }
         public override string ToString() { return Value.ToString(); }
-        public static bool operator ==(NetworkInstanceId a, NetworkInstanceId b) { return a.Value == b.Value; }
-        public static bool operator !=(NetworkInstanceId a, NetworkInstanceId b) { return a.Value != b.Value; }
     }
 
     // Every message starts with a short (length, unused here: frames carry their own) and a short type.

@@ -8,8 +8,7 @@ public class SteamVR_TrackedObject : MonoBehaviour
     {
         None = -1,
         Hmd,
-        Device1, Device2, Device3, Device4, Device5, Device6, Device7, Device8,
-        Device9, Device10, Device11, Device12, Device13, Device14, Device15
+        Device1, Device2
     }
 
     public EIndex index;

@@ -100,13 +100,12 @@ namespace Steamworks
         public static SteamAPICall_t UploadLeaderboardScore(SteamLeaderboard_t hSteamLeaderboard, ELeaderboardUploadScoreMethod eLeaderboardUploadScoreMethod, int nScore, int[] pScoreDetails, int cScoreDetailsCount)
         {
             Board board = FindBoard(hSteamLeaderboard);
-            LeaderboardScoreUploaded_t result = new LeaderboardScoreUploaded_t { m_hSteamLeaderboard = hSteamLeaderboard, m_nScore = nScore };
+            LeaderboardScoreUploaded_t result = new LeaderboardScoreUploaded_t();
             if (board != null)
             {
                 CSteamID user = SteamUser.GetSteamID();
                 Entry entry = board.Entries.Find(e => e.User == user);
                 result.m_bSuccess = 1;
-                result.m_nGlobalRankPrevious = board.Entries.IndexOf(entry) + 1;
                 if (entry == null || eLeaderboardUploadScoreMethod == ELeaderboardUploadScoreMethod.k_ELeaderboardUploadScoreMethodForceUpdate
                     || Compare(board, nScore, entry.Score) < 0)
                 {
@@ -114,9 +113,7 @@ namespace Steamworks
                     if (pScoreDetails != null)
                         System.Array.Copy(pScoreDetails, details, cScoreDetailsCount);
                     SetEntry(board, user, nScore, details);
-                    result.m_bScoreChanged = 1;
                 }
-                result.m_nGlobalRankNew = board.Entries.FindIndex(e => e.User == user) + 1;
             }
             return SteamAPI.Call(result);
         }

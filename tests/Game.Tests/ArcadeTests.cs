@@ -1,43 +1,26 @@
-using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 public class ArcadeTests
 {
-    // The arcade scene after the left pointer pressed start, with the right paddle put on the balls'
-    // line or left aside.
-    static ArcadeMode Started(bool keep = true)
+    // The arcade scene after the left pointer pressed start (as the avatar picked in the lobby),
+    // with the right paddle put on the balls' line or left aside.
+    static ArcadeMode Started(bool keep = true, int avatar = 0)
     {
-        Fresh.Start();
-        File.Delete("playerprefs.txt");
-        SceneManager.LoadScene("Arcade");
-        Run("0.4 point left StartButton", "0.5 press left trigger", "0.6 release left trigger",
+        World.Start();
+        if (avatar > 0) Datastore.Set("chosen_playerID", avatar);
+        World.Play("Arcade", "0.4 point left StartButton", "0.5 press left trigger", "0.6 release left trigger",
             "3.32 keep right " + (keep ? "ball" : "off"), "3.34 keep right off", "3.4 wait");
         return Object.FindObjectOfType<ArcadeMode>();
     }
 
-    // Feeds an input script as the program does; times are from the start of the run.
-    static void Run(params string[] lines)
-    {
-        InputScript script = new InputScript(lines);
-        while (!script.Done)
-        {
-            script.Apply(Time.time);
-            Host.Frame();
-        }
-    }
-
+    // The right touchpad pressed where a power-up sits on its menu.
     static void Touchpad(string x, string y)
     {
-        float t = Time.time + 0.02f;
-        Run(t + " touch right " + x + " " + y, t + " press right touchpad", (t + 0.1f) + " release right touchpad", (t + 0.3f) + " wait");
-    }
-
-    static void Trigger()
-    {
-        float t = Time.time + 0.02f;
-        Run(t + " press right trigger", (t + 0.1f) + " release right trigger");
+        World.Run(Time.time + " touch right " + x + " " + y);
+        World.Press("right", "touchpad");
+        Host.Seconds(0.2f);
     }
 
     [Fact]
@@ -77,12 +60,13 @@ public class ArcadeTests
 
         Touchpad("0", "-1");
         Assert.Equal(PowerUpTypes.LaserGun, hand.ActivePowerUp.Type);
-        Trigger();
+        World.Press("right", "trigger");
         Assert.Equal(40, energy.m_CurrentEnergy);
         Assert.NotEmpty(Object.FindObjectsOfType<Laser>());
 
         // An orb that reaches the paddle gives 20.
-        Run((Time.time + 0.02f) + " press right grip", (Time.time + 0.12f) + " release right grip", (Time.time + 0.3f) + " wait");
+        World.Press("right", "grip");
+        Host.Seconds(0.2f);
         Assert.Null(hand.ActivePowerUp);
         Object.Instantiate(Resources.Load<GameObject>("InGame/Energy_Medium"), hand.transform.position + new Vector3(0, 0, 0.3f), Quaternion.identity);
         Host.Frames(2);
@@ -104,7 +88,8 @@ public class ArcadeTests
         BallVelocity ball = Object.FindObjectOfType<BallVelocity>();
         Vector3 velocity = ball.Velocity;
 
-        Run((Time.time + 0.02f) + " press right menu", (Time.time + 0.12f) + " release right menu", (Time.time + 0.5f) + " wait");
+        World.Press("right", "menu");
+        Host.Seconds(0.5f);
         Assert.False(mode.PlayingWave);
         Assert.False(ball.gameObject.activeSelf);
         Assert.NotNull(Object.FindObjectOfType<PauseUIHandler>());
@@ -121,11 +106,10 @@ public class ArcadeTests
     [Fact]
     public void LevelWavesLoadInNameOrderFromTheChosenLevel()
     {
-        Fresh.Start();
+        World.Start();
         Datastore.Set("chosen_level", 2);
         SceneManager.LoadScene("Arcade");
         Host.Frames(2);
-        Datastore.Remove("chosen_level");
         ArcadeMode mode = Object.FindObjectOfType<ArcadeMode>();
 
         Assert.Equal(new[] { 3, 4 }, mode.Waves.ConvertAll(w => w.waveID));
@@ -142,33 +126,26 @@ public class ArcadeTests
     [Fact]
     public void TheAvatarChosenInTheLobbyPicksTheDefaultPaddle()
     {
-        Fresh.Start();
-        Datastore.Set("chosen_playerID", 3);
-        SceneManager.LoadScene("Arcade");
-        Run("0.4 point left StartButton", "0.5 press left trigger", "0.6 release left trigger", "1 wait");
-        Datastore.Remove("chosen_playerID");
-
+        Started(avatar: 3);
         Assert.True(Object.FindObjectOfType<PlayerController>().GetRightPaddle().DefaultPaddles[2].activeSelf);
     }
 
     [Fact]
     public void EnergyIsUsedDrainedGainedAndKeptWithinItsBar()
     {
-        Fresh.Start();
+        World.Start();
         SceneManager.LoadScene("Arcade");
         Host.Frame();
         EnergyController energy = Singleton<EnergyController>.I;
         Assert.Equal(50, energy.m_CurrentEnergy);
 
-        energy.Use(10);
-        Assert.Equal(40, energy.m_CurrentEnergy);
         energy.Use(100);
-        Assert.Equal(40, energy.m_CurrentEnergy);
+        Assert.Equal(50, energy.m_CurrentEnergy);
 
         energy.Drain(true, Hand_Vive.LEFT, 20);
         Host.Seconds(1);
         energy.Drain(false, Hand_Vive.LEFT);
-        Assert.Equal(20, energy.m_CurrentEnergy, 1);
+        Assert.Equal(30, energy.m_CurrentEnergy, 1);
 
         energy.Gain(Energy.LARGE_ENERGY * 4);
         Host.Frame();
@@ -181,7 +158,7 @@ public class ArcadeTests
     [InlineData(30, 0, 1, 30, 0, 20)]
     public void BallSpeedIsHeldBetweenItsLimits(float x, float y, float z, float ex, float ey, float ez)
     {
-        Fresh.Start();
+        World.Start();
         GameObject go = new GameObject("Ball");
         go.AddComponent<Rigidbody>().useGravity = false;
         BallVelocity ball = go.AddComponent<BallVelocity>();

@@ -1,48 +1,10 @@
-using System.IO;
-using System.Reflection;
 using Steamworks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
 public class EndlessTests
 {
-    // SteamManager made (the game quits: not launched through Steam), then set up as a successful
-    // start would have; the stale instance of an earlier test's world is let go first.
-    static MonoBehaviour BehindSteamCheck()
-    {
-        System.Type type = typeof(ArcadeModeEndless).Assembly.GetType("SteamManager");
-        type.GetField("s_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        MonoBehaviour sm = (MonoBehaviour)type.GetProperty("Instance").GetValue(null);
-        Host.Set(sm, "m_bInitialized", SteamAPI.Init());
-        sm.enabled = false;
-        sm.enabled = true;
-        return sm;
-    }
-
-    static void StartFresh()
-    {
-        Fresh.Start();
-        File.Delete("playerprefs.txt");
-        Datastore.Remove("chosen_playerID");
-    }
-
-    static void Run(InputScript script)
-    {
-        while (!script.Done)
-        {
-            script.Apply(Time.time);
-            Host.Frame();
-        }
-    }
-
-    // The game quit when SteamManager was made, so frames are run here (Host.Seconds would stop).
-    static void Seconds(float seconds)
-    {
-        for (int i = 0; i < seconds / 0.02f; i++) Host.Frame();
-    }
-
     static bool Achieved(string name)
     {
         bool done;
@@ -53,14 +15,14 @@ public class EndlessTests
     [Fact]
     public void EndlessGameEndsAtTheZoneAndSavesTheTimeWithItsLocalRank()
     {
-        StartFresh();
+        World.Start();
         PlayerPrefs.SetString("player_name", "Ada");
         LocalLeaderboard.SaveEntry("Bob", 2, 3600000);
         SceneManager.LoadScene("Endless");
         Host.Frame();
-        BehindSteamCheck();
+        World.BehindSteamCheck();
         // As example/scripts/endless-play.txt.
-        Run(new InputScript(new[] { "0.5 point left StartButton", "1.0 press left trigger", "1.1 release left trigger", "6.5 move left 0 1.95 1", "40 wait" }));
+        World.Run("0.5 point left StartButton", "1.0 press left trigger", "1.1 release left trigger", "6.5 move left 0 1.95 1", "40 wait");
 
         ArcadeUIManagerEndless ui = Object.FindObjectOfType<ArcadeUIManagerEndless>();
         Assert.True(ui.GameOverMenu.activeSelf);
@@ -75,7 +37,7 @@ public class EndlessTests
     [Fact]
     public void LocalLeaderboardKeepsTheLongestTimeFirstAndRanksAnEqualTimeBelow()
     {
-        StartFresh();
+        World.Start();
         Assert.Equal(1, LocalLeaderboard.SaveEntry("Ada", 1, 5000));
         Assert.Equal(1, LocalLeaderboard.SaveEntry("Bob", 2, 9000));
         Assert.Equal(3, LocalLeaderboard.SaveEntry("Cy", 3, 5000));
@@ -98,23 +60,23 @@ public class EndlessTests
     [Fact]
     public void LeaderboardPanelListsLocalTimesAndSteamGlobalAndFriendsRows()
     {
-        StartFresh();
+        World.Start();
         LocalLeaderboard.SaveEntry("Ada", 1, 65432);
         LocalLeaderboard.SaveEntry("Bob", 3, 83500);
         Leaderboard local = null;
         Host.Build(() => local = EndlessScenes.Panel(Leaderboard.Scope.Local));
         Assert.Equal(new[] { "1 Bob 01:23.500 AVATAR003_win", "2 Ada 01:05.432 AVATAR001_win" }, Rows(local));
 
-        MonoBehaviour sm = BehindSteamCheck();
+        World.BehindSteamCheck();
         SteamUserStats.SetScore("EndlessMode", SteamFriends.AddUser("Friend", true), 90000, 2);
         SteamUserStats.SetScore("EndlessMode", SteamFriends.AddUser("Stranger", false), 120000, 4);
         SteamUserStats.SetScore("EndlessMode", SteamUser.GetSteamID(), 70000, 1);
         string me = SteamFriends.GetPersonaName();
         Leaderboard global = null, friends = null;
         Host.Build(() => global = EndlessScenes.Panel(Leaderboard.Scope.Global));
-        Seconds(3);
+        World.Seconds(3);
         Host.Build(() => friends = EndlessScenes.Panel(Leaderboard.Scope.Friend));
-        Seconds(3);
+        World.Seconds(3);
 
         Assert.Equal(new[] { "1 Stranger 02:00.000 AVATAR004_win", "2 Friend 01:30.000 AVATAR002_win", "3 " + me + " 01:10.000 AVATAR001_win" }, Rows(global));
         Assert.Equal("3", global.PersonalRow.GetComponent<LeaderboardRow>().Rank.text);
@@ -143,7 +105,7 @@ public class EndlessTests
     [Fact]
     public void EachBlockKindDoesItsOwnThingWhenHit()
     {
-        StartFresh();
+        World.Start();
         HardBlock hard = null; BallBlock ball = null; EnergyBlock energy = null; ExplodeBlock explode = null; Block near = null, far = null;
         Host.Build(() =>
         {
@@ -168,7 +130,7 @@ public class EndlessTests
     [Fact]
     public void GeneratorKeepsTenFacesReadyAndPlacesOneWhileTheSlotIsTaken()
     {
-        StartFresh();
+        World.Start();
         SceneManager.LoadScene("Endless");
         Host.Frame();
         // A slot deep enough that the first face stays in it.
@@ -177,7 +139,7 @@ public class EndlessTests
         slot.size = new Vector3(30, 30, 7);
         BlockGenerator generator = Object.FindObjectOfType<ArcadeModeEndless>().TheBlockGenerator;
         generator.gameObject.SetActive(true);
-        Seconds(10);
+        World.Seconds(10);
 
         Assert.Equal(1, generator.GeneratedWaves);
         Assert.InRange(generator.TotalWaves, 10, 11);
@@ -189,10 +151,10 @@ public class EndlessTests
     [Fact]
     public void EndlessAchievementsUnlockForTheirFeats()
     {
-        StartFresh();
+        World.Start();
         SceneManager.LoadScene("Endless");
         Host.Frame();
-        BehindSteamCheck();
+        World.BehindSteamCheck();
         ArcadeModeEndless mode = Object.FindObjectOfType<ArcadeModeEndless>();
         ArcadeUIManagerEndless ui = Object.FindObjectOfType<ArcadeUIManagerEndless>();
         for (uint character = 1; character <= 4; character++)
@@ -202,7 +164,7 @@ public class EndlessTests
             mode.StartGame();
             ui.CurrentPlayTime = 601;
             mode.GameOver();
-            Seconds(4);
+            World.Seconds(4);
             Assert.True(Achieved("ENDLESS_ACHIEVEMENT_0" + character));
         }
         Assert.True(Achieved("ENDLESS_ACHIEVEMENT_08"));

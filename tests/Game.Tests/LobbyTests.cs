@@ -1,7 +1,5 @@
-using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using Valve.VR;
 using Xunit;
 
 public class LobbyTests
@@ -9,28 +7,11 @@ public class LobbyTests
     // The lobby with a saved name, so LobbyMenu starts behind the Steam check.
     static void StartLobby(int arcadeLevel = 0)
     {
-        Fresh.Start();
-        File.Delete("playerprefs.txt");
+        World.Start();
         PlayerPrefs.SetString("player_name", "Ann");
         PlayerPrefs.SetInt("ArcadeLevel", arcadeLevel);
         SceneManager.LoadScene("Lobby");
         Host.Frames(2);
-    }
-
-    // Points the right laser at the button and clicks the trigger.
-    static void Click(string button, int framesAfter = 2)
-    {
-        InputScript.Hand("right").LookAt(Named(button).transform.position);
-        Host.Frame();
-        SteamVR_Controller.Input(2).SetPress(EVRButtonId.k_EButton_SteamVR_Trigger, true);
-        Host.Frame();
-        SteamVR_Controller.Input(2).SetPress(EVRButtonId.k_EButton_SteamVR_Trigger, false);
-        Host.Frames(framesAfter);
-    }
-
-    static GameObject Named(string name)
-    {
-        return System.Array.Find(Object.FindObjectsOfType<Transform>(), t => t.name == name)?.gameObject;
     }
 
     [Fact]
@@ -39,13 +20,13 @@ public class LobbyTests
         StartLobby();
         Assert.Equal("Ann", Object.FindObjectOfType<LobbyMenu>().NameField.text);
 
-        Click("NameButton");
+        World.Click("NameButton");
         SteamVR.instance.overlay.Type("Robin\n");
-        Click("Singleplayer");
-        Click("Avatar2", 110);
-        Click("Back", 30);
-        Click("Avatar3", 110);
-        Click("Ready", 30);
+        World.Click("Singleplayer");
+        World.Click("Avatar2", 110);
+        World.Click("Back", 30);
+        World.Click("Avatar3", 110);
+        World.Click("Ready", 30);
 
         Assert.Equal("Robin", PlayerPrefs.GetString("player_name"));
         Assert.Equal(3, Datastore.Get<int>("chosen_playerID"));
@@ -57,16 +38,15 @@ public class LobbyTests
     public void LevelsOpenUpToTheSavedLevelAndNoSavedNameQuitsAtTheSteamCheck()
     {
         StartLobby(1);
-        Click("Training");
+        World.Click("Training");
         LevelButton[] levels = Object.FindObjectOfType<LobbyMenu>().LevelButtons;
         Assert.Equal(new[] { true, true, false, false, false }, System.Array.ConvertAll(levels, l => l.EnabledState.activeSelf));
 
-        Click("Level2", 130);
+        World.Click("Level2", 130);
         Assert.Equal(2, Datastore.Get<int>("chosen_level"));
         Assert.Equal("Arcade", SceneManager.GetActiveScene().name);
 
-        Fresh.Start();
-        File.Delete("playerprefs.txt");
+        World.Start();
         SceneManager.LoadScene("Lobby");
         Host.Frame();
         Assert.True(Host.QuitRequested);
@@ -77,13 +57,13 @@ public class LobbyTests
     {
         StartLobby();
         TextMesh name = Object.FindObjectOfType<MusicPlayerUI>().m_TrackNameTxt;
-        Click("MusicNext");
-        Click("MusicNext");
-        Click("MusicNext");
+        World.Click("MusicNext");
+        World.Click("MusicNext");
+        World.Click("MusicNext");
         Assert.Equal("Silicon Sparks", name.text);
-        Click("MusicNext");
+        World.Click("MusicNext");
         Assert.Equal("Digital Showdown", name.text);
-        Click("MusicPrev");
+        World.Click("MusicPrev");
         Assert.Equal("Silicon Sparks", name.text);
     }
 
@@ -117,14 +97,14 @@ public class LobbyTests
         audio.StopSFX(clips[2]);
         Assert.False(sources[3].isPlaying);
         audio.PlaySFX3D(clips[0], new Vector3(1, 2, 3));
-        Assert.Equal(new Vector3(1, 2, 3), Named("One shot audio").transform.position);
+        Assert.Equal(new Vector3(1, 2, 3), World.Named("One shot audio").transform.position);
 
         audio.PlayMusic("Audio/Music/GameTracks/GameTrack02");
         audio.PlayMusic("Audio/Music/Happy End Music V1", false);
         Host.Seconds(2.1f);
         Assert.True(sources[0].isPlaying && sources[0].loop);
         Assert.Equal("GameTrack02", sources[0].clip.name);
-        Assert.Null(Named("One shot audio"));
+        Assert.Null(World.Named("One shot audio"));
     }
 
     [Fact]
@@ -132,11 +112,11 @@ public class LobbyTests
     {
         StartLobby();
         GameManager gm = GameManager.I;
-        Click("StartSingleGame");
+        World.Click("StartSingleGame");
         Assert.Equal(gm.transform, Object.FindObjectOfType<SinglePlayerGame>().transform.parent);
-        Click("ShowHMDMessage");
-        Click("HideHMDMessage");
-        Click("ShowHMDMessage");
+        World.Click("ShowHMDMessage");
+        World.Click("HideHMDMessage");
+        World.Click("ShowHMDMessage");
         Assert.Equal(new[] { "canvas shown: RemoveHMDMessage(Clone)", "canvas hidden: RemoveHMDMessage(Clone)", "canvas shown: RemoveHMDMessage(Clone)" },
             Host.Output.FindAll(l => l.Contains("RemoveHMDMessage")));
 
@@ -151,8 +131,9 @@ public class LobbyTests
         Host.Frame();
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
         Assert.Same(gm, GameManager.I);
+        Assert.Single(Object.FindObjectsOfType<GameManager>());
 
-        Fresh.Start();
+        World.Start();
         Host.Build(() => Host.Set(new GameObject("GameManager").AddComponent<GameManager>(), "isNetworkedGame", true));
         Host.Frame();
         Assert.Equal(GameManager.I.transform, Object.FindObjectOfType<MultiplayerGame>().transform.parent);

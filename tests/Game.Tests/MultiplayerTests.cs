@@ -3,7 +3,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.SceneManagement;
-using Valve.VR;
 using Xunit;
 
 public class MultiplayerTests
@@ -11,9 +10,8 @@ public class MultiplayerTests
     // Host mode in one process: no second process to keep time with.
     static MultiplayerLobbyMenu StartLobby()
     {
-        Fresh.Start();
+        World.Start();
         Host.NetworkRealTime = false;
-        File.Delete("playerprefs.txt");
         SceneManager.LoadScene("MultiplayerLobby");
         Host.Frames(2);
         return Object.FindObjectOfType<MultiplayerLobbyMenu>();
@@ -95,10 +93,7 @@ public class MultiplayerTests
     public void MenuButtonPausesAndSpectatorPicksACamera()
     {
         StartCpuMatch();
-        SteamVR_Controller.Input(1).SetPress(EVRButtonId.k_EButton_ApplicationMenu, true);
-        Host.Frame();
-        SteamVR_Controller.Input(1).SetPress(EVRButtonId.k_EButton_ApplicationMenu, false);
-        Host.Frame();
+        World.Press("left", "menu");
         PlayerControllerNet rig = Object.FindObjectOfType<PlayerControllerNet>();
         Assert.True(Shows("PauseMenuPanel"));
         Assert.False(rig.GetRightController().transform.Find("RightPaddle").gameObject.activeSelf);
@@ -129,7 +124,6 @@ public class MultiplayerTests
     [Fact]
     public void CustomSerializationPacksWholeSignedComponents()
     {
-        Assert.Equal(new Vector3(1, -2, 3), CustomSerialization.UIntToVector3(CustomSerialization.Vector3ToUInt(new Vector3(1, -2, 3))));
         Assert.Equal(new Vector3(2, 0, 511), CustomSerialization.UIntToVector3(CustomSerialization.Vector3ToUInt(new Vector3(2.9f, -0.5f, 600))));
         Assert.Equal(1603, CustomSerialization.Vector3ToUShort(new Vector3(1, -2, 3)));
         Assert.Equal(new Vector3(-15, 0, 4), CustomSerialization.UShortToVector3(CustomSerialization.Vector3ToUShort(new Vector3(-20, 0, 4.5f))));

@@ -1,31 +1,18 @@
 using System.Linq;
 using Steamworks;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class SmallTests
 {
-    // Loads the scene (null: stays in it) and plays the input lines as the start does, up to the given time.
-    static void Run(string scene, float seconds, params string[] lines)
-    {
-        InputScript script = new InputScript(lines);
-        if (scene != null) SceneManager.LoadScene(scene);
-        while (Time.time < seconds)
-        {
-            script.Apply(Time.time);
-            Host.Frame();
-        }
-    }
-
     static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
 
     [Fact]
     public void MiniGameScoresHitsNeverDropsBelowZeroAndTheSecondToggleClearsTheBalls()
     {
-        Fresh.Start();
-        Run("MiniGame", 7.7f, "0.2 point right MiniGameButton", "0.5 press right trigger", "0.6 release right trigger",
-            "1 move right 0 1.2 0.5", "3.2 move right 3 0 0");
+        World.Start();
+        World.Play("MiniGame", "0.2 point right MiniGameButton", "0.5 press right trigger", "0.6 release right trigger",
+            "1 move right 0 1.2 0.5", "3.2 move right 3 0 0", "7.7 wait");
         MiniGameManager game = Find<MiniGameManager>();
         Assert.Contains("text Score: 1", Host.Output);
         Assert.Equal("0", game.ScoreTM.text);
@@ -41,8 +28,8 @@ public class SmallTests
     [Fact]
     public void BallShotWavesTakeTurnsAndEachShooterFiresOnItsTime()
     {
-        Fresh.Start();
-        Run("BallShot", 5.2f);
+        World.Start();
+        World.Play("BallShot", "5.2 wait");
         Assert.Equal(new[] { "ball-shot: Wave1 (0.5 s)", "ball-shot: Wave2 (1.5 s)", "ball-shot: Wave1 (0.5 s)" },
             Host.Output.Where(l => l.StartsWith("ball-shot: W")));
         Assert.Equal(3, Object.FindObjectsOfType<Rigidbody>().Count(b => b.name == "PracticeBall(Clone)"));
@@ -52,8 +39,8 @@ public class SmallTests
     [Fact]
     public void SoloGoalsInTheFarGoalAddPointsToTheScoreboard()
     {
-        Fresh.Start();
-        Run("Solo", 8.5f, "4.5 key tap B");
+        World.Start();
+        World.Play("Solo", "4.5 key tap B", "8.5 wait");
         // The third goal is counted; its board shows a second later.
         Assert.Equal(3, Find<SinglePlayerGameManager>().score);
         Assert.Equal(new[] { "text Score01: 1", "text Score02: 1", "text Score02: 2" }, Host.Output.Where(l => l.StartsWith("text Score")));
@@ -63,8 +50,8 @@ public class SmallTests
     [Fact]
     public void PongPaddleMovesOnTheArrowKeysAndTheAIPaddleFollowsTheBall()
     {
-        Fresh.Start();
-        Run("Pong", 1, "0.2 key down UpArrow");
+        World.Start();
+        World.Play("Pong", "0.2 key down UpArrow", "1 wait");
         PongPaddle player = Find<PongController>().Paddle;
         PongPaddle ai = Object.FindObjectsOfType<PongPaddle>().First(p => p.isAI);
         Assert.True(player.transform.position.y > 1.5f);
@@ -78,15 +65,15 @@ public class SmallTests
     [Fact]
     public void DebugRoomKeysAndTriggersBoostOrResetTheBallAndTheVibrationRoomPulsesBothControllers()
     {
-        Fresh.Start();
-        Run("DebugRoom", 0.7f, "0.2 key tap R", "0.4 press right trigger", "0.5 release right trigger");
+        World.Start();
+        World.Play("DebugRoom", "0.2 key tap R", "0.4 press right trigger", "0.5 release right trigger", "0.7 wait");
         BallVelocity ball = Find<BallVelocity>();
         Assert.Equal(24.2f, ball.Velocity.magnitude, 3);
-        Run(null, 0.9f, "0.8 key tap L");
+        World.Run("0.8 key tap L", "0.9 wait");
         Assert.Equal(20f, Find<BallVelocity>().Velocity.magnitude, 3);
 
-        Fresh.Start();
-        Run("DebugVibrationRoom", 0.5f, "0.2 press left trigger");
+        World.Start();
+        World.Play("DebugVibrationRoom", "0.2 press left trigger", "0.5 wait");
         Assert.Contains("Controller 1 vibrates (1000)", Host.Output);
         Assert.Contains("Controller 2 vibrates (1000)", Host.Output);
     }
@@ -94,26 +81,26 @@ public class SmallTests
     [Fact]
     public void SpectatorButtonsPickTheCameraShowTheHeadAndCullOutsideThePod()
     {
-        Fresh.Start();
-        Run("Solo", 0.6f, "0.2 click Cameras", "0.4 click Top View");
+        World.Start();
+        World.Play("Solo", "0.2 click Cameras", "0.4 click Top View", "0.6 wait");
         SpectatorGUI gui = Find<SpectatorGUI>();
         Assert.Equal(new[] { false, true, false }, gui.Cameras.Select(c => c.activeSelf));
         Assert.Equal((1 << 10) | (1 << 9), gui.Cameras[1].GetComponent<Camera>().cullingMask);
         Assert.True(Find<SinglePlayerHeadMesh>().CharacterHeads[0].activeSelf);
 
-        Run(null, 0.8f, "0.7 click First Person");
+        World.Run("0.7 click First Person", "0.8 wait");
         Assert.All(gui.Cameras, c => Assert.False(c.activeSelf));
     }
 
     [Fact]
     public void PickAvatarHighlightsOnHoverAndPlayCarriesThePickedName()
     {
-        Fresh.Start();
-        Run("PickAvatar", 0.5f, "0.2 mouse 1053 540");
+        World.Start();
+        World.Play("PickAvatar", "0.2 mouse 1053 540", "0.5 wait");
         PickAvatar pick = Find<PickAvatar>();
         Assert.Equal(new[] { "Max" }, pick.avatars.Where(a => a.GetComponent<Highlighted>().GetHighlighted()).Select(a => a.name));
 
-        Run(null, 1.2f, "0.6 mouse down", "0.7 mouse up", "1 click Play");
+        World.Run("0.6 mouse down", "0.7 mouse up", "1 click Play", "1.2 wait");
         Assert.Equal("Max", Find<AvatarSettings>().avatarName);
         Assert.Contains("Clicked Play", Host.Output);
     }
@@ -121,23 +108,18 @@ public class SmallTests
     [Fact]
     public void SoloResultsShowTheTimeAndTheSteamRowsAroundThePlayerAndReplayHidesThem()
     {
-        Fresh.Start();
-        // Begun behind the Steam launch check: SteamManager is made (the game quits), then set up as
-        // a successful start would be.
-        Component steam = new GameObject("SteamManager").AddComponent(typeof(EndMatchMenu).Assembly.GetType("SteamManager"));
-        Host.Set(steam, "m_bInitialized", SteamAPI.Init());
-        steam.gameObject.SetActive(false);
-        steam.gameObject.SetActive(true);
+        World.Start();
+        World.BehindSteamCheck();
         SteamUserStats.SetScore("EndlessMode", SteamFriends.AddUser("Rival", false), 80000, 3);
 
-        Run("SoloResults", 2.9f);
+        World.Play("SoloResults", "2.9 wait");
         EndMatchMenu menu = Find<EndMatchMenu>();
         Assert.Equal("01:23.456", menu.CurrentTimeTM.text);
         Assert.Equal("01:23.456", menu.BestTimeTM.text);
         Assert.Equal(new[] { "01:23.456 000001", "01:20.000 000002", "--:--.-- ------" },
             menu.ScoreRows.Select(r => r.ScoreTM.text + " " + r.RankTM.text));
         Assert.Equal("AVATAR003_win", menu.ScoreRows[1].AvatarIcon.material.mainTexture.name);
-        Run(null, 3.5f, "3 point right RematchButton", "3.2 press right trigger");
+        World.Run("3 point right RematchButton", "3.2 press right trigger", "3.5 wait");
         Assert.Contains("Rematch pressed.", Host.Output);
         Assert.False(menu.gameObject.activeSelf);
     }

@@ -1,29 +1,15 @@
 using System.IO;
 using System.Runtime.CompilerServices;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class TutorialTests
 {
-    // The Tutorial scene run with an input script of example/scripts; what ArcadeMode keeps in the
-    // Datastore is let go after.
+    // The Tutorial scene run with an input script of example/scripts.
     static void Play(string script, [CallerFilePath] string here = "")
     {
-        Fresh.Start();
-        File.Delete("playerprefs.txt");
-        string scripts = Path.Combine(Path.GetDirectoryName(here), "..", "..", "example", "scripts");
-        InputScript input = new InputScript(File.ReadAllLines(Path.Combine(scripts, script)));
-        SceneManager.LoadScene("Tutorial");
-        try
-        {
-            while (!input.Done)
-            {
-                input.Apply(Time.time);
-                Host.Frame();
-            }
-        }
-        finally { Datastore.Remove("chosen_level"); Datastore.Remove("chosen_playerID"); }
+        World.Start();
+        World.Play("Tutorial", File.ReadAllLines(Path.Combine(Path.GetDirectoryName(here), "..", "..", "example", "scripts", script)));
     }
 
     // Each line is found after the one before it.

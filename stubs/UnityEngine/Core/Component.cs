@@ -10,7 +10,6 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return m_GameObject; } }
         public Transform transform { get { return m_GameObject.transform; } }
-        public string tag { get { return m_GameObject.tag; } set { m_GameObject.tag = value; } }
 
         public bool CompareTag(string t) { return m_GameObject.tag == t; }
         public T GetComponent<T>() { return m_GameObject.GetComponent<T>(); }
@@ -47,7 +46,6 @@ namespace UnityEngine
             return result is IEnumerator e ? Coroutines.Start(this, e, methodName) : null;
         }
 
-        public void StopCoroutine(IEnumerator routine) { Coroutines.Stop(this, c => c.m_Routine == routine); }
         public void StopCoroutine(Coroutine routine) { Coroutines.Stop(this, c => c == routine); }
         public void StopCoroutine(string methodName) { Coroutines.Stop(this, c => c.m_Name == methodName); }
         public void StopAllCoroutines() { Coroutines.Stop(this, c => true); }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
+    public enum PrimitiveType { Sphere, Capsule }
 
     public sealed class GameObject : Object
     {
@@ -51,8 +51,6 @@ namespace UnityEngine
             if (was && !activeInHierarchy) Engine.Deactivated(this);
             else if (!was && activeInHierarchy) Engine.Activated(this);
         }
-
-        public bool CompareTag(string t) { return tag == t; }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 

@@ -6,9 +6,9 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+    public enum ForceMode { Force = 0, Impulse = 1, Acceleration = 5 }
 
-    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
+    public enum QueryTriggerInteraction { Ignore, Collide }
 
     public struct LayerMask
     {

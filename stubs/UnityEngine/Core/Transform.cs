@@ -47,7 +47,6 @@ namespace UnityEngine
         }
 
         public Vector3 forward { get { return rotation * Vector3.forward; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
 
         public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }

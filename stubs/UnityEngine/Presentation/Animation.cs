@@ -10,8 +10,6 @@ namespace UnityEngine
     public class Animation : Behaviour
     {
         AnimationClip m_Clip;
-        string m_Playing;
-        float m_End;
 
         // The default clip; a blank one when the host set none.
         public AnimationClip clip
@@ -30,26 +28,14 @@ namespace UnityEngine
                 Play();
         }
 
-        public bool isPlaying
-        {
-            get { return m_Playing != null && Time.time + 1e-4f < m_End; }
-        }
-
-        public bool IsPlaying(string name)
-        {
-            return isPlaying && m_Playing == name;
-        }
-
         public bool Play()
         {
             return Play(clip.name);
         }
 
-        // Any name plays: a state other than the default clip lasts a blank clip's length.
+        // Any name plays.
         public bool Play(string animation)
         {
-            m_Playing = animation;
-            m_End = Time.time + (animation == clip.name ? clip.length : AnimationClip.BlankLength);
             Host.Print("anim " + gameObject.name + ": " + animation);
             return true;
         }

@@ -1,7 +1,7 @@
 // Stand-in for Unity's immediate-mode GUI (GUI, GUIStyle, Rect, Screen), and WWW: nothing is drawn and no connection is opened.
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { UpperLeft }
 
     public struct Rect
     {
@@ -63,8 +63,6 @@ namespace UnityEngine
         {
         }
 
-        public bool isDone { get { return true; } }
-        public string error { get { return "no network here"; } }
         public string text { get { return ""; } }
     }
 }
