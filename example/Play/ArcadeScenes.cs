@@ -75,6 +75,7 @@ public static class ArcadeScenes
     {
         PlayerController pc = Rig.Build();
         Rig.AddTouchPadMenus(pc);
+        TutorialScenes.Build(pc);
 
         GameObject game = new GameObject("ArcadeGame");
         ArcadeMode mode = game.AddComponent<ArcadeMode>();

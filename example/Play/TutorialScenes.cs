@@ -1,7 +1,8 @@
-// The tutorial: the "Tutorial" scene is the arcade scene on the training level 3 (chosen_level 3), with
-// the tutorial touchpad menus on the controllers and the robot instructor; and the level's waves that
-// ArcadeMode loads: GameMode/TrainingWaves/Level03/Wave01 (the gravity-gun tutorial), Wave02 (the
-// power-up tutorial, its UI and game-over zone intro), and the TutorialBlocks refill.
+// The tutorial, played in the training scene (Arcade) on level 3: what that scene holds for it, the
+// tutorial touchpad menus on the controllers (off until PowerUpTutorial turns them on) and the robot
+// instructor; and the level's waves that ArcadeMode loads: GameMode/TrainingWaves/Level03/Wave01 (the
+// gravity-gun tutorial), Wave02 (the power-up tutorial, its UI and game-over zone intro), and the
+// TutorialBlocks refill.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
@@ -12,8 +13,6 @@ public static class TutorialScenes
 
     public static void Register()
     {
-        Host.RegisterScene("Tutorial", 13, Build);
-
         GameObject ball = Host.Prefab("TutorialBall", go =>
         {
             go.tag = Tag.Ball;
@@ -57,12 +56,9 @@ public static class TutorialScenes
         }));
     }
 
-    // The arcade scene's builder, on level 3, plus what the tutorial adds to the controllers and room.
-    private static void Build()
+    // What the training scene's builder adds for the tutorial to the controllers and the room.
+    public static void Build(PlayerController pc)
     {
-        Datastore.Set("chosen_level", 3);
-        ArcadeScenes.Build();
-        PlayerController pc = Object.FindObjectOfType<PlayerController>();
         foreach (HandController hand in new[] { pc.GetLeftPaddle(), pc.GetRightPaddle() })
         {
             GameObject go = Rig.Child(hand.transform.parent.gameObject, "TutorialTouchPadMenu", Vector3.zero);

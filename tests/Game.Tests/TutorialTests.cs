@@ -5,11 +5,14 @@ using Xunit;
 
 public class TutorialTests
 {
-    // The Tutorial scene run with an input script of example/scripts.
+    // The lobby, with a saved name and level 2 cleared, run with an input script of example/scripts that
+    // picks Training, then Level3.
     static void Play(string script, [CallerFilePath] string here = "")
     {
         World.Start();
-        World.Play("Tutorial", File.ReadAllLines(Path.Combine(Path.GetDirectoryName(here), "..", "..", "example", "scripts", script)));
+        PlayerPrefs.SetString("player_name", "Ann");
+        PlayerPrefs.SetInt("ArcadeLevel", 2);
+        World.Play("Lobby", File.ReadAllLines(Path.Combine(Path.GetDirectoryName(here), "..", "..", "example", "scripts", script)));
     }
 
     // Each line is found after the one before it.
@@ -29,8 +32,8 @@ public class TutorialTests
         Play("tutorial-powerups.txt");
 
         InOrder("Hold the touchpad down", "[tutorial] icon lit: BigPaddle", "you cover more area",
-            "Click the grip buttons", "[tutorial] pads take: LaserGun", "> 23.6 release left touchpad",
-            "CP_SFX_Alert_01", "shoot a laser", "[tutorial] pads take: GravityGun", "grab orbs",
+            "Click the grip buttons", "[tutorial] pads take: LaserGun", "> 26.6 release left touchpad",
+            "CP_SFX_Alert_01", "shoot a laser", "[tutorial] pads take: GravityGun", "[arcade] energy: 100 -> 90", "grab orbs",
             "[tutorial] pads take: Rocket", "a rocket", "[arcade] blocks left: 3 -> 0", "anim Win");
         Assert.Equal(3, PlayerPrefs.GetInt("ArcadeLevel"));
     }
@@ -44,6 +47,8 @@ public class TutorialTests
             "text BallSpeed: (0.0, 0.0, 0.0)", "anim ReleaseText: in", "anim ShotText: in", "[arcade] wave: 1 of 2 -> 2 of 2");
         Assert.Equal(2, Singleton<ArcadeMode>.I.CurrentWaveIndex);
         Assert.Equal(5, Singleton<ArcadeScoreManager>.I.CurrentBalls);
+        // Two pulls of about 0.8 s at 20 a second from 50.
+        Assert.InRange(Singleton<EnergyController>.I.m_CurrentEnergy, 15f, 25f);
     }
 
     [Fact]
@@ -51,7 +56,7 @@ public class TutorialTests
     {
         Play("tutorial-robot.txt");
 
-        InOrder("audio: play Robot_Welcome", "> 1.0 press right trigger", "audio: play Robot_MovePaddles",
-            "> 2.0 mouse down", "audio: play Robot_PowerUps");
+        InOrder("> 0.7 release right trigger", "audio: play Robot_Welcome", "> 4.0 press right trigger",
+            "audio: play Robot_MovePaddles", "> 5.0 mouse down", "audio: play Robot_PowerUps");
     }
 }
