@@ -12,10 +12,17 @@ public static class Program
     {
         if (args.Length < 1)
         {
-            Console.WriteLine("usage: Play <Scene> [input-script]");
+            Console.WriteLine("usage: Play <Scene> [input-script [avatar won|lost milliseconds]]");
             return 2;
         }
         Start();
+        // What the solo match gave its results screen (the SoloResults scene).
+        if (args.Length > 4)
+        {
+            SmallScenes.ResultAvatar = uint.Parse(args[2]);
+            SmallScenes.ResultWon = args[3] == "won";
+            SmallScenes.ResultMs = int.Parse(args[4]);
+        }
         InputScript script = new InputScript(args.Length > 1 ? File.ReadAllLines(args[1]) : new string[0]);
         SceneManager.LoadScene(args[0]);
         while (!Host.QuitRequested && !script.Done)

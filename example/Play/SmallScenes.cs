@@ -8,8 +8,17 @@ using UnityEngine.UI;
 
 public static class SmallScenes
 {
+    // The result that the solo match hands to its results screen: the start arguments after the input
+    // script give it (Program), else avatar 1 cleared in 83.456 s.
+    public static uint ResultAvatar;
+    public static bool ResultWon;
+    public static int ResultMs;
+
     public static void Register()
     {
+        ResultAvatar = 1;
+        ResultWon = true;
+        ResultMs = 83456;
         Host.RegisterScene("MiniGame", 5, MiniGame);
         Host.RegisterScene("BallShot", 6, BallShot);
         Host.RegisterScene("Solo", 7, Solo);
@@ -187,6 +196,13 @@ public static class SmallScenes
         Host.Set(pong, "m_Paddle", player);
         Watch(pong.gameObject, () => string.Format("pong: player paddle y {0:0.0}, AI paddle y {1:0.0}",
             Math.Round(pong.Paddle.transform.position.y * 2) / 2 + 0.0, Math.Round(ai.transform.position.y * 2) / 2 + 0.0));
+        bool left = false;
+        float turnedAt = 0;
+        Watch(ball, () =>
+        {
+            if ((body.velocity.x < 0) != left) { left = !left; turnedAt = ball.transform.position.x; }
+            return string.Format("pong: ball heading {0} from x {1:0.0}", left ? "left" : "right", turnedAt);
+        });
     }
 
     static PongPaddle PongPaddleAt(string name, float x, Transform ball)
@@ -227,7 +243,7 @@ public static class SmallScenes
         Watch(settings.gameObject, () => "avatar setting: " + settings.avatarName);
     }
 
-    // The solo results panel as the end of a solo match shows it: avatar 1 cleared in 83.456 s.
+    // The solo results panel as the end of a solo match shows it, with the result given to the run.
     static void SoloResults()
     {
         PlayerController pc = Rig.Build();
@@ -254,8 +270,9 @@ public static class SmallScenes
         menu.MainMenuButton = ResultsButton(panel, "MainMenuButton", 1, menu.MainMenuPressed, menu.MainMenuHover);
         panel.transform.position = new Vector3(0, 1.5f, 3);
         panel.SetActive(true);
-        panel.AddComponent<Starter>().Run = () => menu.Initialize(1, true, 83456);
-        Watch(panel, () => "results: avatar " + Icon(menu.AvatarIcon) + ", rows " + string.Join(", ", menu.ScoreRows.Select(r => Icon(r.AvatarIcon))) + ", shown " + panel.activeSelf);
+        panel.AddComponent<Starter>().Run = () => menu.Initialize(ResultAvatar, ResultWon, ResultMs);
+        Watch(panel, () => "results: avatar " + Icon(menu.AvatarIcon) + ", rows " + string.Join(", ", menu.ScoreRows.Select(r => Icon(r.AvatarIcon))) + ", shown " + panel.activeSelf +
+            ", current-time row " + (menu.CurrentTimeTM.transform.parent.gameObject.activeSelf ? "shown" : "hidden") + ", best-time row y " + menu.BestTimeTM.transform.parent.localPosition.y);
     }
 
     static string Icon(Renderer r)

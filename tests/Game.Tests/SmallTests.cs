@@ -1,6 +1,7 @@
 using System.Linq;
 using Steamworks;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class SmallTests
@@ -48,7 +49,7 @@ public class SmallTests
     }
 
     [Fact]
-    public void PongPaddleMovesOnTheArrowKeysAndTheAIPaddleFollowsTheBall()
+    public void PongPaddleMovesOnTheArrowKeysAndTheBallTurnsAtEachPaddle()
     {
         World.Start();
         World.Play("Pong", "0.2 key down UpArrow", "1 wait");
@@ -60,6 +61,13 @@ public class SmallTests
         Host.SetKey(KeyCode.UpArrow, false);
         Host.Frame();
         Assert.Equal(Vector3.zero, player.GetComponent<Rigidbody>().velocity);
+
+        // The ball stops at the AI paddle (x 8) and its pushes send it back, then the player's turns it.
+        Rigidbody ball = Find<PongBall>().GetComponent<Rigidbody>();
+        World.Run("2.5 wait");
+        Assert.True(ball.velocity.x < 0 && ball.transform.position.x < 7.5f);
+        World.Run("4.5 wait");
+        Assert.True(ball.velocity.x > 0 && ball.transform.position.x > -7.5f);
     }
 
     [Fact]
@@ -82,8 +90,11 @@ public class SmallTests
     public void SpectatorButtonsPickTheCameraShowTheHeadAndCullOutsideThePod()
     {
         World.Start();
-        World.Play("Solo", "0.2 click Cameras", "0.4 click Top View", "0.6 wait");
+        // A click reaches only a button drawn in that frame: Top View, clicked with the list closed, is lost.
+        World.Play("Solo", "0.1 click Top View", "0.2 click Cameras", "0.3 wait");
         SpectatorGUI gui = Find<SpectatorGUI>();
+        Assert.All(gui.Cameras, c => Assert.False(c.activeSelf));
+        World.Run("0.4 click Top View", "0.6 wait");
         Assert.Equal(new[] { false, true, false }, gui.Cameras.Select(c => c.activeSelf));
         Assert.Equal((1 << 10) | (1 << 9), gui.Cameras[1].GetComponent<Camera>().cullingMask);
         Assert.True(Find<SinglePlayerHeadMesh>().CharacterHeads[0].activeSelf);
@@ -102,7 +113,7 @@ public class SmallTests
 
         World.Run("0.6 mouse down", "0.7 mouse up", "1 click Play", "1.2 wait");
         Assert.Equal("Max", Find<AvatarSettings>().avatarName);
-        Assert.Contains("Clicked Play", Host.Output);
+        Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
     }
 
     [Fact]
@@ -122,5 +133,20 @@ public class SmallTests
         World.Run("3 point right RematchButton", "3.2 press right trigger", "3.5 wait");
         Assert.Contains("Rematch pressed.", Host.Output);
         Assert.False(menu.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void SoloResultsOfALossShowTheGivenAvatarAndHideTheCurrentTimeRow()
+    {
+        World.Start();
+        SmallScenes.ResultAvatar = 2;
+        SmallScenes.ResultWon = false;
+        SmallScenes.ResultMs = 95000;
+        World.Play("SoloResults", "0.1 wait");
+        EndMatchMenu menu = Find<EndMatchMenu>();
+        Assert.Equal("Game Over", menu.TitleTM.text);
+        Assert.Equal("AVATAR002_lose", menu.AvatarIcon.material.mainTexture.name);
+        Assert.False(menu.CurrentTimeTM.transform.parent.gameObject.activeSelf);
+        Assert.Equal(-0.5f, menu.BestTimeTM.transform.parent.localPosition.y);
     }
 }

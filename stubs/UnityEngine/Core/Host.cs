@@ -119,6 +119,7 @@ namespace UnityEngine
             Coroutines.Resume();
             Engine.Broadcast("LateUpdate");
             Engine.Broadcast("OnGUI");
+            s_GuiClicks.Clear();
             Coroutines.EndOfFrame();
             Engine.DestroyDue();
             SceneManager.LoadPending();
@@ -148,7 +149,8 @@ namespace UnityEngine
             if (down) Input.s_Buttons.Add(button); else Input.s_Buttons.Remove(button);
         }
 
-        // The next GUI.Button with this text answers true once.
+        // A GUI.Button with this text drawn in this frame's OnGUI answers true once; a click that no
+        // button drawn then takes is dropped, as in Unity.
         public static void ClickGui(string label) { s_GuiClicks.Add(label); }
 
         // For the GUI stand-in.

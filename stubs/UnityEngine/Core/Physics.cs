@@ -1,6 +1,7 @@
 // Stand-in for Unity's physics, without a solver: Box/Sphere/Capsule colliders as world boxes and
-// swept spheres, Rigidbody integration with gravity, FixedJoint, collision and trigger messages for
-// touching pairs, and raycasts / sphere casts against those shapes.
+// swept spheres, Rigidbody integration with gravity, FixedJoint, a body's velocity into a collider it
+// touches taken away (no bounce), collision and trigger messages for touching pairs, and raycasts /
+// sphere casts against those shapes.
 using System;
 using System.Collections.Generic;
 
@@ -302,8 +303,9 @@ namespace UnityEngine
             return (ja != null && ja.connectedBody == b) || (jb != null && jb.connectedBody == a);
         }
 
-        // One step after FixedUpdate: move the bodies, then send Enter/Stay/Exit for touching pairs in
-        // which one side has a Rigidbody (a non-kinematic one for collisions).
+        // One step after FixedUpdate: move the bodies, take from each non-kinematic body in a touching
+        // non-trigger pair its velocity into the other side, then send Enter/Stay/Exit for touching
+        // pairs in which one side has a Rigidbody (a non-kinematic one for collisions).
         internal static void Step()
         {
             foreach (Object o in Engine.Live(typeof(Rigidbody))) ((Rigidbody)o).Integrate(Time.fixedDeltaTime);
@@ -323,6 +325,7 @@ namespace UnityEngine
                     var key = a.GetInstanceID() < b.GetInstanceID() ? (a, b) : (b, a);
                     now[key] = trigger;
                     string phase = s_Touching.ContainsKey(key) ? "Stay" : "Enter";
+                    if (!trigger) { Stop(ra, -normal); Stop(rb, normal); }
                     if (trigger) messages.Add(() => { Notify(a, ra, "OnTrigger" + phase, b); Notify(b, rb, "OnTrigger" + phase, a); });
                     else messages.Add(() =>
                     {
@@ -344,6 +347,13 @@ namespace UnityEngine
             }
             s_Touching = now;
             foreach (Action m in messages) m();
+        }
+
+        // The contact response without a bouncy material: the velocity into the contact goes.
+        static void Stop(Rigidbody body, Vector3 into)
+        {
+            float speed = Dynamic(body) ? Vector3.Dot(body.velocity, into) : 0;
+            if (speed > 0) body.velocity -= into * speed;
         }
 
         // Unity sends no Exit for a collider that was disabled or destroyed.

@@ -34,7 +34,7 @@ namespace UnityEngine
         public GUIStyleState normal = new GUIStyleState();
     }
 
-    // A button is clicked when the host's input script says so (Host.ClickGui).
+    // A button is clicked when the host's input script says so (Host.ClickGui) in the frame it is drawn.
     public static class GUI
     {
         public static bool Button(Rect position, string text)
