@@ -3,17 +3,20 @@
 // cannon, the goal behind the player, the game-over zone, the pause menu; and the prefabs the arcade
 // scripts load: the level waves GameMode/TrainingWaves/Level01 and Level02, the ball, the break
 // effects and the energy orb. Blocks stand on the line straight ahead of the player's head (x 0,
-// y 1.6) and move toward the player.
+// y 1.6) and move toward the player along -z, as ArcadeGameOverZone has them: the player stands at
+// z -54, the zone is at -50, so its alert is seen from -40 and faster from -45 and -48.
 using System.Collections.Generic;
 using UnityEngine;
 
 public static class ArcadeScenes
 {
     public const float LineY = 1.6f;
+    public const float PlayerZ = -54f;
+    public const float ZoneZ = PlayerZ + 4;
 
     public static void Register()
     {
-        Host.RegisterScene("Arcade", 2, Build);
+        Host.RegisterScene("Arcade", 2, () => Build(PlayerZ));
         Host.RegisterPrefab("InGame/ball_01", Host.Prefab("ball_01", go =>
         {
             go.tag = Tag.Ball;
@@ -51,7 +54,8 @@ public static class ArcadeScenes
         });
     }
 
-    // Blocks every 2 units from z 16 on the line (a null leaves a gap), each moving toward the player.
+    // Blocks every 2 units from z -38 (16 ahead of the player) on the line (a null leaves a gap), each
+    // moving toward the player.
     private static void Wave(string level, int id, params System.Type[] blocks)
     {
         Host.RegisterPrefab("GameMode/TrainingWaves/" + level, Host.Prefab(level.Substring(8), go =>
@@ -62,7 +66,7 @@ public static class ArcadeScenes
             for (int i = 0; i < blocks.Length; i++)
             {
                 if (blocks[i] == null) continue;
-                GameObject block = Rig.Child(go, blocks[i].Name + i, new Vector3(0, LineY, 16 + 2 * i));
+                GameObject block = Rig.Child(go, blocks[i].Name + i, new Vector3(0, LineY, PlayerZ + 16 + 2 * i));
                 block.AddComponent<MeshRenderer>();
                 block.AddComponent<BoxCollider>();
                 block.AddComponent<MoveTutorialBlocks>().MoveSpeed = 0.3f;
@@ -71,9 +75,11 @@ public static class ArcadeScenes
         }));
     }
 
-    public static void Build()
+    // The tutorial builds this scene with the player at z 0, where its own waves stand.
+    public static void Build(float playerZ = 0)
     {
         PlayerController pc = Rig.Build();
+        pc.transform.position = new Vector3(0, 0, playerZ);
         Rig.AddTouchPadMenus(pc);
 
         GameObject game = new GameObject("ArcadeGame");
@@ -90,7 +96,7 @@ public static class ArcadeScenes
 
         // The cannon, above the blocks' way, turns to the head (the rig's first child) and shoots.
         GameObject cannon = new GameObject("Cannon");
-        cannon.transform.position = new Vector3(0, 4, 10);
+        cannon.transform.position = new Vector3(0, 4, playerZ + 10);
         SingleBallSpawner spawner = cannon.AddComponent<SingleBallSpawner>();
         spawner.Cannon = cannon.AddComponent<Animation>();
         spawner.BallPrefab = Resources.Load<GameObject>("InGame/ball_01");
@@ -98,16 +104,16 @@ public static class ArcadeScenes
         mode.BallSpawner = spawner;
 
         GameObject goal = new GameObject("Goal");
-        goal.transform.position = new Vector3(0, LineY, -3);
+        goal.transform.position = new Vector3(0, LineY, playerZ - 3);
         goal.AddComponent<BoxCollider>().isTrigger = true;
         goal.GetComponent<BoxCollider>().size = new Vector3(20, 20, 1);
         goal.AddComponent<SinglePlayerGoal>();
 
-        // A block that reaches z 4 ends the game; the kinematic body lets the blocks trigger it, and
+        // A block that reaches the zone ends the game; the kinematic body lets the blocks trigger it, and
         // the laser pointers' rays pass it (layer Ignore Raycast).
         GameObject zone = new GameObject("GameOverZone");
         zone.layer = 2;
-        zone.transform.position = new Vector3(0, LineY, 4);
+        zone.transform.position = new Vector3(0, LineY, playerZ + 4);
         BoxCollider zoneBox = zone.AddComponent<BoxCollider>();
         zoneBox.isTrigger = true;
         zoneBox.size = new Vector3(20, 20, 1);
@@ -119,14 +125,15 @@ public static class ArcadeScenes
         over.AR = zone.AddComponent<Animator>();
         mode.GameOverZone = zone;
 
-        BuildUI();
-        BuildPause(game);
+        BuildUI(playerZ);
+        BuildPause(game, playerZ);
         new GameObject("Readout").AddComponent<ArcadeReadout>();
     }
 
-    private static void BuildUI()
+    private static void BuildUI(float playerZ)
     {
         GameObject ui = new GameObject("ArcadeUI");
+        ui.transform.position = new Vector3(0, 0, playerZ);
         ArcadeUIManager manager = ui.AddComponent<ArcadeUIManager>();
         manager.StartMenu = Rig.Child(ui, "StartMenu", Vector3.zero);
         Button<StartArcadeGameButton>(manager.StartMenu, "StartButton", 0.3f);
@@ -154,7 +161,7 @@ public static class ArcadeScenes
     }
 
     // A menu button 4 units ahead of the controllers, at the given x.
-    private static T Button<T>(GameObject menu, string name, float x) where T : RaycastButtons
+    public static T Button<T>(GameObject menu, string name, float x) where T : RaycastButtons
     {
         GameObject go = Rig.Child(menu, name, new Vector3(x, 1.2f, 4));
         go.AddComponent<BoxCollider>().size = new Vector3(0.8f, 0.4f, 0.1f);
@@ -164,15 +171,18 @@ public static class ArcadeScenes
     }
 
     // The pause menu's two VR buttons call its PauseUIHandler.
-    private static void BuildPause(GameObject game)
+    public static PauseMenuSinglePlayer BuildPause(GameObject game, float playerZ)
     {
         GameObject menu = Host.Prefab("PauseMenu", go =>
         {
+            go.transform.position = new Vector3(0, 0, playerZ);
             PauseUIHandler handler = go.AddComponent<PauseUIHandler>();
             PauseButton(go, "Resume", 0.3f).UnityTriggerClicked.AddListener(o => handler.UnPause());
             PauseButton(go, "Lobby", -0.5f).UnityTriggerClicked.AddListener(o => handler.LoadLobby());
         });
-        game.AddComponent<PauseMenuSinglePlayer>().PauseMenuPrefab = menu;
+        PauseMenuSinglePlayer pause = game.AddComponent<PauseMenuSinglePlayer>();
+        pause.PauseMenuPrefab = menu;
+        return pause;
     }
 
     private static VRButton PauseButton(GameObject menu, string name, float x)
@@ -184,7 +194,8 @@ public static class ArcadeScenes
     }
 }
 
-// The host's readout of the arcade state a player sees on the HUD and menus: one line per change.
+// The host's readout of the arcade and endless state a player sees on the HUD and menus: one line
+// per change.
 public class ArcadeReadout : MonoBehaviour
 {
     private readonly Dictionary<string, string> m_Shown = new Dictionary<string, string>();
@@ -192,27 +203,33 @@ public class ArcadeReadout : MonoBehaviour
 
     private void LateUpdate()
     {
+        ArcadeGameOverZone zone = FindObjectOfType<ArcadeGameOverZone>();
+        Show("alert", zone.AlertZone.activeSelf ? "blinking at speed " + zone.AR.speed + ", pitch " + zone.AlertZone.GetComponent<AudioSource>().pitch : "off");
+        PlayerController pc = FindObjectOfType<PlayerController>();
+        Show("left hand", PowerUp(pc.GetLeftPaddle()));
+        Show("right hand", PowerUp(pc.GetRightPaddle()));
+        Laser[] lasers = FindObjectsOfType<Laser>();
+        Show("in flight", FindObjectsOfType<BallVelocity>().Length + " ball(s), " + lasers.Length + " laser(s), "
+            + System.Array.FindAll(lasers, l => l.CurrentSpeed > 0).Length + " moving");
+
+        // Energy in whole bars of 5, and every spend or gain (read, not made: the scene holds it).
+        float energy = FindObjectOfType<EnergyController>().m_CurrentEnergy;
+        if (m_Energy < 0 || Mathf.Abs(energy - m_Energy) >= 5 || (energy <= 0 && m_Energy > 0))
+        {
+            Host.Print("[arcade] energy: " + (m_Energy < 0 ? "" : m_Energy.ToString("0.#") + " -> ") + energy.ToString("0.#"));
+            m_Energy = energy;
+        }
+
+        BlockGenerator faces = FindObjectOfType<BlockGenerator>();
+        if (faces != null) Show("faces placed", faces.GeneratedWaves.ToString());
         ArcadeMode mode = FindObjectOfType<ArcadeMode>();
         if (mode == null) return;
         Show("level", mode.CurrentLevel.ToString());
         Show("wave", mode.CurrentWave == null ? "none" : mode.CurrentWaveIndex + " of " + mode.Waves.Count);
         Show("blocks left", mode.CurrentWave == null ? "-" : mode.CurrentWave.Blocks.FindAll(b => b != null).Count.ToString());
         Show("balls", Singleton<ArcadeScoreManager>.I.CurrentBalls.ToString());
-        Show("left hand", PowerUp(mode.m_PC.GetLeftPaddle()));
-        Show("right hand", PowerUp(mode.m_PC.GetRightPaddle()));
         Show("saved ArcadeLevel", PlayerPrefs.HasKey("ArcadeLevel") ? PlayerPrefs.GetInt("ArcadeLevel").ToString() : "none");
-        Laser[] lasers = FindObjectsOfType<Laser>();
-        Show("in flight", FindObjectsOfType<BallVelocity>().Length + " ball(s), " + lasers.Length + " laser(s), "
-            + System.Array.FindAll(lasers, l => l.CurrentSpeed > 0).Length + " moving");
         Show("game-over menu", Singleton<ArcadeUIManager>.I.GameOverMenu.activeSelf ? "shown" : "hidden");
-
-        // Energy in whole bars of 5, and every spend or gain.
-        float energy = Singleton<EnergyController>.I.m_CurrentEnergy;
-        if (m_Energy < 0 || Mathf.Abs(energy - m_Energy) >= 5 || (energy <= 0 && m_Energy > 0))
-        {
-            Host.Print("[arcade] energy: " + (m_Energy < 0 ? "" : m_Energy.ToString("0.#") + " -> ") + energy.ToString("0.#"));
-            m_Energy = energy;
-        }
     }
 
     private static string PowerUp(HandController hand)

@@ -1,15 +1,18 @@
-// The endless scene (build index 3): the rig, the endless game and its UI (start menu whose button
-// calls ArcadeUIManagerEndless.StartButtonClicked, timer, game-over result row, local leaderboard),
-// the block generator with its spawn trigger, the cannon, the goal behind the player and the
-// game-over zone; and the prefabs the endless scripts instantiate (block, ball, energy orb, effects).
+// The endless scene (build index 3): the rig with its touchpad menus, the endless game with its energy
+// and pause menu, its UI (start menu whose button calls ArcadeUIManagerEndless.StartButtonClicked,
+// timer, game-over menu with its result row and Replay and MainMenu buttons, local leaderboard), the
+// block generator with its spawn trigger, the cannon, the goal behind the player and the game-over
+// zone; and the prefabs the endless scripts instantiate (block, ball, energy orb, effects). The track
+// is the arcade scene's: the player at z -54, the zone at -50; faces are placed at z -30 and move
+// along -z, so the zone's alert is seen from -40.
 using UnityEngine;
 using UnityEngine.UI;
 
 public static class EndlessScenes
 {
     // The face's middle cell sits on the line from the paddle's rest spot straight ahead (+z).
-    public static readonly Vector3 SpawnPoint = new Vector3(10.325f, 11.29f, 0);
-    public const float SpawnZ = 10f;
+    public static readonly Vector3 SpawnPoint = new Vector3(10.325f, 11.29f, SpawnZ - 10);
+    public const float SpawnZ = -30f;
 
     public static void Register()
     {
@@ -54,12 +57,16 @@ public static class EndlessScenes
     private static void Build()
     {
         PlayerController pc = Rig.Build();
+        pc.transform.position = new Vector3(0, 0, ArcadeScenes.PlayerZ);
+        Rig.AddTouchPadMenus(pc);
 
         GameObject game = new GameObject("EndlessGame");
         ArcadeModeEndless mode = game.AddComponent<ArcadeModeEndless>();
         mode.m_PC = pc;
         Host.Set(mode, "m_ArcadeEventHandler", game.AddComponent<ArcadeEventHandlerEndless>());
-        game.AddComponent<PauseMenuSinglePlayer>().EndlessMode = true;
+        game.AddComponent<EnergyController>();
+        game.AddComponent<SceneTransitionManager>();
+        ArcadeScenes.BuildPause(game, ArcadeScenes.PlayerZ).EndlessMode = true;
 
         GameObject generator = new GameObject("BlockGenerator");
         generator.SetActive(false);
@@ -78,7 +85,7 @@ public static class EndlessScenes
         slot.AddComponent<BlockSpawnTrigger>().SpawnPoint = slot.transform;
 
         GameObject cannon = new GameObject("Cannon");
-        cannon.transform.position = new Vector3(0, 3, 4);
+        cannon.transform.position = new Vector3(0, 3, ArcadeScenes.PlayerZ + 4);
         SingleBallSpawner spawner = cannon.AddComponent<SingleBallSpawner>();
         spawner.Endless = true;
         spawner.BallPrefab = Resources.Load<GameObject>(ResourcePath.InGame.Ball_01);
@@ -87,7 +94,7 @@ public static class EndlessScenes
         mode.BallSpawner = spawner;
 
         GameObject goal = new GameObject("EndlessBallDestroy");
-        goal.transform.position = new Vector3(0, 1.6f, -6);
+        goal.transform.position = new Vector3(0, 1.6f, ArcadeScenes.PlayerZ - 6);
         BoxCollider goalBox = goal.AddComponent<BoxCollider>();
         goalBox.isTrigger = true;
         goalBox.size = new Vector3(60, 60, 2);
@@ -96,7 +103,8 @@ public static class EndlessScenes
         ballDestroy.GoalEffect.SetActive(false);
 
         GameObject zone = new GameObject("ArcadeGameOverZone");
-        zone.transform.position = new Vector3(0, 1.8f, 2.5f);
+        zone.layer = 2;
+        zone.transform.position = new Vector3(0, 1.8f, ArcadeScenes.ZoneZ);
         BoxCollider zoneBox = zone.AddComponent<BoxCollider>();
         zoneBox.isTrigger = true;
         zoneBox.size = new Vector3(30, 30, 1);
@@ -111,17 +119,22 @@ public static class EndlessScenes
 
         BuildUI();
         Panel(global::Leaderboard.Scope.Local);
+        new GameObject("Readout").AddComponent<ArcadeReadout>();
     }
 
     private static void BuildUI()
     {
         GameObject ui = new GameObject("EndlessUI");
+        ui.transform.position = new Vector3(0, 0, ArcadeScenes.PlayerZ);
         ArcadeUIManagerEndless manager = ui.AddComponent<ArcadeUIManagerEndless>();
         manager.StartMenu = Rig.Child(ui, "StartMenu", new Vector3(0, 1.6f, 1.5f));
         GameObject start = Rig.Child(manager.StartMenu, "StartButton", Vector3.zero);
         start.AddComponent<BoxCollider>().size = new Vector3(1, 0.4f, 0.1f);
         start.AddComponent<VRButton>().UnityTriggerClicked.AddListener(sender => manager.StartButtonClicked());
-        manager.GameOverMenu = Rig.Child(ui, "GameOverMenu", new Vector3(0, 1.6f, 1.5f));
+        // Its buttons stand at the zone, before the faces that stop there.
+        manager.GameOverMenu = Rig.Child(ui, "GameOverMenu", Vector3.zero);
+        ArcadeScenes.Button<ReplayArcadeGameButton>(manager.GameOverMenu, "Replay", -0.5f);
+        ArcadeScenes.Button<MainMenuArcadeButton>(manager.GameOverMenu, "MainMenu", 0.5f).LobbyScene = "Lobby";
         manager.GameOverMenu.SetActive(false);
         manager.NumberAnimation = Rig.Child(ui, "Countdown", Vector3.zero);
         manager.NumberAnimation.AddComponent<Animation>().clip = new AnimationClip { name = "countdown", length = 3 };

@@ -4,7 +4,7 @@
 //   touch <left|right> <x> <y>                                   the touchpad position
 //   key <down|up|tap> <KeyCode>                                  a keyboard key
 //   type <text>                                                  the overlay keyboard (then Done)
-//   point <left|right> <object>                                  aims the controller at a named object
+//   point <left|right> <object | x y z>                          aims the controller at a named object or a spot
 //   move <left|right|head> <x> <y> <z>                           places a controller or the head
 //   keep <left|right> <ball|off>                                 keeps that hand's paddle on the ball
 //   click <label>                                                a desktop GUI button
@@ -76,7 +76,7 @@ public class InputScript
                 SteamVR.instance.overlay.Type(rest + "\n");
                 break;
             case "point":
-                Hand(a[0]).LookAt(Named(rest.Substring(a[0].Length).Trim()).position);
+                Hand(a[0]).LookAt(a.Length == 4 ? new Vector3(Number(a[1]), Number(a[2]), Number(a[3])) : Named(rest.Substring(a[0].Length).Trim()).position);
                 break;
             case "move":
                 Transform t = a[0] == "head" ? Camera.main.transform : Hand(a[0]);

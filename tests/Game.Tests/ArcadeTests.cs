@@ -32,7 +32,7 @@ public class ArcadeTests
         Assert.Equal(1, PlayerPrefs.GetInt("ArcadeLevel"));
         Assert.Equal(2, mode.CurrentLevel);
         Assert.Null(mode.CurrentWave);
-        Assert.True(Singleton<ArcadeUIManager>.I.NextLevelButton.activeSelf);
+        Assert.True(Singleton<ArcadeUIManager>.I.GameOverMenu.activeSelf);
         Assert.Contains("anim WaveCleared: WaveCleared", Host.Output);
         Assert.Contains("audio: play Happy End Music V1 on AudioManager", Host.Output);
     }
@@ -139,13 +139,15 @@ public class ArcadeTests
         EnergyController energy = Singleton<EnergyController>.I;
         Assert.Equal(50, energy.m_CurrentEnergy);
 
+        energy.Use(30);
+        Assert.Equal(20, energy.m_CurrentEnergy);
         energy.Use(100);
-        Assert.Equal(50, energy.m_CurrentEnergy);
+        Assert.Equal(20, energy.m_CurrentEnergy);
 
-        energy.Drain(true, Hand_Vive.LEFT, 20);
+        energy.Drain(true, Hand_Vive.LEFT, 10);
         Host.Seconds(1);
         energy.Drain(false, Hand_Vive.LEFT);
-        Assert.Equal(30, energy.m_CurrentEnergy, 1);
+        Assert.Equal(10, energy.m_CurrentEnergy, 1);
 
         energy.Gain(Energy.LARGE_ENERGY * 4);
         Host.Frame();

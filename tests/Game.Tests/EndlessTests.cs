@@ -12,8 +12,16 @@ public class EndlessTests
         return done;
     }
 
+    // The endless scene with its start button pressed by the left pointer, run to the given time.
+    static ArcadeModeEndless Started(string until)
+    {
+        SceneManager.LoadScene("Endless");
+        World.Run("0.5 point left StartButton", "1.0 press left trigger", "1.1 release left trigger", until);
+        return Object.FindObjectOfType<ArcadeModeEndless>();
+    }
+
     [Fact]
-    public void EndlessGameEndsAtTheZoneAndSavesTheTimeWithItsLocalRank()
+    public void EndlessGameEndsAtTheZoneAfterTheAlertAndSavesTheTimeWithItsLocalRank()
     {
         World.Start();
         PlayerPrefs.SetString("player_name", "Ada");
@@ -21,17 +29,69 @@ public class EndlessTests
         SceneManager.LoadScene("Endless");
         Host.Frame();
         World.BehindSteamCheck();
-        // As example/scripts/endless-play.txt.
-        World.Run("0.5 point left StartButton", "1.0 press left trigger", "1.1 release left trigger", "6.5 move left 0 1.95 1", "40 wait");
+        // As example/scripts/endless-play.txt: the first face comes from z -30 to the zone at -50.
+        ArcadeModeEndless mode = Started("6.5 move left 0 1.95 -53");
+        World.Run("47 wait");
 
         ArcadeUIManagerEndless ui = Object.FindObjectOfType<ArcadeUIManagerEndless>();
         Assert.True(ui.GameOverMenu.activeSelf);
         Assert.Contains("audio: play CP_SFX_BlockCrack_01 on AudioManager", Host.Output);
+        int blink = Host.Output.IndexOf("[arcade] alert: off -> blinking at speed 0.5, pitch 0.5");
+        int faster = Host.Output.IndexOf("[arcade] alert: blinking at speed 0.5, pitch 0.5 -> blinking at speed 1, pitch 1");
+        int fastest = Host.Output.IndexOf("[arcade] alert: blinking at speed 1, pitch 1 -> blinking at speed 1.5, pitch 1.5");
+        Assert.True(0 < blink && blink < faster && faster < fastest && fastest < Host.Output.IndexOf("setting game state to GameLose"));
         int ms = LocalLeaderboard.GetEntries()[1].score;
-        Assert.InRange(ms, 5000, 60000);
+        Assert.InRange(ms, 37000, 40000);
         Assert.Equal("Ada", ui.YourLeaderboardRow.PlayerName.text);
         Assert.Equal("000002", ui.YourLeaderboardRow.LocalRank.text);
         Assert.Equal("000001", ui.YourLeaderboardRow.GlobalRank.text);
+
+        World.Click("Replay");
+        Assert.False(ui.GameOverMenu.activeSelf);
+        Assert.True(ui.StartMenu.activeSelf);
+        Assert.Equal(0, ui.CurrentPlayTime);
+        Assert.True(mode.TheBlockGenerator.Empty());
+    }
+
+    [Fact]
+    public void PauseStopsTheTimerAndTheFacesUntilTheCountdownEndsAndItsLobbyButtonLeaves()
+    {
+        World.Start();
+        ArcadeModeEndless mode = Started("6 wait");
+        ArcadeUIManagerEndless ui = Object.FindObjectOfType<ArcadeUIManagerEndless>();
+        Transform faces = mode.TheBlockGenerator.transform;
+
+        World.Press("right", "menu");
+        float time = ui.CurrentPlayTime, z = faces.position.z;
+        World.Click("Resume", 140);
+        Assert.Equal(time, ui.CurrentPlayTime);
+        Assert.Equal(z, faces.position.z);
+        Host.Seconds(0.2f);
+        Assert.True(ui.CurrentPlayTime > time);
+        Assert.True(faces.position.z < z);
+
+        World.Press("right", "menu");
+        World.Click("Lobby", 50);
+        Assert.Contains("scene loaded: Lobby", Host.Output);
+    }
+
+    [Fact]
+    public void AnOrbCaughtBeforeAnyBallIsLostGivesEnergyAndTheTouchpadGivesPowerUps()
+    {
+        World.Start();
+        Started("4.5 wait");
+        HandController hand = Object.FindObjectOfType<PlayerController>().GetRightPaddle();
+        Object.Instantiate(Resources.Load<GameObject>("InGame/Energy_Medium"), hand.transform.position + new Vector3(0, 0, 0.3f), Quaternion.identity);
+        Host.Frames(2);
+        Assert.Equal(70, Singleton<EnergyController>.I.m_CurrentEnergy);
+
+        World.Run(Time.time + " touch right 0 -1");
+        World.Press("right", "touchpad");
+        Host.Seconds(0.2f);
+        Assert.Equal(PowerUpTypes.LaserGun, hand.ActivePowerUp.Type);
+        World.Press("right", "trigger");
+        Assert.Equal(60, Singleton<EnergyController>.I.m_CurrentEnergy);
+        Assert.NotEmpty(Object.FindObjectsOfType<Laser>());
     }
 
     [Fact]
@@ -68,8 +128,8 @@ public class EndlessTests
         Assert.Equal(new[] { "1 Bob 01:23.500 AVATAR003_win", "2 Ada 01:05.432 AVATAR001_win" }, Rows(local));
 
         World.BehindSteamCheck();
-        SteamUserStats.SetScore("EndlessMode", SteamFriends.AddUser("Friend", true), 90000, 2);
-        SteamUserStats.SetScore("EndlessMode", SteamFriends.AddUser("Stranger", false), 120000, 4);
+        SteamUserStats.SetScore("EndlessMode", SteamFriends.AddUser("Christopher", true), 90000, 2);
+        SteamUserStats.SetScore("EndlessMode", SteamFriends.AddUser("Stranger", false), 120000, 9);
         SteamUserStats.SetScore("EndlessMode", SteamUser.GetSteamID(), 70000, 1);
         string me = SteamFriends.GetPersonaName();
         Leaderboard global = null, friends = null;
@@ -78,9 +138,12 @@ public class EndlessTests
         Host.Build(() => friends = EndlessScenes.Panel(Leaderboard.Scope.Friend));
         World.Seconds(3);
 
-        Assert.Equal(new[] { "1 Stranger 02:00.000 AVATAR004_win", "2 Friend 01:30.000 AVATAR002_win", "3 " + me + " 01:10.000 AVATAR001_win" }, Rows(global));
-        Assert.Equal("3", global.PersonalRow.GetComponent<LeaderboardRow>().Rank.text);
-        Assert.Equal(new[] { "2 Friend 01:30.000 AVATAR002_win", "3 " + me + " 01:10.000 AVATAR001_win" }, Rows(friends));
+        // Names are cut to ten letters and an avatar beyond the fourth shows the fourth; the global panel
+        // adds the player's own row, the friends panel asks for friends only and shows their global ranks.
+        Assert.Equal(new[] { "1 Stranger 02:00.000 AVATAR004_win", "2 Christophe 01:30.000 AVATAR002_win", "3 " + me + " 01:10.000 AVATAR001_win" }, Rows(global));
+        Assert.Equal(me, global.PersonalRow.GetComponent<LeaderboardRow>().PlayerName.text);
+        Assert.True(friends.FriendTitle.activeSelf && !friends.GlobalTitle.activeSelf && !friends.PersonalRow.activeInHierarchy);
+        Assert.Equal(new[] { "2 Christophe 01:30.000 AVATAR002_win", "3 " + me + " 01:10.000 AVATAR001_win" }, Rows(friends));
     }
 
     static T Kind<T>(float x) where T : Block
@@ -152,17 +215,18 @@ public class EndlessTests
     public void EndlessAchievementsUnlockForTheirFeats()
     {
         World.Start();
-        SceneManager.LoadScene("Endless");
-        Host.Frame();
         World.BehindSteamCheck();
-        ArcadeModeEndless mode = Object.FindObjectOfType<ArcadeModeEndless>();
-        ArcadeUIManagerEndless ui = Object.FindObjectOfType<ArcadeUIManagerEndless>();
-        for (uint character = 1; character <= 4; character++)
+        ArcadeModeEndless mode = null;
+        // Ten minutes played as each avatar chosen in the lobby (the time is set, not played).
+        for (int character = 1; character <= 4; character++)
         {
+            Datastore.Set("chosen_playerID", character);
+            SceneManager.LoadScene("Endless");
+            World.Seconds(0.04f);
             Assert.False(Achieved("ENDLESS_ACHIEVEMENT_09"));
-            Host.Set(ui, "m_PlayerID", character);
+            mode = Object.FindObjectOfType<ArcadeModeEndless>();
             mode.StartGame();
-            ui.CurrentPlayTime = 601;
+            Object.FindObjectOfType<ArcadeUIManagerEndless>().CurrentPlayTime = 601;
             mode.GameOver();
             World.Seconds(4);
             Assert.True(Achieved("ENDLESS_ACHIEVEMENT_0" + character));
@@ -170,10 +234,15 @@ public class EndlessTests
         Assert.True(Achieved("ENDLESS_ACHIEVEMENT_08"));
         Assert.True(Achieved("ENDLESS_ACHIEVEMENT_09"));
 
+        // Fifty orbs caught by the paddle.
+        mode.StartGame();
+        World.Seconds(0.5f);
+        Transform paddle = Object.FindObjectOfType<PlayerController>().GetRightPaddle().transform;
         for (int orb = 1; orb <= 50; orb++)
         {
             Assert.False(Achieved("ENDLESS_ACHIEVEMENT_05"));
-            Singleton<EnergyController>.I.Gain(Energy.MEDIUM_ENERGY);
+            Object.Instantiate(Resources.Load<GameObject>("InGame/Energy_Medium"), paddle.position + new Vector3(0, 0, 0.3f), Quaternion.identity);
+            World.Seconds(0.04f);
         }
         Assert.True(Achieved("ENDLESS_ACHIEVEMENT_05"));
 
