@@ -75,8 +75,7 @@ public static class ArcadeScenes
         }));
     }
 
-    // The tutorial builds this scene with the player at z 0, where its own waves stand.
-    public static void Build(float playerZ = 0)
+    public static void Build(float playerZ)
     {
         PlayerController pc = Rig.Build();
         pc.transform.position = new Vector3(0, 0, playerZ);

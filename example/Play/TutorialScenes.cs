@@ -10,6 +10,7 @@ using UnityEngine.UI;
 public static class TutorialScenes
 {
     const float Y = ArcadeScenes.LineY;
+    const float Z = ArcadeScenes.PlayerZ;
 
     public static void Register()
     {
@@ -27,13 +28,13 @@ public static class TutorialScenes
             GravityGunTutorial wave = go.AddComponent<GravityGunTutorial>();
             wave.waveID = 31;
             wave.Blocks = new List<GameObject>();
-            Block(go, new Vector3(0, Y, 16));
+            Block(go, new Vector3(0, Y, Z + 16));
             wave.Text1 = Prompt(go, "PullText");
             wave.Text2 = Prompt(go, "PulledText");
             wave.Text3 = Prompt(go, "ReleaseText");
             wave.Text4 = Prompt(go, "ShotText");
             wave.BallPrefab = ball;
-            wave.BallSpawnPOS = Rig.Child(go, "BallSpawn", new Vector3(0, Y, 12)).transform;
+            wave.BallSpawnPOS = Rig.Child(go, "BallSpawn", new Vector3(0, Y, Z + 12)).transform;
             GameObject label = Rig.Child(go, "BallSpeed", Vector3.zero);
             label.AddComponent<Text>();
             label.AddComponent<PrintBallSpeed>();
@@ -43,8 +44,8 @@ public static class TutorialScenes
             ArcadeWave wave = go.AddComponent<ArcadeWave>();
             wave.waveID = 32;
             wave.Blocks = new List<GameObject>();
-            Block(go, new Vector3(0, Y, 20)).AddComponent<MoveTutorialBlocks>().MoveSpeed = 0.1f;
-            Block(go, new Vector3(0, Y, 21)).AddComponent<MoveTutorialBlocks>().MoveSpeed = 0.1f;
+            Block(go, new Vector3(0, Y, Z + 20)).AddComponent<MoveTutorialBlocks>().MoveSpeed = 0.1f;
+            Block(go, new Vector3(0, Y, Z + 21)).AddComponent<MoveTutorialBlocks>().MoveSpeed = 0.1f;
             go.AddComponent<PowerUpTutorial>();
             go.AddComponent<TutorialGameOverZone>();
             TutorialUI(go);
@@ -52,7 +53,7 @@ public static class TutorialScenes
         Host.RegisterPrefab("GameMode/TrainingWaves/TutorialBlocks", Host.Prefab("TutorialBlocks", go =>
         {
             go.AddComponent<MoveTutorialBlocks>().MoveSpeed = 0.1f;
-            for (int i = 0; i < 3; i++) Block(go, new Vector3(i - 1, Y, 21));
+            for (int i = 0; i < 3; i++) Block(go, new Vector3(i - 1, Y, Z + 21));
         }));
     }
 
