@@ -72,9 +72,11 @@ public class ArcadeTests
         Host.Frames(2);
         Assert.Equal(60, energy.m_CurrentEnergy);
 
-        energy.m_CurrentEnergy = 0;
+        // The BigPaddle drains 5 a second: with 2 left it grows, then runs out and switches back.
+        energy.m_CurrentEnergy = 2;
         Touchpad("1", "0");
-        Host.Seconds(0.2f);
+        Assert.Equal(PowerUpTypes.BigPaddle, hand.ActivePowerUp.Type);
+        Host.Seconds(0.6f);
         Assert.Null(hand.ActivePowerUp);
         Assert.True(hand.DefaultPaddles[0].activeSelf);
         Assert.Equal(Vector3.one, hand.BigPaddleObject.transform.localScale);
