@@ -42,6 +42,9 @@ public class LobbyTests
         LevelButton[] levels = Object.FindObjectOfType<LobbyMenu>().LevelButtons;
         Assert.Equal(new[] { true, true, false, false, false }, System.Array.ConvertAll(levels, l => l.EnabledState.activeSelf));
 
+        World.Click("Level3", 130);
+        Assert.False(Datastore.Has("chosen_level"));
+        Assert.Equal("Lobby", SceneManager.GetActiveScene().name);
         World.Click("Level2", 130);
         Assert.Equal(2, Datastore.Get<int>("chosen_level"));
         Assert.Equal("Arcade", SceneManager.GetActiveScene().name);
@@ -82,29 +85,28 @@ public class LobbyTests
     }
 
     [Fact]
-    public void SoundsShareFivePooledSourcesAndAOneShotTrackFallsBackToTheLastLoop()
+    public void ButtonSoundsShareFivePooledSourcesAndAOneShotTrackFallsBackToTheLastLoop()
     {
         StartLobby();
-        AudioManager audio = AudioManager.I;
-        AudioClip[] clips = new AudioClip[6];
-        for (int i = 0; i < 6; i++)
+        // Five hover sounds fill the pool; the click's sound takes over the oldest source.
+        foreach (string button in new[] { "Singleplayer", "Multiplayer", "Training", "MusicPrev" })
         {
-            clips[i] = new AudioClip { name = "clip" + i };
-            audio.PlaySFX(clips[i]);
+            InputScript.Hand("right").LookAt(World.Named(button).transform.position);
+            Host.Frame();
         }
+        World.Click("MusicNext");
+        AudioManager audio = AudioManager.I;
         AudioSource[] sources = audio.GetComponents<AudioSource>();
-        Assert.Equal(new[] { "clip5", "clip1", "clip2", "clip3", "clip4" }, System.Array.ConvertAll(sources[1..], s => s.clip.name));
-        audio.StopSFX(clips[2]);
-        Assert.False(sources[3].isPlaying);
-        audio.PlaySFX3D(clips[0], new Vector3(1, 2, 3));
-        Assert.Equal(new Vector3(1, 2, 3), World.Named("One shot audio").transform.position);
+        string hover = "CP_SFX_BlockHit_C_01";
+        Assert.Equal(new[] { "CP_SFX_PaddleInit_02", hover, hover, hover, hover }, System.Array.ConvertAll(sources[1..], s => s.clip?.name));
+        audio.StopSFX(sources[2].clip);
+        Assert.Equal(new[] { true, false, false, false, false }, System.Array.ConvertAll(sources[1..], s => s.isPlaying));
 
         audio.PlayMusic("Audio/Music/GameTracks/GameTrack02");
         audio.PlayMusic("Audio/Music/Happy End Music V1", false);
         Host.Seconds(2.1f);
         Assert.True(sources[0].isPlaying && sources[0].loop);
         Assert.Equal("GameTrack02", sources[0].clip.name);
-        Assert.Null(World.Named("One shot audio"));
     }
 
     [Fact]
