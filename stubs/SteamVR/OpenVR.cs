@@ -10,9 +10,8 @@ namespace Valve.VR
         k_EButton_ApplicationMenu = 1,
         k_EButton_Grip = 2,
         k_EButton_Axis0 = 32,
-        k_EButton_Axis1 = 33,
         k_EButton_SteamVR_Touchpad = k_EButton_Axis0,
-        k_EButton_SteamVR_Trigger = k_EButton_Axis1,
+        k_EButton_SteamVR_Trigger = 33,
     }
 
     public struct VREvent_Keyboard_t
@@ -35,7 +34,7 @@ namespace Valve.VR
         private string m_Text = string.Empty;
         private uint m_CharMax;
 
-        public bool KeyboardOpen { get; private set; }
+        private bool KeyboardOpen { get; set; }
 
         public void ShowKeyboard(int eInputMode, int eLineInputMode, string pchDescription, uint unCharMax, string pchExistingText, bool bUseMinimalMode, ulong uUserValue)
         {

@@ -26,11 +26,10 @@ public class SteamVR_Controller
             index = i;
         }
 
-        public uint index { get; private set; }
+        private uint index { get; set; }
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
-        public int PulseCount { get; private set; }
-        public ushort LastPulse { get; private set; }
+        private ushort LastPulse { get; set; }
 
         public bool GetPress(ulong buttonMask) { return (m_Now & buttonMask) != 0; }
         public bool GetPressDown(ulong buttonMask) { return (m_Now & buttonMask) != 0 && (m_Previous & buttonMask) == 0; }
@@ -49,7 +48,6 @@ public class SteamVR_Controller
         {
             if (!(m_PulsedThisFrame || m_PulsedLastFrame) || durationMicroSec != LastPulse)
                 Host.Print("Controller " + index + " vibrates (" + durationMicroSec + ")");
-            PulseCount++;
             LastPulse = durationMicroSec;
             m_PulsedThisFrame = true;
         }

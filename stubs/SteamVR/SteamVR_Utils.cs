@@ -29,7 +29,7 @@ public static class SteamVR_Utils
                 s_Listeners[message] = current - action;
         }
 
-        public static void Send(string message, params object[] args)
+        internal static void Send(string message, params object[] args)
         {
             Handler current;
             if (s_Listeners.TryGetValue(message, out current) && current != null)

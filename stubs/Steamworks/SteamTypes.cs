@@ -32,7 +32,7 @@ namespace Steamworks
 
     public struct AppId_t
     {
-        public uint m_AppId;
+        internal uint m_AppId;
 
         public static explicit operator AppId_t(uint value)
         {
@@ -42,7 +42,7 @@ namespace Steamworks
 
     public struct CGameID
     {
-        public ulong m_GameID;
+        private ulong m_GameID;
 
         public CGameID(AppId_t nAppID)
         {
@@ -57,9 +57,9 @@ namespace Steamworks
 
     public struct CSteamID
     {
-        public ulong m_SteamID;
+        internal ulong m_SteamID;
 
-        public CSteamID(ulong id)
+        internal CSteamID(ulong id)
         {
             m_SteamID = id;
         }
@@ -73,7 +73,7 @@ namespace Steamworks
 
     public struct SteamAPICall_t
     {
-        public ulong m_SteamAPICall;
+        internal ulong m_SteamAPICall;
     }
 
     public struct SteamLeaderboard_t
@@ -85,7 +85,7 @@ namespace Steamworks
 
     public struct SteamLeaderboardEntries_t
     {
-        public ulong m_SteamLeaderboardEntries;
+        internal ulong m_SteamLeaderboardEntries;
     }
 
     public struct LeaderboardEntry_t

@@ -9,7 +9,7 @@ namespace UnityEngine
         public static void LogWarning(object message) { Host.Print("Warning: " + message); }
         public static void LogError(object message) { Host.Print("Error: " + message); }
         public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogException(Exception e) { Host.Print(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace); }
+        internal static void LogException(Exception e) { Host.Print(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace); }
         // Pauses the editor; a built game goes on.
         public static void Break() { }
     }

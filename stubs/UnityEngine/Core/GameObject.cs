@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum PrimitiveType { Sphere, Capsule }
+    public enum PrimitiveType { Sphere }
 
     public sealed class GameObject : Object
     {
@@ -104,7 +104,7 @@ namespace UnityEngine
             return t;
         }
 
-        public Component GetComponent(Type type)
+        private Component GetComponent(Type type)
         {
             foreach (Component c in m_Components)
                 if (!c.m_Destroyed && type.IsInstanceOfType(c)) return c;
@@ -112,7 +112,7 @@ namespace UnityEngine
         }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 
-        public T[] GetComponents<T>()
+        internal T[] GetComponents<T>()
         {
             List<T> found = new List<T>();
             foreach (Component c in m_Components)
@@ -133,7 +133,7 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T GetComponentInParent<T>()
+        internal T GetComponentInParent<T>()
         {
             for (Transform t = m_Transform; t != null; t = t.parent)
             {
@@ -161,9 +161,7 @@ namespace UnityEngine
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
             GameObject go = new GameObject(type.ToString());
-            if (type == PrimitiveType.Sphere) go.AddComponent<SphereCollider>();
-            else if (type == PrimitiveType.Capsule) go.AddComponent<CapsuleCollider>();
-            else go.AddComponent<BoxCollider>();
+            go.AddComponent<SphereCollider>();
             return go;
         }
     }

@@ -10,12 +10,10 @@ namespace UnityEngine
         public Vector2(float x, float y) { this.x = x; this.y = y; }
 
         public static Vector2 zero { get { return new Vector2(0, 0); } }
-        public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
 
-        public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
+        public static float Distance(Vector2 a, Vector2 b) { return (float)Math.Sqrt((a.x - b.x) * (a.x - b.x) + (a.y - b.y) * (a.y - b.y)); }
 
-        public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
-        public static bool operator ==(Vector2 a, Vector2 b) { return (a - b).magnitude < 1e-5f; }
+        public static bool operator ==(Vector2 a, Vector2 b) { return Distance(a, b) < 1e-5f; }
         public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
 
         public override bool Equals(object other) { return other is Vector2 v && x == v.x && y == v.y; }
@@ -38,30 +36,30 @@ namespace UnityEngine
         public static Vector3 forward { get { return new Vector3(0, 0, 1); } }
         public static Vector3 back { get { return new Vector3(0, 0, -1); } }
 
-        public float sqrMagnitude { get { return x * x + y * y + z * z; } }
+        internal float sqrMagnitude { get { return x * x + y * y + z * z; } }
         public float magnitude { get { return (float)Math.Sqrt(sqrMagnitude); } }
         public Vector3 normalized
         {
             get { float m = magnitude; return m > 1e-5f ? this / m : zero; }
         }
 
-        public float this[int i]
+        internal float this[int i]
         {
             get { return i == 0 ? x : i == 1 ? y : z; }
             set { if (i == 0) x = value; else if (i == 1) y = value; else z = value; }
         }
 
         public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
-        public static Vector3 Cross(Vector3 a, Vector3 b)
+        internal static Vector3 Cross(Vector3 a, Vector3 b)
         {
             return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         }
-        public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
+        internal static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
         public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return a + (b - a) * Mathf.Clamp01(t); }
-        public static Vector3 Reflect(Vector3 v, Vector3 normal) { return v - 2f * Dot(v, normal) * normal; }
-        public static Vector3 Min(Vector3 a, Vector3 b) { return new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z)); }
-        public static Vector3 Max(Vector3 a, Vector3 b) { return new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z)); }
+        public static Vector3 Reflect(Vector3 v, Vector3 normal) { return v - normal * (2f * Dot(v, normal)); }
+        internal static Vector3 Min(Vector3 a, Vector3 b) { return new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z)); }
+        internal static Vector3 Max(Vector3 a, Vector3 b) { return new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z)); }
 
         public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDelta)
         {
@@ -74,7 +72,6 @@ namespace UnityEngine
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
         public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
         public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-        public static Vector3 operator *(float d, Vector3 a) { return a * d; }
         public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
         public static bool operator ==(Vector3 a, Vector3 b) { return (a - b).sqrMagnitude < 1e-10f; }
         public static bool operator !=(Vector3 a, Vector3 b) { return !(a == b); }
@@ -86,13 +83,13 @@ namespace UnityEngine
 
     public struct Quaternion
     {
-        public float x, y, z, w;
+        internal float x, y, z, w;
 
-        public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+        internal Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
 
         public static Quaternion identity { get { return new Quaternion(0, 0, 0, 1); } }
 
-        public static Quaternion AngleAxis(float angle, Vector3 axis)
+        internal static Quaternion AngleAxis(float angle, Vector3 axis)
         {
             Vector3 n = axis.normalized;
             float h = angle * Mathf.Deg2Rad * 0.5f, s = (float)Math.Sin(h);
@@ -104,9 +101,9 @@ namespace UnityEngine
         {
             return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
         }
-        public static Quaternion Euler(Vector3 e) { return Euler(e.x, e.y, e.z); }
+        internal static Quaternion Euler(Vector3 e) { return Euler(e.x, e.y, e.z); }
 
-        public Vector3 eulerAngles
+        internal Vector3 eulerAngles
         {
             get
             {
@@ -171,9 +168,9 @@ namespace UnityEngine
             return q.Normalized();
         }
 
-        public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
+        internal static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 
-        public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
+        private static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
 
         public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
         {
@@ -201,33 +198,28 @@ namespace UnityEngine
         public static Vector3 operator *(Quaternion q, Vector3 v)
         {
             Vector3 u = new Vector3(q.x, q.y, q.z);
-            Vector3 t = 2f * Vector3.Cross(u, v);
-            return v + q.w * t + Vector3.Cross(u, t);
+            Vector3 t = Vector3.Cross(u, v) * 2f;
+            return v + t * q.w + Vector3.Cross(u, t);
         }
 
-        public static bool operator ==(Quaternion a, Quaternion b) { return Math.Abs(Dot(a, b)) > 0.999999f; }
-        public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
-
-        public override bool Equals(object other) { return other is Quaternion q && x == q.x && y == q.y && z == q.z && w == q.w; }
-        public override int GetHashCode() { return HashCode.Combine(x, y, z, w); }
         public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w); }
     }
 
     public static class Mathf
     {
         public const float Deg2Rad = (float)(Math.PI / 180.0);
-        public const float Rad2Deg = (float)(180.0 / Math.PI);
+        internal const float Rad2Deg = (float)(180.0 / Math.PI);
 
         public static float Abs(float f) { return Math.Abs(f); }
         public static int Abs(int i) { return Math.Abs(i); }
         public static float Sin(float f) { return (float)Math.Sin(f); }
         public static float Cos(float f) { return (float)Math.Cos(f); }
-        public static float Tan(float f) { return (float)Math.Tan(f); }
+        internal static float Tan(float f) { return (float)Math.Tan(f); }
         public static float Floor(float f) { return (float)Math.Floor(f); }
         public static float Max(float a, float b) { return Math.Max(a, b); }
-        public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
+        internal static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
         public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
-        public static float Clamp01(float v) { return Clamp(v, 0, 1); }
+        internal static float Clamp01(float v) { return Clamp(v, 0, 1); }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
         public static float PingPong(float t, float length)
         {
@@ -260,12 +252,12 @@ namespace UnityEngine
 
     public struct Bounds
     {
-        public Vector3 center, extents;
+        internal Vector3 center, extents;
 
-        public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
+        internal Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
 
-        public Vector3 min { get { return center - extents; } }
-        public Vector3 max { get { return center + extents; } }
+        internal Vector3 min { get { return center - extents; } }
+        internal Vector3 max { get { return center + extents; } }
 
         public bool Contains(Vector3 p)
         {
@@ -276,8 +268,8 @@ namespace UnityEngine
 
     public struct Ray
     {
-        public Vector3 origin, direction;
+        internal Vector3 origin, direction;
 
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
+        internal Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
     }
 }

@@ -21,7 +21,7 @@ namespace UnityEngine
             set { if (this is Component c) c.gameObject.m_Name = value; else m_Name = value; }
         }
 
-        public int GetInstanceID() { return m_Id; }
+        internal int GetInstanceID() { return m_Id; }
 
         static bool Alive(Object o) { return (object)o != null && !o.m_Destroyed; }
 

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
 {
-    public enum LoadSceneMode { Single }
-
     public struct Scene
     {
         internal Action m_Builder;
@@ -19,8 +17,6 @@ namespace UnityEngine.SceneManagement
         internal static readonly List<Scene> s_Scenes = new List<Scene>();
         static Scene s_Active = new Scene { name = "", buildIndex = -1 };
         static Scene? s_Pending;
-
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
         internal static void Reset()
         {
@@ -51,7 +47,6 @@ namespace UnityEngine.SceneManagement
             s_Active = scene;
             Host.Build(scene.m_Builder);
             Host.Print("scene loaded: " + scene.name);
-            sceneLoaded?.Invoke(scene, LoadSceneMode.Single);
         }
     }
 }

@@ -41,7 +41,7 @@ namespace UnityEngine
         }
 
         // Products of the scales up the hierarchy (rotation is not taken into account).
-        public Vector3 lossyScale
+        internal Vector3 lossyScale
         {
             get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); }
         }
@@ -51,7 +51,7 @@ namespace UnityEngine
 
         public Transform parent { get { return m_Parent; } set { SetParent(value, true); } }
 
-        public Transform root
+        internal Transform root
         {
             get { Transform t = this; while (t.m_Parent != null) t = t.m_Parent; return t; }
         }
@@ -101,13 +101,13 @@ namespace UnityEngine
         }
         public Transform FindChild(string path) { return Find(path); }
 
-        public Vector3 TransformPoint(Vector3 p)
+        internal Vector3 TransformPoint(Vector3 p)
         {
             Vector3 local = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, p);
             return m_Parent == null ? local : m_Parent.TransformPoint(local);
         }
 
-        public Vector3 InverseTransformPoint(Vector3 p)
+        private Vector3 InverseTransformPoint(Vector3 p)
         {
             if (m_Parent != null) p = m_Parent.InverseTransformPoint(p);
             Vector3 v = Quaternion.Inverse(m_LocalRotation) * (p - m_LocalPosition);

@@ -20,7 +20,7 @@ namespace UnityEngine
         {
         }
 
-        public Material(Material source)
+        internal Material(Material source)
         {
             name = source.name;
             mainTexture = source.mainTexture;
@@ -84,7 +84,7 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public int cullingMask = -1;
-        public float fieldOfView = 60f;
+        private float fieldOfView = 60f;
 
         // The first enabled camera tagged MainCamera, else the first enabled camera.
         public static Camera main
@@ -124,17 +124,16 @@ namespace UnityEngine
         void OnDisable() { Host.Print("canvas hidden: " + gameObject.name); }
     }
 
-    // Plays once when its object wakes and is alive for its duration unless it loops.
+    // Plays once when its object wakes and is alive for its duration.
     public class ParticleSystem : Component
     {
         public float duration = 1f;
-        public bool loop;
 
         float m_Start;
 
         public bool IsAlive()
         {
-            return loop || Time.time < m_Start + duration;
+            return Time.time < m_Start + duration;
         }
 
         void Awake()
