@@ -12,8 +12,8 @@ namespace UnityEngine
     {
         static readonly List<string> s_GuiClicks = new List<string>();
 
-        public static event Action Resetting;
-        public static event Action BeforeFrame;
+        internal static event Action Resetting;
+        internal static event Action BeforeFrame;
         public static bool QuitRequested { get; internal set; }
         public static List<string> Output { get; } = new List<string>();
         public static Vector3 MousePosition { get; set; }
@@ -154,6 +154,6 @@ namespace UnityEngine
         public static void ClickGui(string label) { s_GuiClicks.Add(label); }
 
         // For the GUI stand-in.
-        public static bool TakeGuiClick(string label) { return s_GuiClicks.Remove(label); }
+        internal static bool TakeGuiClick(string label) { return s_GuiClicks.Remove(label); }
     }
 }

@@ -155,7 +155,7 @@ namespace UnityEngine
         public bool isTrigger;
 
         public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
+        internal Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
         public Bounds bounds { get { return World().Bounds; } }
 
         internal abstract Shape World();
@@ -200,7 +200,7 @@ namespace UnityEngine
     {
         public Vector3 center;
         public float radius = 0.5f, height = 2;
-        public int direction = 1;
+        internal int direction = 1;
 
         internal override Shape World()
         {
@@ -215,7 +215,8 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity, angularVelocity;
-        public float mass = 1, maxAngularVelocity = 7;
+        public float maxAngularVelocity = 7;
+        internal float mass = 1;
         public bool useGravity = true, isKinematic;
 
         public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
@@ -275,7 +276,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public const int DefaultRaycastLayers = ~(1 << 2);
+        internal const int DefaultRaycastLayers = ~(1 << 2);
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
         public static float bounceThreshold = 2;
         static Dictionary<(Collider, Collider), bool> s_Touching = new Dictionary<(Collider, Collider), bool>();
