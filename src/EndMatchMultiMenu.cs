@@ -72,8 +72,8 @@ public class EndMatchMultiMenu : NetworkBehaviour
 	}
 
 	/// <summary>
-	/// Only the client whose local player matches PlayerIDOwner plays the music and saves
-	/// "last_match"; every client still starts the timer and sets Showing.
+	/// Only the client whose local player matches PlayerIDOwner plays the music, saves
+	/// "last_match" and starts the timer; every client sets Showing.
 	/// </summary>
 	void Show(string playerScore, string opponentScore, bool won, bool fast)
 	{
@@ -105,12 +105,15 @@ public class EndMatchMultiMenu : NetworkBehaviour
 			Datastore.Set("last_match", (object)info);
 		}
 		
+		// Rematch hid this panel: it shows again at the rematch's end.
+		gameObject.SetActive(true);
 		// StartCoroutine cannot run on an inactive object, so an inactive panel never leaves
 		// automatically.
 		if (gameObject.activeInHierarchy)
 		{
 			TweenInImmediate();
-			StartCoroutine(TweenIn(fast));
+			if (localPlayerID == PlayerIDOwner)
+				StartCoroutine(TweenIn(fast));
 		}
 		Showing = true;
 	}

@@ -1,6 +1,7 @@
 // Stand-in for Unity's UNET NetworkConnection and PlayerController. A remote connection is a TCP
-// socket carrying frames of [int32 length][message]; the host's own client and server are joined by
-// a pair of local connections that hand each message straight to the other side.
+// socket carrying, once a frame, a batch [int32 length]([int32 length][message])*, so what one side
+// sends in a frame reaches the other in one frame; the host's own client and server are joined by a
+// pair of local connections that hand each message straight to the other side.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -18,6 +19,7 @@ namespace UnityEngine.Networking
         Socket m_Socket;
         internal Action<byte[]> m_Local;
         readonly List<byte> m_Inbox = new List<byte>();
+        readonly List<byte> m_Outbox = new List<byte>();
 
         internal NetworkConnection(int id, string address, Socket socket)
         {
@@ -37,14 +39,24 @@ namespace UnityEngine.Networking
                 m_Local(message);
                 return;
             }
+            if (m_Socket != null)
+                m_Outbox.AddRange(BitConverter.GetBytes(message.Length).Concat(message));
+        }
+
+        // Sends what was queued since the last flush as one batch (NetworkLoop, at each frame's start).
+        internal void Flush()
+        {
+            if (m_Socket == null || m_Outbox.Count == 0)
+                return;
             try
             {
-                m_Socket?.Send(BitConverter.GetBytes(message.Length).Concat(message).ToArray());
+                m_Socket.Send(BitConverter.GetBytes(m_Outbox.Count).Concat(m_Outbox).ToArray());
             }
             catch (SocketException)
             {
                 // The next Receive reports the connection gone.
             }
+            m_Outbox.Clear();
         }
 
         // Adds the whole messages that have arrived; false once the connection is gone.
@@ -69,14 +81,17 @@ namespace UnityEngine.Networking
                 int length = BitConverter.ToInt32(m_Inbox.GetRange(0, 4).ToArray(), 0);
                 if (m_Inbox.Count < 4 + length)
                     break;
-                messages.Add(m_Inbox.GetRange(4, length).ToArray());
+                byte[] batch = m_Inbox.GetRange(4, length).ToArray();
                 m_Inbox.RemoveRange(0, 4 + length);
+                for (int at = 0; at < batch.Length; at += 4 + BitConverter.ToInt32(batch, at))
+                    messages.Add(new ArraySegment<byte>(batch, at + 4, BitConverter.ToInt32(batch, at)).ToArray());
             }
             return open;
         }
 
         public void Disconnect()
         {
+            Flush();
             m_Socket?.Close();
             m_Socket = null;
             m_Local = null;

@@ -22,10 +22,11 @@ namespace UnityEngine.Networking
         public NetworkConnection connectionToServer { get; private set; }
         public short playerControllerId { get; internal set; } = -1;
 
-        // Forgets every spawned object; those still alive become unspawned scene objects again.
+        // Forgets every spawned object; scene objects become unspawned again, the others (the local
+        // player's among them) keep their state until they are destroyed.
         internal static void Reset()
         {
-            foreach (NetworkIdentity identity in Spawned)
+            foreach (NetworkIdentity identity in Spawned.Where(identity => identity.m_SceneId != 0))
             {
                 identity.netId = new NetworkInstanceId();
                 identity.isServer = identity.isClient = identity.isLocalPlayer = false;

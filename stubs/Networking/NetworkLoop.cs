@@ -1,5 +1,6 @@
-// Stand-in for Unity's UNET update loop: polls the clients, the server and pending scene loads at
-// the start of every frame (Host.BeforeFrame), and clears all networking state on Host.Resetting.
+// Stand-in for Unity's UNET update loop: at the start of every frame (Host.BeforeFrame) sends what
+// each connection queued in the frame before, then polls pending scene loads, the clients and the
+// server; it clears all networking state on Host.Resetting.
 using System.Linq;
 
 namespace UnityEngine.Networking
@@ -30,6 +31,8 @@ namespace UnityEngine.Networking
                     System.Threading.Thread.Sleep((int)wait);
             }
             s_Last = s_Clock.ElapsedMilliseconds;
+            foreach (NetworkConnection conn in NetworkServer.connections.Concat(NetworkClient.allClients.Select(client => client.connection)))
+                conn?.Flush();
             NetworkManager.FinishLoadScene();
             foreach (NetworkClient client in NetworkClient.allClients.ToList())
                 client.Update();

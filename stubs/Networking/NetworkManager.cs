@@ -122,9 +122,13 @@ namespace UnityEngine.Networking
             LoadOfflineScene();
         }
 
+        // Stopping a session brings the offline scene back, even when it is the active one. The
+        // stopped manager goes with its scene, so the offline scene's own manager, fresh and with
+        // its matchmaker, is the one alive there: one manager at a time.
         void LoadOfflineScene()
         {
-            if (!string.IsNullOrEmpty(offlineScene) && s_LoadingScene != offlineScene && SceneManager.GetActiveScene().name != offlineScene)
+            gameObject.m_KeepOnLoad = false;
+            if (!string.IsNullOrEmpty(offlineScene) && s_LoadingScene != offlineScene)
             {
                 s_LoadingScene = offlineScene;
                 SceneManager.LoadScene(offlineScene);
@@ -135,6 +139,7 @@ namespace UnityEngine.Networking
         {
             if (matchMaker == null)
                 matchMaker = gameObject.AddComponent<NetworkMatch>();
+            matchMaker.m_Host = matchHost;
         }
 
         public void StopMatchMaker()

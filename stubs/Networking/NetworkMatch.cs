@@ -1,8 +1,9 @@
 // Stand-in for Unity's UNET matchmaker (NetworkMatch, MatchInfo, MatchInfoSnapshot, NetworkID,
 // NetworkAccessToken, Utility). Each match is a small file in the folder named by MATCHMAKER_DIR
 // (default <temp>/matchmaker), so other processes on this machine can list and join it; the host
-// of a match listens on 127.0.0.1 at the port the file records. No region server is contacted;
-// answers come at the next frame, as a web request's would.
+// of a match listens on 127.0.0.1 at the port the file records. No region server is contacted: the
+// manager's matchHost only names a subfolder, so each region's matches are kept apart. Answers
+// come at the next frame, as a web request's would.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -51,16 +52,19 @@ namespace UnityEngine.Networking.Match
         public delegate void BasicResponseDelegate(bool success, string extendedInfo);
         public delegate void DataResponseDelegate<T>(bool success, string extendedInfo, T responseData);
 
-        static string Folder()
+        internal string m_Host;
+
+        string Folder()
         {
             string folder = Environment.GetEnvironmentVariable("MATCHMAKER_DIR");
             if (string.IsNullOrEmpty(folder))
                 folder = Path.Combine(Path.GetTempPath(), "matchmaker");
+            folder = Path.Combine(folder, m_Host ?? "");
             Directory.CreateDirectory(folder);
             return folder;
         }
 
-        static string FileOf(NetworkID netId) { return Path.Combine(Folder(), (ulong)netId + ".match"); }
+        string FileOf(NetworkID netId) { return Path.Combine(Folder(), (ulong)netId + ".match"); }
 
         static Dictionary<string, string> Load(string file)
         {
@@ -74,7 +78,7 @@ namespace UnityEngine.Networking.Match
             }
         }
 
-        static void Save(NetworkID netId, Dictionary<string, string> match)
+        void Save(NetworkID netId, Dictionary<string, string> match)
         {
             string file = FileOf(netId);
             File.WriteAllLines(file + ".tmp", match.Select(pair => pair.Key + "=" + pair.Value));

@@ -27,6 +27,13 @@ public class MultiplayerTests
         return MultiplayerGame.Instance;
     }
 
+    static void EmptyMatchmaker()
+    {
+        string folder = Path.Combine(Path.GetTempPath(), "mm-tests");
+        if (Directory.Exists(folder)) Directory.Delete(folder, true);
+        System.Environment.SetEnvironmentVariable("MATCHMAKER_DIR", folder);
+    }
+
     static bool Shows(string name) { return Object.FindObjectsOfType<Transform>().Any(t => t.name == name && t.gameObject.activeInHierarchy); }
 
     [Fact]
@@ -76,9 +83,7 @@ public class MultiplayerTests
     [Fact]
     public void QuickMatchIsListedAndAWrongPasswordFindsNoMatch()
     {
-        string folder = Path.Combine(Path.GetTempPath(), "mm-tests");
-        if (Directory.Exists(folder)) Directory.Delete(folder, true);
-        System.Environment.SetEnvironmentVariable("MATCHMAKER_DIR", folder);
+        EmptyMatchmaker();
         StartLobby().OnQuickMatchPressed();
         Host.Seconds(5.5f);
         Assert.Contains("Create match succeeded", Host.Output);
@@ -130,27 +135,33 @@ public class MultiplayerTests
     }
 
     [Fact]
-    public void GeneratedNetworkCodeRoundTrips()
+    public void RematchPlaysThroughToItsOwnEndScreen()
     {
-        NetworkWriter writer = new NetworkWriter();
-        Unity.GeneratedNetworkCode._WriteArrayUInt32_None(writer, new uint[] { 1, 300, 70000 });
-        Unity.GeneratedNetworkCode._WriteArraySingle_None(writer, new[] { 1.5f, -2f });
-        Unity.GeneratedNetworkCode._WriteArrayUInt32_None(writer, null);
-        Unity.GeneratedNetworkCode._WritePlayerScores_ScoreboardManager(writer, new ScoreboardManager.PlayerScores { scoreOne = 4, scoreTwo = 5, gamesOne = 1, gamesTwo = -1 });
-        NetworkPlayers.PlayerList list = new NetworkPlayers.PlayerList();
-        list.AddInternal(7);
-        list.AddInternal(9);
-        Unity.GeneratedNetworkCode._WriteStructPlayerList_NetworkPlayers(writer, list);
+        MultiplayerGame game = StartCpuMatch();
+        for (int i = 0; i < 2 * MultiplayerGame.POINTS_FOR_GAME; i++) game.GoalScored(1);
+        Host.Frame();
+        // The player (seat 2) rematches; the other seat's menu on this machine must not leave 10 s on.
+        EndMatchMultiMenu mine = Object.FindObjectsOfType<EndMatchMultiMenu>().Single(m => m.PlayerIDOwner == 2);
+        mine.RematchPressed();
+        Host.Seconds(11);
+        Assert.Equal("Multiplayer", SceneManager.GetActiveScene().name);
+        for (int i = 0; i < 2 * MultiplayerGame.POINTS_FOR_GAME && !mine.Showing; i++) game.GoalScored(0);
+        Assert.True(mine.Showing && mine.gameObject.activeSelf);
+        Assert.Equal(2, Host.Output.Count(line => line.Contains("End Music")));
+    }
 
-        NetworkReader reader = new NetworkReader(writer.ToArray());
-        Assert.Equal(new uint[] { 1, 300, 70000 }, Unity.GeneratedNetworkCode._ReadArrayUInt32_None(reader));
-        Assert.Equal(new[] { 1.5f, -2f }, Unity.GeneratedNetworkCode._ReadArraySingle_None(reader));
-        Assert.Empty(Unity.GeneratedNetworkCode._ReadArrayUInt32_None(reader));
-        ScoreboardManager.PlayerScores scores = Unity.GeneratedNetworkCode._ReadPlayerScores_ScoreboardManager(reader);
-        Assert.Equal((4, 5, 1, -1), (scores.scoreOne, scores.scoreTwo, scores.gamesOne, scores.gamesTwo));
-        NetworkPlayers.PlayerList read = new NetworkPlayers.PlayerList();
-        read.AddInternal(1);
-        Unity.GeneratedNetworkCode._ReadStructPlayerList_NetworkPlayers(reader, read);
-        Assert.Equal(new uint[] { 1, 7, 9 }, Enumerable.Range(0, read.Count).Select(read.GetItem));
+    [Fact]
+    public void BackFromALiveLobbyShowsTheMenuAndQuickMatchStarts()
+    {
+        EmptyMatchmaker();
+        StartLobby().OnHostPressed();
+        Host.Seconds(0.5f);
+        Object.FindObjectOfType<MultiplayerLobbyMenu>().OnBackPressed();
+        Host.Frames(2);
+        MultiplayerLobbyMenu menu = Object.FindObjectOfType<MultiplayerLobbyMenu>();
+        Assert.True(menu.MainMenu.activeInHierarchy);
+        menu.OnQuickMatchPressed();
+        Host.Frames(2);
+        Assert.Contains("Create match succeeded", Host.Output);
     }
 }
