@@ -19,10 +19,10 @@ namespace UnityEngine.Networking
 
         public bool isServer { get { return identity != null && identity.isServer; } }
         public bool isLocalPlayer { get { return identity != null && identity.isLocalPlayer; } }
-        public bool hasAuthority { get { return identity != null && identity.hasAuthority; } }
-        public NetworkInstanceId netId { get { return identity == null ? new NetworkInstanceId() : identity.netId; } }
-        public NetworkConnection connectionToClient { get { return identity == null ? null : identity.connectionToClient; } }
-        public NetworkConnection connectionToServer { get { return identity == null ? null : identity.connectionToServer; } }
+        internal bool hasAuthority { get { return identity != null && identity.hasAuthority; } }
+        internal NetworkInstanceId netId { get { return identity == null ? new NetworkInstanceId() : identity.netId; } }
+        internal NetworkConnection connectionToClient { get { return identity == null ? null : identity.connectionToClient; } }
+        internal NetworkConnection connectionToServer { get { return identity == null ? null : identity.connectionToServer; } }
         public short playerControllerId { get { return identity == null ? (short)-1 : identity.playerControllerId; } }
 
         protected uint syncVarDirtyBits { get; private set; }
@@ -30,7 +30,7 @@ namespace UnityEngine.Networking
         protected bool syncVarHookGuard { get; set; }
 
         public void SetDirtyBit(uint dirtyBit) { syncVarDirtyBits |= dirtyBit; }
-        public void ClearAllDirtyBits() { syncVarDirtyBits = 0; }
+        internal void ClearAllDirtyBits() { syncVarDirtyBits = 0; }
 
         protected void SetSyncVar<T>(T value, ref T fieldValue, uint dirtyBit)
         {
@@ -41,8 +41,7 @@ namespace UnityEngine.Networking
 
         public virtual bool OnSerialize(NetworkWriter writer, bool initialState) { return false; }
         public virtual void OnDeserialize(NetworkReader reader, bool initialState) { }
-        public virtual void OnStartServer() { }
-        public virtual void OnStartClient() { }
+        internal virtual void OnStartClient() { }
         public virtual void OnStartLocalPlayer() { }
 
         public virtual float GetNetworkSendInterval()

@@ -11,10 +11,10 @@ namespace UnityEngine.Networking
 {
     public class NetworkConnection
     {
-        public int connectionId;
-        public string address;
-        public bool isReady;
-        public List<PlayerController> playerControllers = new List<PlayerController>();
+        internal int connectionId;
+        internal string address;
+        internal bool isReady;
+        internal List<PlayerController> playerControllers = new List<PlayerController>();
 
         Socket m_Socket;
         internal Action<byte[]> m_Local;
@@ -30,7 +30,7 @@ namespace UnityEngine.Networking
 
         internal bool HasSocket { get { return m_Socket != null; } }
 
-        public bool isConnected { get { return m_Socket != null || m_Local != null; } }
+        internal bool isConnected { get { return m_Socket != null || m_Local != null; } }
 
         internal void Send(byte[] message)
         {
@@ -89,7 +89,7 @@ namespace UnityEngine.Networking
             return open;
         }
 
-        public void Disconnect()
+        internal void Disconnect()
         {
             Flush();
             m_Socket?.Close();
@@ -106,20 +106,20 @@ namespace UnityEngine.Networking
         }
     }
 
-    public class PlayerController
+    internal class PlayerController
     {
-        public short playerControllerId = -1;
-        public GameObject gameObject;
+        internal short playerControllerId = -1;
+        internal GameObject gameObject;
 
-        public PlayerController() { }
+        internal PlayerController() { }
 
-        public PlayerController(GameObject go, short playerControllerId)
+        internal PlayerController(GameObject go, short playerControllerId)
         {
             gameObject = go;
             this.playerControllerId = playerControllerId;
         }
 
-        public bool IsValid { get { return gameObject != null; } }
+        internal bool IsValid { get { return gameObject != null; } }
 
         // Puts the player at its controller id's place in players, as UNET indexes them.
         internal static void Set(List<PlayerController> players, GameObject go, short playerControllerId)

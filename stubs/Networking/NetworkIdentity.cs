@@ -14,13 +14,13 @@ namespace UnityEngine.Networking
         internal uint m_SceneId;       // 1-based place among the scene's networked objects
 
         public NetworkInstanceId netId { get; private set; }
-        public bool isServer { get; private set; }
-        public bool isClient { get; private set; }
-        public bool isLocalPlayer { get; private set; }
-        public bool hasAuthority { get { return isLocalPlayer || (isServer && connectionToClient == null); } }
-        public NetworkConnection connectionToClient { get; internal set; }
-        public NetworkConnection connectionToServer { get; private set; }
-        public short playerControllerId { get; internal set; } = -1;
+        internal bool isServer { get; private set; }
+        internal bool isClient { get; private set; }
+        internal bool isLocalPlayer { get; private set; }
+        internal bool hasAuthority { get { return isLocalPlayer || (isServer && connectionToClient == null); } }
+        internal NetworkConnection connectionToClient { get; set; }
+        internal NetworkConnection connectionToServer { get; private set; }
+        internal short playerControllerId { get; set; } = -1;
 
         // Forgets every spawned object; scene objects become unspawned again, the others (the local
         // player's among them) keep their state until they are destroyed.
@@ -73,8 +73,6 @@ namespace UnityEngine.Networking
         {
             Register(new NetworkInstanceId(s_NextNetId++));
             isServer = true;
-            foreach (NetworkBehaviour behaviour in GetComponents<NetworkBehaviour>())
-                behaviour.OnStartServer();
         }
 
         internal bool Unregister()

@@ -15,7 +15,7 @@ namespace UnityEngine.Networking
         public string playScene = "";
         public NetworkLobbyPlayer lobbyPlayerPrefab;
         public GameObject gamePlayerPrefab;
-        public NetworkLobbyPlayer[] lobbySlots = new NetworkLobbyPlayer[0];
+        internal NetworkLobbyPlayer[] lobbySlots = new NetworkLobbyPlayer[0];
 
         bool InLobby { get { return SceneManager.GetActiveScene().name == lobbyScene; } }
 
@@ -44,7 +44,7 @@ namespace UnityEngine.Networking
                 ClientScene.AddPlayer(client.connection, (short)id);
         }
 
-        public void CheckReadyToBegin()
+        internal void CheckReadyToBegin()
         {
             NetworkLobbyPlayer[] seated = lobbySlots.Where(player => player != null).ToArray();
             if (!InLobby || seated.Length < Math.Max(minPlayers, 1) || seated.Any(player => !player.readyToBegin))
@@ -63,13 +63,13 @@ namespace UnityEngine.Networking
             CheckReadyToBegin();
         }
 
-        public override void OnServerConnect(NetworkConnection conn)
+        internal override void OnServerConnect(NetworkConnection conn)
         {
             if (!InLobby || lobbySlots.All(player => player != null))
                 conn.Disconnect();
         }
 
-        public override void OnServerDisconnect(NetworkConnection conn)
+        internal override void OnServerDisconnect(NetworkConnection conn)
         {
             base.OnServerDisconnect(conn);
             for (int i = 0; i < lobbySlots.Length; i++)
@@ -83,7 +83,7 @@ namespace UnityEngine.Networking
             OnLobbyServerDisconnect(conn);
         }
 
-        public override void OnServerAddPlayer(NetworkConnection conn, short playerControllerId)
+        internal override void OnServerAddPlayer(NetworkConnection conn, short playerControllerId)
         {
             int slot = Array.FindIndex(lobbySlots, player => player == null);
             if (!InLobby || slot < 0)
@@ -101,7 +101,7 @@ namespace UnityEngine.Networking
             NetworkServer.AddPlayerForConnection(conn, player, playerControllerId);
         }
 
-        public override void OnServerReady(NetworkConnection conn)
+        internal override void OnServerReady(NetworkConnection conn)
         {
             base.OnServerReady(conn);
             if (InLobby)
@@ -118,7 +118,7 @@ namespace UnityEngine.Networking
             }
         }
 
-        public override void OnClientSceneChanged(NetworkConnection conn)
+        internal override void OnClientSceneChanged(NetworkConnection conn)
         {
             foreach (NetworkLobbyPlayer player in lobbySlots.Where(player => player != null))
             {
@@ -134,7 +134,7 @@ namespace UnityEngine.Networking
         public virtual bool OnLobbyServerSceneLoadedForPlayer(GameObject lobbyPlayer, GameObject gamePlayer) { return true; }
         public virtual void OnLobbyServerDisconnect(NetworkConnection conn) { }
 
-        public virtual void OnLobbyServerPlayersReady()
+        internal virtual void OnLobbyServerPlayersReady()
         {
             ServerChangeScene(playScene);
         }

@@ -4,7 +4,7 @@ namespace UnityEngine.Networking
 {
     public class NetworkLobbyPlayer : NetworkBehaviour
     {
-        public byte slot { get; set; }
+        internal byte slot { get; set; }
         public bool readyToBegin { get; set; }
 
         public virtual void OnClientEnterLobby() { }
@@ -22,7 +22,7 @@ namespace UnityEngine.Networking
                 connectionToServer.Send(writer.ToArray());
         }
 
-        public override void OnStartClient()
+        internal override void OnStartClient()
         {
             NetworkLobbyManager lobby = NetworkManager.singleton as NetworkLobbyManager;
             if (lobby != null && slot < lobby.lobbySlots.Length)

@@ -8,22 +8,22 @@ namespace UnityEngine.Networking
 {
     public class NetworkManager : MonoBehaviour
     {
-        public static NetworkManager singleton;
+        internal static NetworkManager singleton;
         static string s_LoadingScene;
 
         public string networkAddress = "localhost";
         public int networkPort = 7777;
-        public bool dontDestroyOnLoad = true;
-        public bool autoCreatePlayer = true;
+        internal bool dontDestroyOnLoad = true;
+        internal bool autoCreatePlayer = true;
         public string offlineScene = "";
-        public GameObject playerPrefab;
+        internal GameObject playerPrefab;
         public List<GameObject> spawnPrefabs = new List<GameObject>();
 
         public string matchHost;
         public uint matchSize = 4;
         public NetworkMatch matchMaker;
 
-        public NetworkClient client;
+        internal NetworkClient client;
         public bool isNetworkActive;
 
         internal static void Reset()
@@ -46,10 +46,9 @@ namespace UnityEngine.Networking
 
         internal virtual void SetupLobby() { }
 
-        public bool StartServer()
+        internal bool StartServer()
         {
             Setup();
-            OnStartServer();
             if (!NetworkServer.Listen(networkPort))
                 return false;
             isNetworkActive = true;
@@ -63,7 +62,6 @@ namespace UnityEngine.Networking
             isNetworkActive = true;
             client = new NetworkClient();
             client.Connect(networkAddress, networkPort);
-            OnStartClient(client);
             return client;
         }
 
@@ -76,12 +74,10 @@ namespace UnityEngine.Networking
 
         public virtual NetworkClient StartHost()
         {
-            OnStartHost();
             if (!StartServer())
                 return null;
             client = new NetworkClient();
             client.ConnectLocal();
-            OnStartClient(client);
             return client;
         }
 
@@ -98,7 +94,7 @@ namespace UnityEngine.Networking
             StopClient();
         }
 
-        public void StopServer()
+        internal void StopServer()
         {
             if (!NetworkServer.active)
                 return;
@@ -142,14 +138,14 @@ namespace UnityEngine.Networking
             matchMaker.m_Host = matchHost;
         }
 
-        public void StopMatchMaker()
+        internal void StopMatchMaker()
         {
             if (matchMaker != null)
                 Destroy(matchMaker);
             matchMaker = null;
         }
 
-        public virtual void ServerChangeScene(string newSceneName)
+        internal virtual void ServerChangeScene(string newSceneName)
         {
             NetworkServer.SetAllClientsNotReady();
             ClientScene.SetNotReady();
@@ -191,19 +187,19 @@ namespace UnityEngine.Networking
             }
         }
 
-        public virtual void OnServerConnect(NetworkConnection conn) { }
+        internal virtual void OnServerConnect(NetworkConnection conn) { }
 
-        public virtual void OnServerDisconnect(NetworkConnection conn)
+        internal virtual void OnServerDisconnect(NetworkConnection conn)
         {
             NetworkServer.DestroyPlayersForConnection(conn);
         }
 
-        public virtual void OnServerReady(NetworkConnection conn)
+        internal virtual void OnServerReady(NetworkConnection conn)
         {
             NetworkServer.SetClientReady(conn);
         }
 
-        public virtual void OnServerAddPlayer(NetworkConnection conn, short playerControllerId)
+        internal virtual void OnServerAddPlayer(NetworkConnection conn, short playerControllerId)
         {
             if (playerPrefab == null)
             {
@@ -213,7 +209,7 @@ namespace UnityEngine.Networking
             NetworkServer.AddPlayerForConnection(conn, (GameObject)Instantiate(playerPrefab), playerControllerId);
         }
 
-        public virtual void OnClientConnect(NetworkConnection conn)
+        internal virtual void OnClientConnect(NetworkConnection conn)
         {
             ReadyAndAddPlayer(conn);
         }
@@ -231,14 +227,11 @@ namespace UnityEngine.Networking
             StopClient();
         }
 
-        public virtual void OnClientSceneChanged(NetworkConnection conn)
+        internal virtual void OnClientSceneChanged(NetworkConnection conn)
         {
             ReadyAndAddPlayer(conn);
         }
 
-        public virtual void OnStartHost() { }
-        public virtual void OnStartServer() { }
-        public virtual void OnStartClient(NetworkClient client) { }
         public virtual void OnStopHost() { }
         public virtual void OnStopClient() { }
 

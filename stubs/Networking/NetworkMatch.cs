@@ -33,8 +33,8 @@ namespace UnityEngine.Networking.Match
 {
     public class MatchInfo
     {
-        public string address;
-        public int port;
+        internal string address;
+        internal int port;
         public NetworkID networkId;
         public NetworkAccessToken accessToken = new NetworkAccessToken();
     }

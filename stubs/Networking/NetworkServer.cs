@@ -18,9 +18,9 @@ namespace UnityEngine.Networking
 
         public static bool active { get; private set; }
         public static bool localClientActive { get { return localConnection != null; } }
-        public static ReadOnlyCollection<NetworkConnection> connections { get { return s_Connections.AsReadOnly(); } }
+        internal static ReadOnlyCollection<NetworkConnection> connections { get { return s_Connections.AsReadOnly(); } }
 
-        public static bool Listen(int serverPort)
+        internal static bool Listen(int serverPort)
         {
             try
             {
@@ -43,7 +43,7 @@ namespace UnityEngine.Networking
 
         internal static bool HasSocket() { return s_Listener != null || s_Connections.Exists(conn => conn.HasSocket); }
 
-        public static void Shutdown()
+        internal static void Shutdown()
         {
             foreach (NetworkConnection conn in s_Connections)
                 conn.Disconnect();
@@ -177,7 +177,7 @@ namespace UnityEngine.Networking
             return writer.ToArray();
         }
 
-        public static bool SpawnObjects()
+        internal static bool SpawnObjects()
         {
             if (!active)
                 return false;
@@ -206,12 +206,12 @@ namespace UnityEngine.Networking
             Broadcast(writer.ToArray(), false);
         }
 
-        public static bool AddPlayerForConnection(NetworkConnection conn, GameObject player, short playerControllerId)
+        internal static bool AddPlayerForConnection(NetworkConnection conn, GameObject player, short playerControllerId)
         {
             return ReplacePlayerForConnection(conn, player, playerControllerId);
         }
 
-        public static bool ReplacePlayerForConnection(NetworkConnection conn, GameObject player, short playerControllerId)
+        internal static bool ReplacePlayerForConnection(NetworkConnection conn, GameObject player, short playerControllerId)
         {
             NetworkIdentity identity = player.GetComponent<NetworkIdentity>();
             if (identity == null)
@@ -237,14 +237,14 @@ namespace UnityEngine.Networking
             return true;
         }
 
-        public static void DestroyPlayersForConnection(NetworkConnection conn)
+        internal static void DestroyPlayersForConnection(NetworkConnection conn)
         {
             foreach (PlayerController player in conn.playerControllers.Where(player => player.IsValid))
                 Destroy(player.gameObject);
             conn.playerControllers.Clear();
         }
 
-        public static void SetClientReady(NetworkConnection conn)
+        internal static void SetClientReady(NetworkConnection conn)
         {
             conn.isReady = true;
             foreach (NetworkIdentity identity in NetworkIdentity.Spawned)
@@ -256,7 +256,7 @@ namespace UnityEngine.Networking
             }
         }
 
-        public static void SetAllClientsNotReady()
+        internal static void SetAllClientsNotReady()
         {
             foreach (NetworkConnection conn in s_Connections)
                 conn.isReady = false;

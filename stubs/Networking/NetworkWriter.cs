@@ -12,14 +12,14 @@ namespace UnityEngine.Networking
 
         public NetworkWriter() { m_Writer = new BinaryWriter(m_Stream, Encoding.UTF8); }
 
-        public void Write(byte value) { m_Writer.Write(value); }
+        internal void Write(byte value) { m_Writer.Write(value); }
         public void Write(short value) { m_Writer.Write(value); }
         public void Write(ushort value) { m_Writer.Write(value); }
         public void Write(float value) { m_Writer.Write(value); }
         public void Write(bool value) { m_Writer.Write(value); }
         public void Write(string value) { m_Writer.Write(value ?? ""); }
-        public void Write(Vector3 value) { Write(value.x); Write(value.y); Write(value.z); }
-        public void Write(Quaternion value) { Write(value.x); Write(value.y); Write(value.z); Write(value.w); }
+        internal void Write(Vector3 value) { Write(value.x); Write(value.y); Write(value.z); }
+        internal void Write(Quaternion value) { Write(value.x); Write(value.y); Write(value.z); Write(value.w); }
         public void Write(NetworkInstanceId value) { WritePackedUInt32(value.Value); }
 
         public void Write(GameObject value)
@@ -38,24 +38,24 @@ namespace UnityEngine.Networking
             m_Writer.Write((byte)value);
         }
 
-        public byte[] ToArray() { m_Writer.Flush(); return m_Stream.ToArray(); }
+        internal byte[] ToArray() { m_Writer.Flush(); return m_Stream.ToArray(); }
     }
 
     public class NetworkReader
     {
         readonly BinaryReader m_Reader;
 
-        public NetworkReader(byte[] buffer) { m_Reader = new BinaryReader(new MemoryStream(buffer), Encoding.UTF8); }
+        internal NetworkReader(byte[] buffer) { m_Reader = new BinaryReader(new MemoryStream(buffer), Encoding.UTF8); }
 
-        public byte ReadByte() { return m_Reader.ReadByte(); }
-        public short ReadInt16() { return m_Reader.ReadInt16(); }
+        internal byte ReadByte() { return m_Reader.ReadByte(); }
+        internal short ReadInt16() { return m_Reader.ReadInt16(); }
         public ushort ReadUInt16() { return m_Reader.ReadUInt16(); }
         public float ReadSingle() { return m_Reader.ReadSingle(); }
         public bool ReadBoolean() { return m_Reader.ReadBoolean(); }
         public string ReadString() { return m_Reader.ReadString(); }
-        public Vector3 ReadVector3() { return new Vector3(ReadSingle(), ReadSingle(), ReadSingle()); }
-        public Quaternion ReadQuaternion() { return new Quaternion(ReadSingle(), ReadSingle(), ReadSingle(), ReadSingle()); }
-        public NetworkInstanceId ReadNetworkId() { return new NetworkInstanceId(ReadPackedUInt32()); }
+        internal Vector3 ReadVector3() { return new Vector3(ReadSingle(), ReadSingle(), ReadSingle()); }
+        internal Quaternion ReadQuaternion() { return new Quaternion(ReadSingle(), ReadSingle(), ReadSingle(), ReadSingle()); }
+        internal NetworkInstanceId ReadNetworkId() { return new NetworkInstanceId(ReadPackedUInt32()); }
 
         public GameObject ReadGameObject()
         {
@@ -78,11 +78,11 @@ namespace UnityEngine.Networking
 
     public struct NetworkInstanceId
     {
-        public NetworkInstanceId(uint value) { Value = value; }
+        internal NetworkInstanceId(uint value) { Value = value; }
 
-        public uint Value { get; }
+        internal uint Value { get; }
 
-        public bool IsEmpty() { return Value == 0; }
+        internal bool IsEmpty() { return Value == 0; }
         public override bool Equals(object obj) { return obj is NetworkInstanceId && ((NetworkInstanceId)obj).Value == Value; }
         public override int GetHashCode() { return (int)Value; }
         public override string ToString() { return Value.ToString(); }
@@ -91,16 +91,16 @@ namespace UnityEngine.Networking
     // Every message starts with a short (length, unused here: frames carry their own) and a short type.
     public class MsgType
     {
-        public const short ObjectDestroy = 1;
-        public const short Rpc = 2;
-        public const short ObjectSpawn = 3;
-        public const short Owner = 4;
+        internal const short ObjectDestroy = 1;
+        internal const short Rpc = 2;
+        internal const short ObjectSpawn = 3;
+        internal const short Owner = 4;
         public const short Command = 5;
-        public const short UpdateVars = 8;
-        public const short Ready = 35;
-        public const short AddPlayer = 37;
-        public const short Scene = 39;
-        public const short LobbyReadyToBegin = 43;
+        internal const short UpdateVars = 8;
+        internal const short Ready = 35;
+        internal const short AddPlayer = 37;
+        internal const short Scene = 39;
+        internal const short LobbyReadyToBegin = 43;
     }
 
     // UNET compares these script checksums between peers; both sides here run the same build.
