@@ -16,7 +16,7 @@ public static class ArcadeScenes
 
     public static void Register()
     {
-        Host.RegisterScene("Arcade", 2, () => Build(PlayerZ));
+        Host.RegisterScene("Arcade", 2, Build);
         Host.RegisterPrefab("InGame/ball_01", Host.Prefab("ball_01", go =>
         {
             go.tag = Tag.Ball;
@@ -75,10 +75,10 @@ public static class ArcadeScenes
         }));
     }
 
-    public static void Build(float playerZ)
+    public static void Build()
     {
         PlayerController pc = Rig.Build();
-        pc.transform.position = new Vector3(0, 0, playerZ);
+        pc.transform.position = new Vector3(0, 0, PlayerZ);
         Rig.AddTouchPadMenus(pc);
         TutorialScenes.Build(pc);
 
@@ -96,7 +96,7 @@ public static class ArcadeScenes
 
         // The cannon, above the blocks' way, turns to the head (the rig's first child) and shoots.
         GameObject cannon = new GameObject("Cannon");
-        cannon.transform.position = new Vector3(0, 4, playerZ + 10);
+        cannon.transform.position = new Vector3(0, 4, PlayerZ + 10);
         SingleBallSpawner spawner = cannon.AddComponent<SingleBallSpawner>();
         spawner.Cannon = cannon.AddComponent<Animation>();
         spawner.BallPrefab = Resources.Load<GameObject>("InGame/ball_01");
@@ -104,7 +104,7 @@ public static class ArcadeScenes
         mode.BallSpawner = spawner;
 
         GameObject goal = new GameObject("Goal");
-        goal.transform.position = new Vector3(0, LineY, playerZ - 3);
+        goal.transform.position = new Vector3(0, LineY, PlayerZ - 3);
         goal.AddComponent<BoxCollider>().isTrigger = true;
         goal.GetComponent<BoxCollider>().size = new Vector3(20, 20, 1);
         goal.AddComponent<SinglePlayerGoal>();
@@ -113,7 +113,7 @@ public static class ArcadeScenes
         // the laser pointers' rays pass it (layer Ignore Raycast).
         GameObject zone = new GameObject("GameOverZone");
         zone.layer = 2;
-        zone.transform.position = new Vector3(0, LineY, playerZ + 4);
+        zone.transform.position = new Vector3(0, LineY, PlayerZ + 4);
         BoxCollider zoneBox = zone.AddComponent<BoxCollider>();
         zoneBox.isTrigger = true;
         zoneBox.size = new Vector3(20, 20, 1);
@@ -125,15 +125,15 @@ public static class ArcadeScenes
         over.AR = zone.AddComponent<Animator>();
         mode.GameOverZone = zone;
 
-        BuildUI(playerZ);
-        BuildPause(game, playerZ);
+        BuildUI();
+        BuildPause(game);
         new GameObject("Readout").AddComponent<ArcadeReadout>();
     }
 
-    private static void BuildUI(float playerZ)
+    private static void BuildUI()
     {
         GameObject ui = new GameObject("ArcadeUI");
-        ui.transform.position = new Vector3(0, 0, playerZ);
+        ui.transform.position = new Vector3(0, 0, PlayerZ);
         ArcadeUIManager manager = ui.AddComponent<ArcadeUIManager>();
         manager.StartMenu = Rig.Child(ui, "StartMenu", Vector3.zero);
         Button<StartArcadeGameButton>(manager.StartMenu, "StartButton", 0.3f);
@@ -171,11 +171,11 @@ public static class ArcadeScenes
     }
 
     // The pause menu's two VR buttons call its PauseUIHandler.
-    public static PauseMenuSinglePlayer BuildPause(GameObject game, float playerZ)
+    public static PauseMenuSinglePlayer BuildPause(GameObject game)
     {
         GameObject menu = Host.Prefab("PauseMenu", go =>
         {
-            go.transform.position = new Vector3(0, 0, playerZ);
+            go.transform.position = new Vector3(0, 0, PlayerZ);
             PauseUIHandler handler = go.AddComponent<PauseUIHandler>();
             PauseButton(go, "Resume", 0.3f).UnityTriggerClicked.AddListener(o => handler.UnPause());
             PauseButton(go, "Lobby", -0.5f).UnityTriggerClicked.AddListener(o => handler.LoadLobby());

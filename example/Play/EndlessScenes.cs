@@ -66,7 +66,7 @@ public static class EndlessScenes
         Host.Set(mode, "m_ArcadeEventHandler", game.AddComponent<ArcadeEventHandlerEndless>());
         game.AddComponent<EnergyController>();
         game.AddComponent<SceneTransitionManager>();
-        ArcadeScenes.BuildPause(game, ArcadeScenes.PlayerZ).EndlessMode = true;
+        ArcadeScenes.BuildPause(game).EndlessMode = true;
 
         GameObject generator = new GameObject("BlockGenerator");
         generator.SetActive(false);
