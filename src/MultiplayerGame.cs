@@ -166,6 +166,10 @@ public class MultiplayerGame : NetworkBehaviour
         {
             m_Games[i] = 0;
         }
+        for (int i = 0; i < m_TotalScores.Length; i++)
+        {
+            m_TotalScores[i] = 0;
+        }
 
         m_ScoreboardManager.UpdateScores(m_Scores[0], m_Scores[1], m_Games[0], m_Games[1]);
 

@@ -162,7 +162,7 @@ public static class EndlessScenes
     public static Leaderboard Panel(Leaderboard.Scope scope)
     {
         GameObject panel = new GameObject(scope + "Leaderboard");
-        panel.transform.position = new Vector3(-4, 3, 4);
+        panel.transform.position = new Vector3(-4, 3, ArcadeScenes.PlayerZ + 4);
         Leaderboard board = panel.AddComponent<Leaderboard>();
         board.LeaderboardScope = scope;
         board.RowPrefab = Row(Rig.Child(panel, "Rows", Vector3.zero), "Row");

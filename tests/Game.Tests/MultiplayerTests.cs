@@ -148,6 +148,9 @@ public class MultiplayerTests
         for (int i = 0; i < 2 * MultiplayerGame.POINTS_FOR_GAME && !mine.Showing; i++) game.GoalScored(0);
         Assert.True(mine.Showing && mine.gameObject.activeSelf);
         Assert.Equal(2, Host.Output.Count(line => line.Contains("End Music")));
+        // The player lost the rematch, so its own points stay under the first match's win.
+        EndMatchMultiMenu.EndMatchInfo result = Datastore.Get<EndMatchMultiMenu.EndMatchInfo>("last_match");
+        Assert.InRange(int.Parse(result.PlayerScore), 0, 2 * MultiplayerGame.POINTS_FOR_GAME - 1);
     }
 
     [Fact]
