@@ -28,15 +28,15 @@ public static class MultiplayerScenes
         GameObject menuGO = new GameObject("LobbyMenu");
         menuGO.SetActive(false);
         MultiplayerLobbyMenu menu = menuGO.AddComponent<MultiplayerLobbyMenu>();
-        menu.MainMenu = Panel(menuGO, "MainMenu");
-        menu.LANMenu = Panel(menuGO, "LANMenu");
-        menu.ListMenu = Panel(menuGO, "ListMenu");
-        menu.LobbyMenu = Panel(menuGO, "LobbyPanel");
-        menu.IPMenu = Panel(menuGO, "IPMenu");
-        menu.PasswordMenu = Panel(menuGO, "PasswordMenu");
-        menu.Credits = Panel(menuGO, "Credits");
-        menu.WaitPlayer = Panel(menu.LobbyMenu, "WaitPlayer");
-        menu.WaitHost = Panel(menu.LobbyMenu, "WaitHost");
+        menu.MainMenu = Rig.Hidden(menuGO, "MainMenu");
+        menu.LANMenu = Rig.Hidden(menuGO, "LANMenu");
+        menu.ListMenu = Rig.Hidden(menuGO, "ListMenu");
+        menu.LobbyMenu = Rig.Hidden(menuGO, "LobbyPanel");
+        menu.IPMenu = Rig.Hidden(menuGO, "IPMenu");
+        menu.PasswordMenu = Rig.Hidden(menuGO, "PasswordMenu");
+        menu.Credits = Rig.Hidden(menuGO, "Credits");
+        menu.WaitPlayer = Rig.Hidden(menu.LobbyMenu, "WaitPlayer");
+        menu.WaitHost = Rig.Hidden(menu.LobbyMenu, "WaitHost");
         menu.DescriptionText = Rig.Child(menuGO, "Description", Vector3.zero).AddComponent<UnityEngine.UI.Text>();
         menu.HelpText = Rig.Child(menuGO, "Help", Vector3.zero).AddComponent<UnityEngine.UI.Text>();
         menu.IPField = Field(menuGO, "IPField", 15);
@@ -305,13 +305,6 @@ public static class MultiplayerScenes
         GameObject[] digits = new GameObject[MultiplayerGame.POINTS_FOR_GAME + 1];
         for (int i = 0; i < digits.Length; i++) digits[i] = Shown(board, prefix + i, "show");
         return digits;
-    }
-
-    private static GameObject Panel(GameObject parent, string name)
-    {
-        GameObject panel = Rig.Child(parent, name, Vector3.zero);
-        panel.SetActive(false);
-        return panel;
     }
 
     private static UnityEngine.UI.InputField Field(GameObject parent, string name, int limit)

@@ -55,6 +55,14 @@ public static class Rig
         return go;
     }
 
+    // A child that starts hidden, for panels and models a script shows later.
+    public static GameObject Hidden(GameObject parent, string name)
+    {
+        GameObject go = Child(parent, name, Vector3.zero);
+        go.SetActive(false);
+        return go;
+    }
+
     private static GameObject Pointer(HandController hand)
     {
         return hand.transform.parent.Find("Pointer").gameObject;

@@ -95,16 +95,16 @@ public static class TutorialScenes
         ui.NextIconText = Rig.Child(wave, "NextIconText", Vector3.zero);
         ui.NextIconText.AddComponent<TextMesh>();
         ui.NextIconText.SetActive(false);
-        ui.RadialMenuBox = Hidden(wave, "RadialMenuBox");
-        ui.RenderModel = Hidden(wave, "RenderModel");
+        ui.RadialMenuBox = Rig.Hidden(wave, "RadialMenuBox");
+        ui.RenderModel = Rig.Hidden(wave, "RenderModel");
         ui.MenuIcons = Icons(ui.RadialMenuBox, PowerUpTypes.NONE);
-        ui.ControllerModelMenus = new List<GameObject> { Hidden(wave, "LeftModelMenu"), Hidden(wave, "RightModelMenu") };
+        ui.ControllerModelMenus = new List<GameObject> { Rig.Hidden(wave, "LeftModelMenu"), Rig.Hidden(wave, "RightModelMenu") };
         ui.LeftRenderModel = Model(wave, "LeftModel");
         ui.RightRenderModel = Model(wave, "RightModel");
-        ui.EnergyArrows = Hidden(wave, "EnergyArrows");
-        ui.GameOverArrows = Hidden(wave, "GameOverArrows");
-        ui.GameOverZoneLaser = Hidden(wave, "GameOverZoneLaser");
-        ui.GameOverZoneHoneyComb = Hidden(wave, "GameOverZoneHoneyComb");
+        ui.EnergyArrows = Rig.Hidden(wave, "EnergyArrows");
+        ui.GameOverArrows = Rig.Hidden(wave, "GameOverArrows");
+        ui.GameOverZoneLaser = Rig.Hidden(wave, "GameOverZoneLaser");
+        ui.GameOverZoneHoneyComb = Rig.Hidden(wave, "GameOverZoneHoneyComb");
     }
 
     private static TutorialRenderModel Model(GameObject wave, string name)
@@ -117,10 +117,10 @@ public static class TutorialScenes
         model.GripRight = Rig.Child(model.gameObject, "GripRight", Vector3.zero).AddComponent<MeshRenderer>();
         model.Trigger = Rig.Child(model.gameObject, "Trigger", Vector3.zero).AddComponent<MeshRenderer>();
         model.PauseButton = Rig.Child(model.gameObject, "PauseButton", Vector3.zero).AddComponent<MeshRenderer>();
-        model.TouchPadGlow = Hidden(model.gameObject, "TouchPadGlow");
-        model.GripGlow = Hidden(model.gameObject, "GripGlow");
-        model.TriggerGlow = Hidden(model.gameObject, "TriggerGlow");
-        model.PauseMenuArrow = Hidden(model.gameObject, "PauseMenuArrow");
+        model.TouchPadGlow = Rig.Hidden(model.gameObject, "TouchPadGlow");
+        model.GripGlow = Rig.Hidden(model.gameObject, "GripGlow");
+        model.TriggerGlow = Rig.Hidden(model.gameObject, "TriggerGlow");
+        model.PauseMenuArrow = Rig.Hidden(model.gameObject, "PauseMenuArrow");
         return model;
     }
 
@@ -137,16 +137,9 @@ public static class TutorialScenes
         return icons;
     }
 
-    private static GameObject Hidden(GameObject parent, string name)
-    {
-        GameObject go = Rig.Child(parent, name, Vector3.zero);
-        go.SetActive(false);
-        return go;
-    }
-
     private static Animation Prompt(GameObject wave, string name)
     {
-        return Hidden(wave, name).AddComponent<Animation>();
+        return Rig.Hidden(wave, name).AddComponent<Animation>();
     }
 
     private static GameObject Block(GameObject parent, Vector3 position)
