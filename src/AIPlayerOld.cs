@@ -35,7 +35,8 @@ public class AIPlayerOld : MonoBehaviour
         // Look at the center of the table (server will spawn a GameObject with this tag)
         while (m_CenterTransform == null)
         {
-            m_CenterTransform = GameObject.FindGameObjectWithTag("Center").transform;
+            GameObject center = GameObject.FindGameObjectWithTag("Center");
+            m_CenterTransform = center != null ? center.transform : null;
             yield return null;
         }
 

@@ -70,6 +70,10 @@ public class ArcadeMode : Singleton<ArcadeMode>
         {
             m_PC.GetLeftPaddle().ActivePowerUp.RemovePowerUp();
         }
+        if (m_PC.GetRightPaddle().ActivePowerUp != null)
+        {
+            m_PC.GetRightPaddle().ActivePowerUp.RemovePowerUp();
+        }
 
         Singleton<AudioManager>.I.PlaySFX( 
 						Resources.Load("Audio/Sfx/Win_Lose_goal/app_game_interactive_alert_tone_022") as AudioClip);

@@ -276,10 +276,10 @@ public class ArcadeUIManager : Singleton<ArcadeUIManager>
     {
         Texture powerUpTexture = null;
 
-        // A null power-up hides the icon, unless the current clip is already "in".
+        // A null power-up hides the icon when the current clip is "in".
         if(powerUp == null)
         {
-            if(PowerUpIcon.clip.name != POWERUP_ICON_IN)
+            if(PowerUpIcon.clip.name == POWERUP_ICON_IN)
             {
                 PowerUpIcon.Play(POWERUP_ICON_OUT);
             }

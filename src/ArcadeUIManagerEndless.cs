@@ -267,8 +267,8 @@ public class ArcadeUIManagerEndless : Singleton<ArcadeUIManagerEndless> {
 		// If no powerup has been picked up, then make the icon display go away.
 		if(powerUp == null)
 		{
-			// Plays the out animation only when the icon is not currently set to the in clip.
-			if( PowerUpIcon.clip.name != POWERUP_ICON_IN)
+			// Plays the out animation only when the icon is currently set to the in clip.
+			if( PowerUpIcon.clip.name == POWERUP_ICON_IN)
 			{
 				PowerUpIcon.Play(POWERUP_ICON_OUT);
 			}

@@ -68,9 +68,9 @@ public class BallShooter_Network : NetworkBehaviour
 
 	private IEnumerator CannonBallSpawning()
 	{
-		// Spins until ActiveBall is cleared elsewhere; if it never is, this cannon never fires
-		// again.
-		while (ActiveBall != null)
+		// Spins until ActiveBall is cleared elsewhere and this cannon's player is found; if the ball
+		// is never cleared, this cannon never fires again.
+		while (ActiveBall != null || m_Target == null)
 			yield return null;
 		yield return new WaitForSeconds(SHOT_DELAY);
 		StartCoroutine("SpawnerLookAt");

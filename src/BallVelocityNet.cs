@@ -168,8 +168,8 @@ public class BallVelocityNet : NetworkBehaviour
                 if (!m_Bounds.bounds.Contains(h.point) || h.point == Vector3.zero) {
                     continue;
                 }
-                // Only the nearest valid hit of each cast is stored as a target; later hits in the
-                // same cast still move position and direction forward.
+                // Only the nearest valid hit of each cast is stored as a target, and the next cast
+                // starts from it along the reflected direction.
                 if (!added) {
                     targets.Add(CustomSerialization.Vector3ToUInt(h.point));
                     added = true;
@@ -181,6 +181,7 @@ public class BallVelocityNet : NetworkBehaviour
                 }
                 position = h.point;
                 direction = Vector3.Reflect(direction, h.normal);
+                break;
             }
             if (hitBackWall) {
                 break;
@@ -237,6 +238,10 @@ public class BallVelocityNet : NetworkBehaviour
             }
             else if (m_Owned) {
                 ExtraTargets();
+            }
+            else {
+                // The rest waits for the owner's next path, which sets a new duration.
+                m_Duration = float.PositiveInfinity;
             }
         }
         m_CurrElapsed += Time.fixedDeltaTime;

@@ -510,9 +510,9 @@ public class BlockGenerator : MonoBehaviour {
 			}
 		}
 		
-		// Charge must lie in 0..100 and within 4 of half the wave count, so waves grow stronger as
-		// more are queued; integer division makes 5 waves target 2.
-		return (totalCharge >= 0 && totalCharge <= 100) && Mathf.Abs(TotalWaves/2 - totalCharge) < 5 ;
+		// Charge must lie in 0..100 and within 4 of half the wave count, at most 100, so waves grow
+		// stronger as more are queued; integer division makes 5 waves target 2.
+		return (totalCharge >= 0 && totalCharge <= 100) && Mathf.Abs(Mathf.Min(TotalWaves/2, 100) - totalCharge) < 5 ;
 	}
 
 	private BlockType GetTypeForID(int id)

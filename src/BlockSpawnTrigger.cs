@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
 /// Marks its spawn spot as taken while any collider is inside it.
@@ -8,6 +9,9 @@ public class BlockSpawnTrigger : MonoBehaviour {
 	public Transform SpawnPoint;
 
 	public bool Empty = true;
+
+	// Destroyed colliders send no exit, so they are dropped when another one leaves.
+	private List<Collider> m_Inside = new List<Collider>();
 	
 	void Update()
 	{
@@ -21,11 +25,14 @@ public class BlockSpawnTrigger : MonoBehaviour {
 
 	void OnTriggerEnter(Collider col)
     {
+		m_Inside.Add(col);
 		Empty = false;
 	}
 
 	void OnTriggerExit(Collider col)
 	{
-		Empty = true;
+		m_Inside.Remove(col);
+		m_Inside.RemoveAll(c => c == null);
+		Empty = m_Inside.Count == 0;
 	}
 }

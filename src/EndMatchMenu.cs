@@ -26,10 +26,11 @@ public class EndMatchMenu : MonoBehaviour
     public TextMesh TitleTM;
 
     public Transform Origin;
-    Vector3 m_StartScale, m_StartPosn;
+    Vector3 m_StartScale, m_StartPosn, m_BestRowPosn;
 
     void Awake()
     {
+        m_BestRowPosn = BestTimeTM.transform.parent.localPosition;
         m_StartScale = transform.localScale;
         transform.localScale = Vector3.zero;
 
@@ -62,12 +63,14 @@ public class EndMatchMenu : MonoBehaviour
             // as "01:15.300".
             TimeSpan tsClear = new TimeSpan(0, 0, 0, 0, msClear);
             CurrentTimeTM.text = string.Format(TIME_FORMAT, tsClear.Minutes, tsClear.Seconds, tsClear.Milliseconds);
+            CurrentTimeTM.transform.parent.gameObject.SetActive(true);
+            BestTimeTM.transform.parent.localPosition = m_BestRowPosn;
         }
         else {
-            // With no current time on a loss, the best-time row moves to the midpoint of the two
-            // rows to fill the gap.
+            // With no current time on a loss, the best-time row moves from its own place to the
+            // midpoint of the two rows to fill the gap.
             CurrentTimeTM.transform.parent.gameObject.SetActive(false);
-            BestTimeTM.transform.parent.localPosition = (BestTimeTM.transform.parent.localPosition +
+            BestTimeTM.transform.parent.localPosition = (m_BestRowPosn +
                                                         CurrentTimeTM.transform.parent.localPosition) / 2.0f;
         }
         

@@ -69,9 +69,8 @@ public class EnergyController : Singleton<EnergyController>
         {
             if (m_CurrentEnergy > 0)
             {
-                // Either hand's flag drains at drainRate_Left, since Drain writes the left fields
-                // for both hands.
-                m_CurrentEnergy -= drainRate_Left * Time.deltaTime;
+                // Each hand drains at its own rate, which Drain sets to 0 when that hand stops.
+                m_CurrentEnergy -= (drainRate_Left + drainRate_Right) * Time.deltaTime;
             }
         }
 
@@ -119,8 +118,8 @@ public class EnergyController : Singleton<EnergyController>
                 drainRate_Left = rate;
                 break;
             case Hand_Vive.RIGHT:
-                isDraining_Left = isDrain;
-                drainRate_Left = rate;
+                isDraining_Right = isDrain;
+                drainRate_Right = rate;
                 break;
         }
     }

@@ -71,7 +71,7 @@ public class GravityGunTutorial : ArcadeWave
     {
         base.Update();
         // Any non-zero y and z velocity together counts as the ball being pulled.
-        if (IdleBall.Velocity.y != 0)
+        if (IdleBall != null && IdleBall.Velocity.y != 0)
         {
             if (IdleBall.Velocity.z != 0)
             {
@@ -84,7 +84,7 @@ public class GravityGunTutorial : ArcadeWave
         }
 
         // A pulled ball within 9 units of the left paddle counts as released, once.
-        if(BallPulled && Vector3.Distance(IdleBall.transform.position, Paddle.position) < 9 && !BallRelease)
+        if(BallPulled && IdleBall != null && Vector3.Distance(IdleBall.transform.position, Paddle.position) < 9 && !BallRelease)
         {
             BallRelease = true;
             StartCoroutine(ShowTextAnim(Text3));
@@ -92,7 +92,7 @@ public class GravityGunTutorial : ArcadeWave
 
         // Fires every frame while beyond 9 units; ShowTextAnim returns at once when Text4 is
         // already current.
-        if (BallPulled && BallRelease && Vector3.Distance(IdleBall.transform.position, Paddle.position) > 9)
+        if (BallPulled && BallRelease && IdleBall != null && Vector3.Distance(IdleBall.transform.position, Paddle.position) > 9)
         {
             StartCoroutine(ShowTextAnim(Text4));
         }
@@ -102,7 +102,7 @@ public class GravityGunTutorial : ArcadeWave
         {
             // A z velocity of exactly 20 while still held resets the step: the ball is replaced
             // and the first prompt shown again.
-            if (IdleBall.Velocity.z == 20)
+            if (IdleBall != null && IdleBall.Velocity.z == 20)
             {
                 BallPulled = false;
                 StartCoroutine(ShowTextAnim(Text1));

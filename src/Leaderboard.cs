@@ -25,6 +25,8 @@ public class Leaderboard : MonoBehaviour
 	/// is cleared.
 	/// </summary>
 	public static bool LOADING = false;
+	// Whether this instance is the one that set LOADING.
+	private bool m_Loading = false;
 
 	public Scope LeaderboardScope;
 	public GameObject RowPrefab;
@@ -45,6 +47,15 @@ public class Leaderboard : MonoBehaviour
 		// pass.
 		PersonalRow.transform.parent.gameObject.SetActive(LeaderboardScope == Scope.Global);
 		LoadEntries(0);
+	}
+
+	// Leaving the scene or hiding the board during a load stops it too, so LOADING is given up.
+	void OnDisable()
+	{
+		if (m_Loading)
+		{
+			LOADING = m_Loading = false;
+		}
 	}
 
 	private void LoadEntries(int level)
@@ -83,7 +94,7 @@ public class Leaderboard : MonoBehaviour
 			yield return null;
 		}
 
-		LOADING = true;
+		LOADING = m_Loading = true;
 		SteamManager.Instance.FindLeaderboard(GetLeaderboardForLevel(m_Level));
 		yield return new WaitForSeconds(0.1f);
 
@@ -150,7 +161,7 @@ public class Leaderboard : MonoBehaviour
 		else
 		{
 			// The global path clears LOADING at the end of LoadMyScore instead.
-			LOADING = false;
+			LOADING = m_Loading = false;
 		}
 	}
 
@@ -206,7 +217,7 @@ public class Leaderboard : MonoBehaviour
 			Debug.Log("Scores are null!");
 		}
 
-		LOADING = false;
+		LOADING = m_Loading = false;
 	}
 
 	void LoadLocalLeaderboards()
@@ -221,8 +232,12 @@ public class Leaderboard : MonoBehaviour
 
 	public void OnLevelButtonPressed(int levelMod)
 	{
-		// Stopping a load partway leaves LOADING set, which can make later loads wait forever.
+		// A load stopped partway gives LOADING up, so later loads do not wait forever.
 		StopAllCoroutines();
+		if (m_Loading)
+		{
+			LOADING = m_Loading = false;
+		}
 		m_Level += levelMod;
 		// C# % keeps the sign, so -1 % 5 is -1, which the next step wraps to 4.
 		m_Level %= LEVELS;
@@ -230,6 +245,13 @@ public class Leaderboard : MonoBehaviour
 		{
 			m_Level += LEVELS;
 		}
-		StartCoroutine(LoadLeaderboards());
+		if (LeaderboardScope == Scope.Local)
+		{
+			LoadLocalLeaderboards();
+		}
+		else
+		{
+			StartCoroutine(LoadLeaderboards());
+		}
 	}
 }

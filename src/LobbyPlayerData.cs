@@ -114,8 +114,7 @@ public class LobbyPlayerData : NetworkLobbyPlayer
         }
         else
         {
-            // Color takes values from 0 to 1, so 128 clamps to full white with full alpha.
-            ReadyMR.material.color = new Color(128, 128, 128, 128);
+            ReadyMR.material.color = new Color(128f / 255f, 128f / 255f, 128f / 255f, 128f / 255f);
         }
     }
 

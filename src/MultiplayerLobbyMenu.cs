@@ -62,7 +62,8 @@ public class MultiplayerLobbyMenu : MonoBehaviour
     {
         // Counts down only while none of these panels is active; after 10 s with none shown, the
         // lobby scene reloads.
-        if(!MainMenu.activeInHierarchy && !LANMenu.activeInHierarchy && !ListMenu.activeInHierarchy && !LobbyMenu)
+        if(!MainMenu.activeInHierarchy && !LANMenu.activeInHierarchy && !ListMenu.activeInHierarchy && !LobbyMenu.activeInHierarchy
+            && !IPMenu.activeInHierarchy && !PasswordMenu.activeInHierarchy)
         {
             m_Failsafe -= Time.deltaTime;
 
@@ -296,7 +297,8 @@ public class MultiplayerLobbyMenu : MonoBehaviour
         m_ActiveField.characterLimit = 0;
 
         System.Text.StringBuilder sb = new System.Text.StringBuilder(length);
-        SteamVR.instance.overlay.GetKeyboardText(sb, (uint)length);
+        // The buffer size counts the terminating null.
+        SteamVR.instance.overlay.GetKeyboardText(sb, (uint)length + 1);
 
         m_ActiveField.text = sb.ToString();
         m_ActiveField.characterLimit = length;

@@ -47,8 +47,8 @@ public class PauseMenuSinglePlayer : Singleton<PauseMenuSinglePlayer>
 
         foreach (var item in TrackedObjs)
         {
-            // Only non-HMD tracked objects count as controllers.
-            if (item.index != SteamVR_TrackedObject.EIndex.Hmd)
+            // Only non-HMD tracked objects with a device index count as controllers, each once.
+            if (item.index != SteamVR_TrackedObject.EIndex.Hmd && item.index != SteamVR_TrackedObject.EIndex.None && !Controllers.Contains(item))
             {
                 Controllers.Add(item);
             }

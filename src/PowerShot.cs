@@ -69,8 +69,10 @@ public class PowerShot : MonoBehaviour {
             // Restarting the cooldown here makes each shot wait the full m_CooldownTime, 5 seconds
             // by default.
             cooldownTimer = m_CooldownTime;
+            shotTimer = m_ShotDuration;
           
             isReady = false;
+            isShooting = true;
         }
         else
         {
@@ -99,6 +101,9 @@ public class PowerShot : MonoBehaviour {
         {
             shotTimer -= Time.deltaTime;
         }
+        // Ready once the cooldown has run out; a shot pushes bodies until its duration has.
+        isReady = cooldownTimer < 0;
+        isShooting = shotTimer >= 0;
 
     }
 

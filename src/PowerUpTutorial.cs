@@ -201,15 +201,14 @@ public class PowerUpTutorial : Singleton<PowerUpTutorial>
         {
             if(leftGripsblinking)
             {
-                // If the left grips were blinking, the right controller pulses; otherwise the left
-                // one does.
-                StartPulseVibration((int)HandController.ControllerInfo.Right);
+                // The hand whose grips were prompted pulses again.
+                StartPulseVibration((int)HandController.ControllerInfo.Left);
                 Singleton<PowerUpTutorialUI>.I.RightRenderModel.BlinkGrips();
                 Singleton<PowerUpTutorialUI>.I.LeftRenderModel.BlinkGrips();
             }
             else
             {
-                StartPulseVibration((int)HandController.ControllerInfo.Left);
+                StartPulseVibration((int)HandController.ControllerInfo.Right);
                 Singleton<PowerUpTutorialUI>.I.LeftRenderModel.BlinkGrips();
                 Singleton<PowerUpTutorialUI>.I.RightRenderModel.BlinkGrips();
             }

@@ -34,7 +34,7 @@ public static class ResourcePath
     public static class Manager
     {
         public const string SinglePlayerGame        = "GameMode/SinglePlayerGame";
-        public const string CoopGame                = "GameMode/SinglePlayerGame";
+        public const string CoopGame                = "GameMode/CoopGame";
         public const string MultiplayerGame         = "GameMode/MultiplayerGame";
     }
 

@@ -21,7 +21,7 @@ public class RocketLauncher : PaddlePowerUp
         base.OnEnable();
         UseAmount = ROCKET_COST;
         Type = PowerUpTypes.Rocket;
-        // The prototype is hidden so that only its clones show. Reload re-enables it just before
+        // The prototype is hidden so that only its clones show. Reload re-enables it just for the
         // cloning, because Instantiate copies the active state.
         m_RocketPrototype.SetActive(false);
     }
@@ -48,6 +48,7 @@ public class RocketLauncher : PaddlePowerUp
         // The clone is placed using world position and rotation, so it lines up with the prototype
         // whatever the parent's transform is.
         GameObject _NewRocket = Instantiate(m_RocketPrototype);
+        m_RocketPrototype.SetActive(false);
         _NewRocket.transform.SetParent(transform);
         _NewRocket.transform.position = m_RocketPrototype.transform.position;
         _NewRocket.transform.localScale = _Immediate ? m_RocketPrototype.transform.localScale : Vector3.one * 0.01f;
@@ -108,10 +109,10 @@ public class RocketLauncher : PaddlePowerUp
 
     public override void TriggerClicked()
     {
-        if (Singleton<EnergyController>.I.m_CurrentEnergy >= UseAmount && m_CurrentRocket != null)
+        if (Singleton<EnergyController>.I.m_CurrentEnergy >= UseAmount && m_CurrentRocket != null && !m_Fired)
         {
-            // Energy is deducted before firing, and only when a loaded rocket exists, so a trigger
-            // press with no rocket costs nothing.
+            // Energy is deducted before firing, and only when a loaded, unfired rocket exists, so a
+            // trigger press with no rocket costs nothing.
             Singleton<EnergyController>.I.m_CurrentEnergy -= UseAmount;
             FireRocket();
         }

@@ -178,6 +178,7 @@ public class SingleBallSpawner : MonoBehaviour {
         if(CurrentBallSpawn != null)
         {
             StopCoroutine(CurrentBallSpawn);
+            DoLookAt = false;
             if (Cannon.clip.name != CANNONANIM_OUT)
                 Cannon.Play(CANNONANIM_OUT);
             

@@ -67,6 +67,8 @@ public class SpectatorGUI : MonoBehaviour
     {
         buttonText = TOOGLE_TEXT_SHOW;
         cycleText = CYCLE_START;
+        // A cycle running when the component was disabled was stopped with it.
+        cameraCycle = null;
         TimerText = WaveTimer();
         // Every child camera is added to Cameras and switched off, so the list holds the children
         // in hierarchy order.

@@ -144,13 +144,16 @@ public class TouchPadMenu : MonoBehaviour {
     }
 
     /// <summary>
-    /// Highlights only change when the nearest region changes. A zero axis clears all highlights.
+    /// Highlights change when the nearest region changes, and the same region lights its slot again
+    /// after a zero axis cleared all highlights.
     /// </summary>
     protected void UpdateUISelection() {
         newPowerUp = CheckRegion();
         if (newPowerUp != -1) {
             if (PowerUp != newPowerUp) {
                 SetNewPowerUpUI(newPowerUp);
+            } else {
+                PowerUpSlots[PowerUp].GetComponent<MeshRenderer>().sharedMaterial = ActiveMat;
             }
         } else {
             ClearPowerUpUISelection();

@@ -32,9 +32,9 @@ public class TutorialRenderModel : MonoBehaviour
 
     private void Update()
     {
-        if(Input.GetKeyDown(KeyCode.Space))
+        if(Input.GetKeyDown(KeyCode.Space) && blinkCoroutines.Count > 0)
         {
-            // Stops only the first tracked blink; this throws if none has started.
+            // Stops only the first tracked blink.
             StopCoroutine(blinkCoroutines[0]);
         }
     }

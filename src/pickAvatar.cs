@@ -30,8 +30,7 @@ public class PickAvatar : MonoBehaviour
 		if(Input.GetMouseButtonDown(0))
 		{
 			Debug.Log("Clicked");
-			// Any collider hit is taken as the choice by name, so clicking a non-avatar also hides
-			// every avatar.
+			// Only an avatar's collider is taken as the choice, by name.
 			checkAvatarSelection();
 
 			// Once a name is set it stays set, so later clicks that hit nothing hide the avatars
@@ -50,7 +49,7 @@ public class PickAvatar : MonoBehaviour
 	{
 		RaycastHit hit;
 		Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
-		if (Physics.Raycast(ray, out hit))
+		if (Physics.Raycast(ray, out hit) && System.Array.IndexOf(avatars, hit.collider.gameObject) >= 0)
 		{
 			avatarName = hit.collider.gameObject.name;
 		}
@@ -81,9 +80,9 @@ public class PickAvatar : MonoBehaviour
 
 		RaycastHit hit;
 		Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
-		if (Physics.Raycast(ray, out hit))
+		// Only objects with a Highlighted component, the avatars, light up.
+		if (Physics.Raycast(ray, out hit) && hit.collider.gameObject.GetComponent<Highlighted> () != null)
 		{
-			// Throws when the hit object has no Highlighted component.
 			hit.collider.gameObject.GetComponent<Highlighted> ().SetHighlighted (true);
 		}
 	}

@@ -50,10 +50,12 @@ namespace Valve.VR
             Host.Print("Keyboard closes");
         }
 
+        // As in OpenVR, the buffer of cchText characters holds the terminating null too.
         public void GetKeyboardText(StringBuilder pchText, uint cchText)
         {
+            int room = System.Math.Max((int)cchText - 1, 0);
             pchText.Length = 0;
-            pchText.Append(m_Text.Length > cchText ? m_Text.Substring(0, (int)cchText) : m_Text);
+            pchText.Append(m_Text.Length > room ? m_Text.Substring(0, room) : m_Text);
         }
 
         // Host side: types each character; '\b' erases one, '\n' presses Done.

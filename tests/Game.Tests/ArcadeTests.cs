@@ -80,6 +80,18 @@ public class ArcadeTests
         Assert.Null(hand.ActivePowerUp);
         Assert.True(hand.DefaultPaddles[0].activeSelf);
         Assert.Equal(Vector3.one, hand.BigPaddleObject.transform.localScale);
+
+        // The rocket's template stays hidden beside the loaded one, and a second pull while the fired
+        // one flies costs nothing.
+        energy.m_CurrentEnergy = 100;
+        Touchpad("0", "1");
+        RocketLauncher launcher = (RocketLauncher)hand.ActivePowerUp;
+        Assert.False(launcher.m_RocketPrototype.activeSelf);
+        World.Press("right", "trigger");
+        Assert.Equal(0, energy.m_CurrentEnergy);
+        energy.m_CurrentEnergy = 100;
+        World.Press("right", "trigger");
+        Assert.Equal(100, energy.m_CurrentEnergy);
     }
 
     [Fact]
@@ -103,6 +115,23 @@ public class ArcadeTests
         Assert.True(mode.PlayingWave);
         Assert.True(ball.gameObject.activeSelf);
         Assert.Equal(velocity, ball.Velocity);
+    }
+
+    [Fact]
+    public void PauseTakesAControllerThatIsTurnedOnLate()
+    {
+        World.Start();
+        SceneManager.LoadScene("Arcade");
+        Host.Frame();
+        GameObject right = InputScript.Hand("right").gameObject;
+        right.SetActive(false);
+        World.Run("0.4 point left StartButton", "0.5 press left trigger", "0.6 release left trigger", "1 wait");
+        right.SetActive(true);
+        Host.Seconds(3);
+
+        World.Press("right", "menu");
+        Host.Seconds(0.5f);
+        Assert.True(Singleton<PauseMenuSinglePlayer>.I.isPaused);
     }
 
     [Fact]
@@ -146,7 +175,9 @@ public class ArcadeTests
         energy.Use(100);
         Assert.Equal(20, energy.m_CurrentEnergy);
 
+        // Stopping the right hand's drain leaves the left hand's running.
         energy.Drain(true, Hand_Vive.LEFT, 10);
+        energy.Drain(false, Hand_Vive.RIGHT);
         Host.Seconds(1);
         energy.Drain(false, Hand_Vive.LEFT);
         Assert.Equal(10, energy.m_CurrentEnergy, 1);

@@ -144,6 +144,17 @@ public class EndlessTests
         Assert.Equal(me, global.PersonalRow.GetComponent<LeaderboardRow>().PlayerName.text);
         Assert.True(friends.FriendTitle.activeSelf && !friends.GlobalTitle.activeSelf && !friends.PersonalRow.activeInHierarchy);
         Assert.Equal(new[] { "2 Christophe 01:30.000 AVATAR002_win", "3 " + me + " 01:10.000 AVATAR001_win" }, Rows(friends));
+
+        // A level button pressed during a load gives the load up and starts it again; on the local
+        // board it lists the local times again.
+        global.OnLevelButtonPressed(1);
+        World.Seconds(0.3f);
+        global.OnLevelButtonPressed(-1);
+        World.Seconds(3);
+        Assert.False(Leaderboard.LOADING);
+        local.OnLevelButtonPressed(1);
+        World.Seconds(3);
+        Assert.Equal(new[] { "1 Bob 01:23.500 AVATAR003_win", "2 Ada 01:05.432 AVATAR001_win" }, Rows(local));
     }
 
     static T Kind<T>(float x) where T : Block
@@ -209,6 +220,15 @@ public class EndlessTests
         Transform face = generator.transform.GetChild(0);
         Assert.InRange(face.childCount, 1, 49);
         Assert.True(face.GetComponent<DestroyWhenNoChildren>());
+
+        // Another body leaving the slot does not free it while the face stays in it.
+        GameObject other = new GameObject("Other");
+        other.transform.position = slot.transform.position;
+        other.AddComponent<BoxCollider>();
+        World.Seconds(1);
+        other.transform.position += Vector3.up * 100;
+        World.Seconds(2);
+        Assert.Equal(1, generator.GeneratedWaves);
     }
 
     [Fact]

@@ -41,6 +41,10 @@ public class MultiplayerTests
     {
         MultiplayerLobbyMenu menu = StartLobby();
         menu.OnJoinLANPressed();
+        // An address that fills the field is kept whole.
+        menu.OnIPPressed();
+        World.Run(Time.time + " type 192.168.100.200");
+        Assert.Equal("192.168.100.200", menu.IPField.text);
         menu.IPField.text = "127.0.0.1";
         menu.OnJoinPressed();
         Host.NetworkRealTime = true;    // the refused connection takes real time
@@ -68,6 +72,50 @@ public class MultiplayerTests
         Assert.NotNull(ball.m_LocalPlayer);
         Host.Seconds(2);
         Assert.True(Shows("Score01=0") && Shows("Score02=1"));
+
+        // A cast that meets the floor and then the side wall bounces off the floor first, then off the
+        // wall on its reflected way.
+        uint[] targets = ball.GenerateTargets(new Vector3(0, 3, 0), new Vector3(1, -0.9f, 1));
+        Assert.Equal(-2, CustomSerialization.UIntToVector3(targets[0]).y);
+        Assert.Equal(6, CustomSerialization.UIntToVector3(targets[1]).x);
+    }
+
+    [Fact]
+    public void ABallAtTheEndOfAnotherPeersPathWaitsQuietlyAndAnEmptySeatGetsNoServe()
+    {
+        StartCpuMatch();
+        BallVelocityNet ball = null;
+        for (int i = 0; i < 500 && ball == null; i++, Host.Frame()) ball = Object.FindObjectOfType<BallVelocityNet>();
+        // A path that ends on the side wall, as the owner on the other machine sent it.
+        Host.Set(ball, "m_Owned", false);
+        uint[] path = { CustomSerialization.Vector3ToUInt(new Vector3(6, 3, 0)) };
+        ball.SetTargets(path, ball.GetTimes(path));
+        int from = Host.Output.Count;
+        Host.Seconds(2);
+        Assert.Equal(1, Host.Output.Skip(from).Count(line => line.Contains("WallHit")));
+
+        // The ball taken away, as a goal does; the CPU leaves, and its cannon is asked to serve.
+        NetworkPlayer cpu = Object.FindObjectsOfType<NetworkPlayer>().Single(p => p.AI);
+        BallShooter_Network cannon = Object.FindObjectsOfType<BallShooter_Network>().Single(c => c.PlayerID == cpu.PlayerID);
+        Object.Destroy(ball.gameObject);
+        Object.Destroy(cpu.gameObject);
+        Host.Frame();
+        cannon.CallRpcNewBall();
+        Host.Seconds(5);
+        Assert.True(BallShooter_Network.ActiveBall == null);
+        Assert.DoesNotContain(Host.Output, line => line.Contains("Exception"));
+    }
+
+    [Fact]
+    public void CpuWaitsForTheCentreBeforeItFacesIt()
+    {
+        World.Start();
+        Transform head = new GameObject("Head").transform, left = new GameObject("L").transform, right = new GameObject("R").transform;
+        new GameObject("CPU").AddComponent<AIPlayer>().Initialize(head, left, right);
+        Host.Frames(3);
+        new GameObject("Center") { tag = Tag.Center }.transform.position = new Vector3(10, 11, 0);
+        Host.Frames(2);
+        Assert.True(Vector3.Distance(Vector3.right, head.forward) < 0.001f);
     }
 
     [Fact]

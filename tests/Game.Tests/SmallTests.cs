@@ -107,8 +107,18 @@ public class SmallTests
     public void PickAvatarHighlightsOnHoverAndPlayCarriesThePickedName()
     {
         World.Start();
-        World.Play("PickAvatar", "0.2 mouse 1053 540", "0.5 wait");
+        World.Play("PickAvatar", "0.05 wait");
+        // A wall behind the avatars, seen between Proxy and Max, neither lights up nor is picked.
+        GameObject wall = new GameObject("Wall");
+        wall.transform.position = new Vector3(0, 0, 20);
+        wall.AddComponent<BoxCollider>().size = new Vector3(40, 40, 1);
+        World.Run("0.1 mouse 960 540", "0.12 mouse down", "0.14 mouse up", "0.16 wait");
         PickAvatar pick = Find<PickAvatar>();
+        Assert.Equal("", pick.avatarName);
+        Assert.All(pick.avatars, a => Assert.True(a.activeSelf));
+        Assert.DoesNotContain(Host.Output, line => line.Contains("Exception"));
+
+        World.Run("0.2 mouse 1053 540", "0.5 wait");
         Assert.Equal(new[] { "Max" }, pick.avatars.Where(a => a.GetComponent<Highlighted>().GetHighlighted()).Select(a => a.name));
 
         World.Run("0.6 mouse down", "0.7 mouse up", "1 click Play", "1.2 wait");
@@ -148,5 +158,12 @@ public class SmallTests
         Assert.Equal("AVATAR002_lose", menu.AvatarIcon.material.mainTexture.name);
         Assert.False(menu.CurrentTimeTM.transform.parent.gameObject.activeSelf);
         Assert.Equal(-0.5f, menu.BestTimeTM.transform.parent.localPosition.y);
+
+        // Shown again: another loss keeps the best-time row where it was, a win shows both rows.
+        menu.Initialize(2, false, 95000);
+        Assert.Equal(-0.5f, menu.BestTimeTM.transform.parent.localPosition.y);
+        menu.Initialize(2, true, 60000);
+        Assert.True(menu.CurrentTimeTM.transform.parent.gameObject.activeSelf);
+        Assert.Equal(-1f, menu.BestTimeTM.transform.parent.localPosition.y);
     }
 }

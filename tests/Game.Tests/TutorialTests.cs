@@ -52,6 +52,22 @@ public class TutorialTests
     }
 
     [Fact]
+    public void GravityGunWaveSpawnsAnotherIdleBallWhenItsBallIsGone()
+    {
+        World.Start();
+        PlayerPrefs.SetString("player_name", "Ann");
+        PlayerPrefs.SetInt("ArcadeLevel", 2);
+        World.Play("Lobby", "0.1 point right Training", "0.2 press right trigger", "0.3 release right trigger", "0.5 point right Level3",
+            "0.6 press right trigger", "0.7 release right trigger", "3.5 point left StartButton", "4.0 press left trigger", "4.1 release left trigger", "5.5 wait");
+        GravityGunTutorial wave = Object.FindObjectOfType<GravityGunTutorial>();
+        // Gone, or never spawned.
+        Object.Destroy(wave.IdleBall.gameObject);
+        wave.IdleBall = null;
+        Host.Frames(3);
+        Assert.True(wave.IdleBall != null);
+    }
+
+    [Fact]
     public void RobotInstructorMovesOnWithTheTriggerAndAClick()
     {
         Play("tutorial-robot.txt");
