@@ -159,9 +159,8 @@ public class BallVelocityNet : NetworkBehaviour
             direction = ForceForward(direction);
             RaycastHit[] hits = Physics.SphereCastAll(position, 0.5f, direction, 300f, LayerMask.GetMask(new string[] { "Level" }), QueryTriggerInteraction.Collide);
             // SphereCastAll returns hits in no set order, so they are sorted nearest first before
-            // walking them as successive bounces.
+            // the first valid one is taken.
             System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
-            bool added = false;
             bool hitBackWall = false;
             foreach (var h in hits) {
                 // Hits outside the arena bounds and zero-point hits are ignored.
@@ -170,10 +169,7 @@ public class BallVelocityNet : NetworkBehaviour
                 }
                 // Only the nearest valid hit of each cast is stored as a target, and the next cast
                 // starts from it along the reflected direction.
-                if (!added) {
-                    targets.Add(CustomSerialization.Vector3ToUInt(h.point));
-                    added = true;
-                }
+                targets.Add(CustomSerialization.Vector3ToUInt(h.point));
                 hitInBounds = true;
                 if (h.collider.CompareTag("BackWall")) {
                     hitBackWall = true;

@@ -5,14 +5,19 @@ using Xunit;
 
 public class TutorialTests
 {
-    // The lobby, with a saved name and level 2 cleared, run with an input script of example/scripts that
-    // picks Training, then Level3.
+    // An input script of example/scripts that picks Training, then Level3, run from the lobby.
     static void Play(string script, [CallerFilePath] string here = "")
+    {
+        FromLobby(File.ReadAllLines(Path.Combine(Path.GetDirectoryName(here), "..", "..", "example", "scripts", script)));
+    }
+
+    // The lobby, with a saved name and level 2 cleared, run with these input lines.
+    static void FromLobby(params string[] lines)
     {
         World.Start();
         PlayerPrefs.SetString("player_name", "Ann");
         PlayerPrefs.SetInt("ArcadeLevel", 2);
-        World.Play("Lobby", File.ReadAllLines(Path.Combine(Path.GetDirectoryName(here), "..", "..", "example", "scripts", script)));
+        World.Play("Lobby", lines);
     }
 
     // Each line is found after the one before it.
@@ -54,10 +59,7 @@ public class TutorialTests
     [Fact]
     public void GravityGunWaveSpawnsAnotherIdleBallWhenItsBallIsGone()
     {
-        World.Start();
-        PlayerPrefs.SetString("player_name", "Ann");
-        PlayerPrefs.SetInt("ArcadeLevel", 2);
-        World.Play("Lobby", "0.1 point right Training", "0.2 press right trigger", "0.3 release right trigger", "0.5 point right Level3",
+        FromLobby("0.1 point right Training", "0.2 press right trigger", "0.3 release right trigger", "0.5 point right Level3",
             "0.6 press right trigger", "0.7 release right trigger", "3.5 point left StartButton", "4.0 press left trigger", "4.1 release left trigger", "5.5 wait");
         GravityGunTutorial wave = Object.FindObjectOfType<GravityGunTutorial>();
         // Gone, or never spawned.
