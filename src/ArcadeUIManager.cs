@@ -229,13 +229,13 @@ public class ArcadeUIManager : Singleton<ArcadeUIManager>
 
     /// <summary>
     /// Formats seconds as mm:ss:hh. For 75.25 this gives "01:15:25", the last field being
-    /// hundredths taken from (t*100)%100.
+    /// hundredths taken from (t*100)%100, at most 99 as the seconds are not rounded up.
     /// </summary>
     private string FormatedWaveTime(float currentPlayTime)
     {
         string min = Mathf.Floor(currentPlayTime / 60).ToString("00");
         string seconds = Mathf.Floor(currentPlayTime % 60).ToString("00");
-        string millisec = ((currentPlayTime * 100) % 100).ToString("00");
+        string millisec = Mathf.Min((currentPlayTime * 100) % 100, 99f).ToString("00");
         return min + ":" + seconds + ":" + millisec;
     }
 
@@ -357,8 +357,7 @@ public class ArcadeUIManager : Singleton<ArcadeUIManager>
     }
 
     /// <summary>
-    /// Destroys the bar objects but leaves them in the list, so the list still counts them
-    /// afterwards.
+    /// Destroys the bar objects and empties the list, so new bars start at the anchor again.
     /// </summary>
     public void ClearAllBars()
     {
@@ -368,6 +367,7 @@ public class ArcadeUIManager : Singleton<ArcadeUIManager>
             {
                 Destroy(PowerUpUsesBars[i]);
             }
+            PowerUpUsesBars.Clear();
         }
 
         if(TimeBar != null)

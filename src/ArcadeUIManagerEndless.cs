@@ -345,6 +345,7 @@ public class ArcadeUIManagerEndless : Singleton<ArcadeUIManagerEndless> {
 			{
 				Destroy(PowerUpUsesBars[i]);
 			}
+			PowerUpUsesBars.Clear();
 		}
 
 		if(TimeBar != null) {

@@ -322,7 +322,9 @@ public class BlockGenerator : MonoBehaviour {
 				}
 			}
 
-			++id;
+			// An id is used up only when its first row was placed, so it stays below 100.
+			if (face[y,x] != 0)
+				++id;
 		}
 
 		return face;

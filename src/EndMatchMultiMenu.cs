@@ -107,6 +107,8 @@ public class EndMatchMultiMenu : NetworkBehaviour
 		
 		// Rematch hid this panel: it shows again at the rematch's end.
 		gameObject.SetActive(true);
+		// Set before a fast leave, whose Hide runs at once and clears it.
+		Showing = true;
 		// StartCoroutine cannot run on an inactive object, so an inactive panel never leaves
 		// automatically.
 		if (gameObject.activeInHierarchy)
@@ -115,7 +117,6 @@ public class EndMatchMultiMenu : NetworkBehaviour
 			if (localPlayerID == PlayerIDOwner)
 				StartCoroutine(TweenIn(fast));
 		}
-		Showing = true;
 	}
 
 	public void Hide()

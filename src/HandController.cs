@@ -261,7 +261,7 @@ public class HandController : MonoBehaviour
     private IEnumerator PlayAnimation(string anim)
     {
         GetComponent<Animation>().Play(anim);
-        yield return new WaitForSeconds(GetComponent<Animation>().clip.length);
+        yield return new WaitForSeconds(GetComponent<Animation>()[anim].length);
     }
 
     private void CollidersAndChildren(bool enable)
@@ -324,7 +324,9 @@ public class HandController : MonoBehaviour
         if (ActivePowerUp != null)
         {
             ActivePowerUp.energyUsedEvent -= EnergyUsed;
+            ActivePowerUp.outOfEnergyEvent -= BigPaddleOutOfEnergy;
             ActivePowerUp.OnDeactivate();
+            ActivePowerUp.onDeactivateEvent -= PowerUpDeactivate;
         }
 
         Debug.Log("Deactiveating paddles " + type);
@@ -372,7 +374,7 @@ public class HandController : MonoBehaviour
             ActivePowerUp.energyUsedEvent += EnergyUsed;
             ActivePowerUp.onDeactivateEvent += PowerUpDeactivate;
 
-            ActivePowerUp.OnActivate(0, null, Hand_Vive.LEFT);
+            ActivePowerUp.OnActivate(0, null, gameObject.name.Contains("Left") ? Hand_Vive.LEFT : Hand_Vive.RIGHT);
 
             foreach(GameObject go in DefaultPaddles)
             {

@@ -76,9 +76,7 @@ public class PowerShot : MonoBehaviour {
         }
         else
         {
-            // m_ChargeEffect is read here without the null check used in the branch above, so this
-            // branch needs it assigned.
-            if (m_ChargeEffect.activeInHierarchy)
+            if (m_ChargeEffect != null && m_ChargeEffect.activeInHierarchy)
             {
                 m_ChargeEffect.SetActive(false);
             }

@@ -39,6 +39,7 @@ public class PowerUpTutorial : Singleton<PowerUpTutorial>
     private const float VIBRATE_INTERVAL_SHORT = 0.3f;
 
     private Coroutine vibrateCoroutine;
+    private Coroutine pulseCoroutine;
     private bool held;
     private bool instructionsStarted;
 
@@ -305,7 +306,10 @@ public class PowerUpTutorial : Singleton<PowerUpTutorial>
     public void StartPulseVibration(int controller)
     {
         doPulse = true;
-        StartCoroutine(AlertPulse(controller));
+        // One pulse loop at a time: a repeated NONE replaces the running one.
+        if (pulseCoroutine != null)
+            StopCoroutine(pulseCoroutine);
+        pulseCoroutine = StartCoroutine(AlertPulse(controller));
     }
 
 

@@ -164,7 +164,7 @@ public static class ResourcePath
     public static class SFX
     {
         public const string CannonBallShootSFX01    = "Audio/Sfx/DorreZa/CP_SFX_CannonShoot_01";
-        public const string CannonBallShootSFX02    = "Audio/Sfx/DorreZa/CP_SFX_CannonShoot_01";
+        public const string CannonBallShootSFX02    = "Audio/Sfx/DorreZa/CP_SFX_CannonShoot_02";
         public const string CannonIn                = "Audio/Sfx/DorreZa/CP_SFX_CannonIn";
         public const string CannonOut               = "Audio/Sfx/DorreZa/CP_SFX_CannonOut";
 
@@ -317,7 +317,7 @@ public static class ResourcePath
             {
                 public const string Shot01          = "Audio/Sfx/DorreZa/CP_SFX_RocketLaunch_01";
                 public const string Shot02          = "Audio/Sfx/DorreZa/CP_SFX_RocketLaunch_02";
-                public const string Shot03          = "Audio/Sfx/DorreZa/CP_SFX_LaserShot_03";
+                public const string Shot03          = "Audio/Sfx/DorreZa/CP_SFX_RocketLaunch_03";
             }
         }
     }

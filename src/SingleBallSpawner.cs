@@ -170,8 +170,8 @@ public class SingleBallSpawner : MonoBehaviour {
     }
 
     /// <summary>
-    /// Cancels a running cannon shot and sends the cannon out unless the out clip is already its
-    /// current clip.
+    /// Cancels a running cannon shot and sends the cannon out unless the out clip is already
+    /// playing.
     /// </summary>
     public void StopBallSpawn()
     {
@@ -179,7 +179,7 @@ public class SingleBallSpawner : MonoBehaviour {
         {
             StopCoroutine(CurrentBallSpawn);
             DoLookAt = false;
-            if (Cannon.clip.name != CANNONANIM_OUT)
+            if (!Cannon.IsPlaying(CANNONANIM_OUT))
                 Cannon.Play(CANNONANIM_OUT);
             
             CurrentBallSpawn = null;

@@ -33,8 +33,8 @@ public class PickAvatar : MonoBehaviour
 			// Only an avatar's collider is taken as the choice, by name.
 			checkAvatarSelection();
 
-			// Once a name is set it stays set, so later clicks that hit nothing hide the avatars
-			// again.
+			// Once a name is set it stays set until Back, so later clicks that hit nothing hide the
+			// avatars again.
 			if(avatarName != string.Empty)
 			{
 				hideAvatars();
@@ -106,11 +106,11 @@ public class PickAvatar : MonoBehaviour
 			{
 				Debug.Log("Clicked Back");
 				isAvatarSelected = false;
+				avatarName = string.Empty;
 
 
 				int avatarLength = avatars.Length;
-				// Back shows all avatars again but keeps avatarName, so the next click on empty
-				// space selects it again.
+				// Back shows all avatars again.
 				for (int i = 0; i < avatarLength; i++) {
 						avatars [i].SetActive (true);
 				}

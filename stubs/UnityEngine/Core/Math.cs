@@ -218,6 +218,7 @@ namespace UnityEngine
         public static float Floor(float f) { return (float)Math.Floor(f); }
         public static float Max(float a, float b) { return Math.Max(a, b); }
         public static int Min(int a, int b) { return Math.Min(a, b); }
+        public static float Min(float a, float b) { return Math.Min(a, b); }
         internal static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
         public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
         internal static float Clamp01(float v) { return Clamp(v, 0, 1); }
