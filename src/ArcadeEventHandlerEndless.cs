@@ -14,7 +14,7 @@ public class ArcadeEventHandlerEndless : MonoBehaviour
     {
         Instance = this;
 
-        m_PC = Object.FindObjectOfType<PlayerController>() as PlayerController;
+        m_PC = Object.FindObjectOfType<PlayerController>();
         // Each handler only checks whether a game is in progress and does nothing else yet.
         m_PC.GetLeftPaddle().PaddleTriggerPressedDownEvent += LeftTriggerPressedDownHandler;
         m_PC.GetLeftPaddle().PaddleTriggerPressedUpEvent += LeftTriggerPressedUpHandler;

@@ -36,7 +36,7 @@ public class ArcadeModeEndless : Singleton<ArcadeModeEndless>
 
     void Start()
     {
-        m_PC = FindObjectOfType<PlayerController>() as PlayerController;
+        m_PC = FindObjectOfType<PlayerController>();
         ArcadeLevelLoaded();
     }
 

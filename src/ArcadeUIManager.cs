@@ -56,7 +56,7 @@ public class ArcadeUIManager : Singleton<ArcadeUIManager>
         ShowStartMenu();
         DisplayAvatar();
         // Replaces whatever was assigned in the Inspector with every EnergyUI in the scene.
-        EnergyUI = FindObjectsOfType<EnergyUI>() as EnergyUI[];
+        EnergyUI = FindObjectsOfType<EnergyUI>();
     }
     void Update()
     {
@@ -169,7 +169,7 @@ public class ArcadeUIManager : Singleton<ArcadeUIManager>
         {
             // Icons are laid out to the left of BallUIPOS, one ballWidth apart, starting one width
             // away; with 3 balls they sit at -1.5, -3.0 and -4.5 on x.
-            GameObject ball = Instantiate(UIBallPrefab, BallUIPOS.transform.position-new Vector3(ballWidth*(i+1),0,0), Quaternion.identity) as GameObject;
+            GameObject ball = Instantiate(UIBallPrefab, BallUIPOS.transform.position-new Vector3(ballWidth*(i+1),0,0), Quaternion.identity);
             BallUI.Add(ball);
         }
         // Showing a fresh set of balls also restarts the wave timer.
@@ -318,7 +318,7 @@ public class ArcadeUIManager : Singleton<ArcadeUIManager>
     {
         TimeBarActive = true;
 
-        GameObject bar = Instantiate(PowerUpBarPrefab, PowerUpBarAnchor.position, Quaternion.identity) as GameObject;
+        GameObject bar = Instantiate(PowerUpBarPrefab, PowerUpBarAnchor.position, Quaternion.identity);
         TimeBar = bar.transform;
     }
 
@@ -332,7 +332,7 @@ public class ArcadeUIManager : Singleton<ArcadeUIManager>
     {
         // Each use bar sits PUUSES_BAR_OFFSET units to the right of the previous one, so index 2
         // sits 2 units from the anchor.
-        GameObject bar = Instantiate(PowerUpBarPrefab, PowerUpBarAnchor.position+new Vector3(PUUSES_BAR_OFFSET * index, 0, 0), Quaternion.identity) as GameObject;
+        GameObject bar = Instantiate(PowerUpBarPrefab, PowerUpBarAnchor.position+new Vector3(PUUSES_BAR_OFFSET * index, 0, 0), Quaternion.identity);
         PowerUpUsesBars.Add(bar);
     }
 

@@ -61,7 +61,7 @@ public class BallShooter_MiniGame : MonoBehaviour
             yield break;
         }
 
-        GameObject ball = (GameObject)Instantiate(m_Ball, m_CannonRotate.position, Quaternion.identity);
+        GameObject ball = Instantiate(m_Ball, m_CannonRotate.position, Quaternion.identity);
         ball.GetComponent<BallVelocity>().StartVelocity = (m_Target.position - m_CannonRotate.position).normalized * SPEED;
 
         Singleton<AudioManager>.I.PlaySFX("Audio/Sfx/DorreZa/CP_SFX_CannonShoot_01");

@@ -82,7 +82,7 @@ public class BallShooter_Network : NetworkBehaviour
 
 		if (isServer)
 		{
-			m_SpawnedBall = (GameObject)Instantiate(m_Ball, m_CannonRotate.position + Vector3.up * .25f, Quaternion.identity);
+			m_SpawnedBall = Instantiate(m_Ball, m_CannonRotate.position + Vector3.up * .25f, Quaternion.identity);
 			BallVelocityNet	bvn = m_SpawnedBall.GetComponent<BallVelocityNet>();
 			ActiveBall = bvn;
 			// Aims two units below the player's transform, then scales the direction to a fixed

@@ -27,7 +27,7 @@ public class BallShooter_Single : MonoBehaviour
 		{
 			// Fires the first ball after ballSpawnTime seconds, then once every ballSpawnTime
 			// seconds.
-			GameObject newBall = (GameObject)Instantiate(ball, transform.position, transform.rotation);
+			GameObject newBall = Instantiate(ball, transform.position, transform.rotation);
 
 			if (alternateDirection)
 			{

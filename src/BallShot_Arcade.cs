@@ -22,7 +22,7 @@ public class BallShot_Arcade : MonoBehaviour {
         timer -= Time.deltaTime;
         if (timer <= 0 && !isShot)
         {
-            GameObject newBall = (GameObject)Instantiate(ball, transform.position, transform.rotation);
+            GameObject newBall = Instantiate(ball, transform.position, transform.rotation);
             // Force is in newtons per step, so the launch speed depends on the ball's mass.
             newBall.GetComponent<Rigidbody>().AddForce(transform.forward * ballSpeed);
             isShot = true;

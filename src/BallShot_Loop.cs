@@ -26,7 +26,7 @@ public class BallShot_Loop : MonoBehaviour
         // limited to one ball each frame.
         if (timer <= 0)
         {
-            GameObject newBall = (GameObject)Instantiate(ball, transform.position, transform.rotation);
+            GameObject newBall = Instantiate(ball, transform.position, transform.rotation);
             newBall.GetComponent<Rigidbody>().AddForce(transform.forward * ballSpeed);
             timer = ballSpawnTime;
         }

@@ -487,8 +487,8 @@ public class BallVelocityNet : NetworkBehaviour
     {
         if (forceAll)
         {
-			writer.WritePackedUInt32((uint) Speed);
-			writer.WritePackedUInt32((uint) Volleys);
+			writer.WritePackedUInt32(Speed);
+			writer.WritePackedUInt32(Volleys);
             return true;
         }
         bool result = false;
@@ -499,7 +499,7 @@ public class BallVelocityNet : NetworkBehaviour
 				writer.WritePackedUInt32(syncVarDirtyBits);
 				result = true;
 			}
-			writer.WritePackedUInt32((uint) Speed);
+			writer.WritePackedUInt32(Speed);
 		}
 		if ((syncVarDirtyBits & 2u) != 0u)
 		{
@@ -508,7 +508,7 @@ public class BallVelocityNet : NetworkBehaviour
 				writer.WritePackedUInt32(syncVarDirtyBits);
 				result = true;
 			}
-			writer.WritePackedUInt32((uint) Volleys);
+			writer.WritePackedUInt32(Volleys);
 		}
 		if (!result)
 		{

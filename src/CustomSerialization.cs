@@ -75,7 +75,7 @@ public static class CustomSerialization
         uint[] bytes = new uint[3];//we want to put the vector3 into this container
         for (uint i = 0; i < 3; ++i)
         {
-            bytes[i] = (uint)input;//get first 10 bits of input
+            bytes[i] = input;//get first 10 bits of input
             bytes[i] &= 1023;//erase 22 bits from the left
             input >>= 10;//move past the first 10 bits
         }

@@ -55,7 +55,7 @@ public class EndMatchMenu : MonoBehaviour
     IEnumerator CoInitialize(uint playerID, bool won, int msClear) 
     {
         TitleTM.text = won ? WIN_TILE : LOSE_TITLE;
-        AvatarIcon.material.mainTexture = (Texture)Resources.Load<Texture2D>(AvatarUtils.GetAvatarIconPath(playerID, won));
+        AvatarIcon.material.mainTexture = Resources.Load<Texture2D>(AvatarUtils.GetAvatarIconPath(playerID, won));
 
         if (won)
         {

@@ -102,7 +102,7 @@ public class EndMatchMultiMenu : NetworkBehaviour
 			info.Won = won;
 			// Boxed so the offline panel can read it back with Get<EndMatchInfo> after the scene
 			// changes.
-			Datastore.Set("last_match", (object)info);
+			Datastore.Set("last_match", info);
 		}
 		
 		// Rematch hid this panel: it shows again at the rematch's end.

@@ -46,7 +46,7 @@ public class GravityGunTutorial : ArcadeWave
             Debug.LogError("Ball Spawn Transform has not be assigned");
             return;
         }
-        var ball = Instantiate(BallPrefab, BallSpawnPOS.position, Quaternion.identity) as GameObject;
+        var ball = Instantiate(BallPrefab, BallSpawnPOS.position, Quaternion.identity);
         IdleBall = ball.GetComponent<BallVelocity>();
     }
 

@@ -64,7 +64,7 @@ public class Leaderboard : MonoBehaviour
 		{
 			// The prefab itself becomes row 0, and the clones are each 6 units lower: row 3 sits
 			// 18 below.
-			GameObject newRow = (i == 0 ? RowPrefab : (GameObject)Instantiate(RowPrefab, RowPrefab.transform.position, RowPrefab.transform.rotation));
+			GameObject newRow = (i == 0 ? RowPrefab : Instantiate(RowPrefab, RowPrefab.transform.position, RowPrefab.transform.rotation));
 			newRow.transform.SetParent(RowPrefab.transform.parent);
 			newRow.transform.position += Vector3.up * Y_OFFSET * (float)i;
 			m_Rows[i] = newRow.GetComponent<LeaderboardRow>();
@@ -131,7 +131,7 @@ public class Leaderboard : MonoBehaviour
 						if (i < SteamManager.Instance.DownloadedLeaderboardEntries.Length)
 						{
 							LeaderboardEntry_t entry = SteamManager.Instance.DownloadedLeaderboardEntries[i];
-							int entryPlayerID = (int)SteamManager.Instance.DownloadedLeaderboardEntryDetails[i][0];
+							int entryPlayerID = SteamManager.Instance.DownloadedLeaderboardEntryDetails[i][0];
 
 							Debug.Log(entry.m_steamIDUser + ": " + entry.m_nScore + " | " + entry.m_nGlobalRank + " | " + entryPlayerID);
 							// The first detail value is an avatar ID clamped to 0..4; extra rows
@@ -198,7 +198,7 @@ public class Leaderboard : MonoBehaviour
 				if (SteamManager.Instance.DownloadedLeaderboardEntries.Length > 0)
 				{
 					LeaderboardEntry_t entry = SteamManager.Instance.DownloadedLeaderboardEntries[0];
-					int entryPlayerID = (int)SteamManager.Instance.DownloadedLeaderboardEntryDetails[0][0];
+					int entryPlayerID = SteamManager.Instance.DownloadedLeaderboardEntryDetails[0][0];
 
 					Debug.Log(entry.m_steamIDUser + ": " + entry.m_nScore + " | " + entry.m_nGlobalRank + " | " + entryPlayerID);
 					PersonalRow.GetComponent<LeaderboardRow>().Initialize((uint)Mathf.Clamp(entryPlayerID, 0, 4), entry.m_nScore, SteamManager.Instance.GetUsername(entry.m_steamIDUser), entry.m_nGlobalRank);

@@ -274,7 +274,7 @@ public class LobbyPlayerData : NetworkLobbyPlayer
         // them.
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)MsgType.Command);
+        writer.Write(MsgType.Command);
         writer.WritePackedUInt32((uint)kCmdCmdLoadPlayerInfo);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.WritePackedUInt32((uint)avatarID);
@@ -298,7 +298,7 @@ public class LobbyPlayerData : NetworkLobbyPlayer
 
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)MsgType.Command);
+        writer.Write(MsgType.Command);
         writer.WritePackedUInt32((uint)kCmdCmdUpdatePlayerName);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.Write(name);

@@ -201,7 +201,7 @@ public class NetworkPlayer : NetworkBehaviour
 
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)MsgType.Command);
+        writer.Write(MsgType.Command);
         writer.WritePackedUInt32((uint)kCmdCmdSetReady);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         SendCommandInternal(writer, 0, "CmdSetReady");
@@ -223,7 +223,7 @@ public class NetworkPlayer : NetworkBehaviour
 
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)MsgType.Command);
+        writer.Write(MsgType.Command);
         writer.WritePackedUInt32((uint)kCmdCmdSetBallTarget);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         Unity.GeneratedNetworkCode._WriteArrayUInt32_None(writer, targets);
@@ -249,7 +249,7 @@ public class NetworkPlayer : NetworkBehaviour
         // The goal travels as the netId of its NetworkIdentity.
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)MsgType.Command);
+        writer.Write(MsgType.Command);
         writer.WritePackedUInt32((uint)kCmdCmdDestroyBall);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.Write(goal);

@@ -45,7 +45,7 @@ public class PodBounds : MonoBehaviour
             outBounds = true;
 
             m_Camera.cullingMask = 1 << LayerMask.NameToLayer("Pod");// Only pod.
-            m_Camera.cullingMask |= (1 << (LayerMask.NameToLayer("Paddle") & 31));// Also include paddles
+            m_Camera.cullingMask |= 1 << LayerMask.NameToLayer("Paddle");// Also include paddles
         }
     }
 }

@@ -92,7 +92,7 @@ public class SingleBallSpawner : MonoBehaviour {
         }
         else if (PaddleShoot)
         {
-            CurrentBall = (GameObject)Instantiate(BallPrefab, PaddleJointPOS.transform.position, PaddleJointPOS.transform.rotation);
+            CurrentBall = Instantiate(BallPrefab, PaddleJointPOS.transform.position, PaddleJointPOS.transform.rotation);
             joint = CurrentBall.AddComponent<FixedJoint>();
             joint.connectedBody = PaddleJointPOS.GetComponent<Rigidbody>();
         }
@@ -143,7 +143,7 @@ public class SingleBallSpawner : MonoBehaviour {
         if(Singleton<AudioManager>.I != null)
             Singleton<AudioManager>.I.PlaySFX("Audio/Sfx/DorreZa/CP_SFX_CannonShoot_01");
 
-        CurrentBall = (GameObject)Instantiate(BallPrefab, transform.position, transform.rotation);
+        CurrentBall = Instantiate(BallPrefab, transform.position, transform.rotation);
         // Speed comes from the BallVelocity start value, not from ballSpeed; the prefab must have
         // a BallVelocity.
         CurrentBall.GetComponent<BallVelocity>().StartVelocity = transform.forward * 10;

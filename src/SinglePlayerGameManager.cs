@@ -72,7 +72,7 @@ public class SinglePlayerGameManager : Singleton<SinglePlayerGameManager>
         {
             Destroy(m_CurrentBall);
         }
-        m_CurrentBall = (GameObject)Instantiate(ballTest);
+        m_CurrentBall = Instantiate(ballTest);
         // The push uses the new ball's own forward axis, so the prefab's rotation sets the serve
         // direction.
         m_CurrentBall.GetComponent<Rigidbody>().AddForce(m_CurrentBall.transform.forward * ballForce);

@@ -23,27 +23,27 @@ public class WallHitEffectScript : MonoBehaviour
             // such as a front-wall hit, spawns nothing.
             if (norm == Vector3.right) // If HIT the RIGHT wall side
             {
-                GameObject hitSound = (GameObject)Instantiate(wallHitEffect, pos, Quaternion.LookRotation(Vector3.forward,Vector3.up));
+                GameObject hitSound = Instantiate(wallHitEffect, pos, Quaternion.LookRotation(Vector3.forward,Vector3.up));
                 hitSound.name = "LeftWallHitEffect";
             }
             else if (norm == Vector3.left) // If HIT the LEFT wall side
             {
-                GameObject hitSound = (GameObject)Instantiate(wallHitEffect, pos, Quaternion.LookRotation(Vector3.back, Vector3.up));
+                GameObject hitSound = Instantiate(wallHitEffect, pos, Quaternion.LookRotation(Vector3.back, Vector3.up));
                 hitSound.name = "RightWallHitEffect";
             }
             else if (norm == Vector3.back) // If HIT the BACK wall side
             {
-                GameObject hitSound = (GameObject)Instantiate(wallHitEffect, pos, Quaternion.LookRotation(Vector3.right, Vector3.up));
+                GameObject hitSound = Instantiate(wallHitEffect, pos, Quaternion.LookRotation(Vector3.right, Vector3.up));
                 hitSound.name = "BackWallHitEffect";
             }
             else if (norm.ToString() == Vector3.down.ToString()) // If HIT the FLOOR
             {
-                GameObject hitSound = (GameObject)Instantiate(wallHitEffect, pos, Quaternion.LookRotation(Vector3.left, Vector3.forward));
+                GameObject hitSound = Instantiate(wallHitEffect, pos, Quaternion.LookRotation(Vector3.left, Vector3.forward));
                 hitSound.name = "UpWallHitEffect";
             }
             else if (norm.ToString() == Vector3.up.ToString()) // If HIT the CEILING
             {
-                GameObject hitSound = (GameObject)Instantiate(wallHitEffect, pos, Quaternion.LookRotation(Vector3.right, Vector3.forward));
+                GameObject hitSound = Instantiate(wallHitEffect, pos, Quaternion.LookRotation(Vector3.right, Vector3.forward));
                 hitSound.name = "DownWallHitEffect";
             }
         }

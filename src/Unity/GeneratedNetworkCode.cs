@@ -10,7 +10,7 @@ namespace Unity
         public static uint[] _ReadArrayUInt32_None(NetworkReader reader)
         {
             // The count is a two-byte prefix, so an array carries at most 65535 elements.
-            ushort arraySizeUShort = (ushort)reader.ReadUInt16();
+            ushort arraySizeUShort = reader.ReadUInt16();
             if (arraySizeUShort == 0)
             {
                 // A zero count yields an empty array, never null, so a null array written by the
@@ -24,7 +24,7 @@ namespace Unity
             {
                 // Packed encoding matches WritePackedUInt32 in the uint writers, so small values
                 // take fewer bytes.
-                arrayElement[i] = (uint)reader.ReadPackedUInt32();
+                arrayElement[i] = reader.ReadPackedUInt32();
             }
 
             return arrayElement;
@@ -34,7 +34,7 @@ namespace Unity
         // Float[]
         public static float[] _ReadArraySingle_None(NetworkReader reader)
         {
-            ushort arraySizeUShort = (ushort)reader.ReadUInt16();
+            ushort arraySizeUShort = reader.ReadUInt16();
             if (arraySizeUShort == 0)
             {
                 return new float[] { };
@@ -45,7 +45,7 @@ namespace Unity
             for (int i = 0; i < arraySizeUShort; i++)
             {
                 // Plain four-byte floats, matching writer.Write(float) in the float writers.
-                arrayElement[i] = (float)reader.ReadSingle();
+                arrayElement[i] = reader.ReadSingle();
             }
 
             return arrayElement;
