@@ -274,8 +274,6 @@ public class ArcadeUIManager : Singleton<ArcadeUIManager>
 
     public void DisplayPowerUp(PaddlePowerUp powerUp)
     {
-        Texture powerUpTexture = null;
-
         // A null power-up hides the icon when the current clip is "in".
         if(powerUp == null)
         {
@@ -285,7 +283,7 @@ public class ArcadeUIManager : Singleton<ArcadeUIManager>
             }
             return;
         }
-        UIPowerupDisplay.mainTexture = powerUpTexture;
+        UIPowerupDisplay.mainTexture = null;
 
         // The first power-up plays the "in" animation; only later calls, when the icon is no
         // longer on "out", create a bar indicator.
@@ -382,9 +380,7 @@ public class ArcadeUIManager : Singleton<ArcadeUIManager>
 
     private PaddlePowerUp GetActivePowerUp()
     {
-        PaddlePowerUp powerUpRef;
-        powerUpRef = Singleton<ArcadeMode>.I.m_PC.GetLeftPaddle().ActivePowerUp;
-        return powerUpRef;
+        return Singleton<ArcadeMode>.I.m_PC.GetLeftPaddle().ActivePowerUp;
     }
 
 }

@@ -263,7 +263,6 @@ public class ArcadeUIManagerEndless : Singleton<ArcadeUIManagerEndless> {
 
 	public void DisplayPowerUp(PaddlePowerUp powerUp)
 	{
-        Texture powerUpDisplay;
 		// If no powerup has been picked up, then make the icon display go away.
 		if(powerUp == null)
 		{
@@ -276,9 +275,7 @@ public class ArcadeUIManagerEndless : Singleton<ArcadeUIManagerEndless> {
 		}
 
 
-        powerUpDisplay = null;
-
-        UIPowerupDisplay.mainTexture = powerUpDisplay;
+        UIPowerupDisplay.mainTexture = null;
 		
 		// If powerup icon animation is in the 'out' position, then play the 'in', else leave it.
         if (PowerUpIcon.clip.name == POWERUP_ICON_OUT)

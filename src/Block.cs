@@ -91,7 +91,7 @@ public class Block : MonoBehaviour
 
         // The effect is loaded from Resources every break; the object must exist under
         // "InGame/boxbreakeffect".
-        GameObject Effect = Instantiate(Resources.Load("InGame/boxbreakeffect"), transform.position, Quaternion.identity) as GameObject;
+        Instantiate(Resources.Load("InGame/boxbreakeffect"), transform.position, Quaternion.identity);
         Destroy(gameObject);
     }
 

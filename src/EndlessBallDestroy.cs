@@ -19,9 +19,7 @@ public class EndlessBallDestroy : MonoBehaviour {
 				Singleton<ArcadeModeEndless>.I.SpawnBall();
 			}
 
-			GameObject obj = ball.gameObject;
-
-			Destroy(obj);
+			Destroy(ball.gameObject);
 
 			// Clip is loaded from Resources on every goal.
 			Singleton<AudioManager>.I.PlaySFX(Resources.Load("Audio/Sfx/FenneTec/Goal V2") as AudioClip);

@@ -107,7 +107,6 @@ public class EnergyUI : MonoBehaviour
     /// </summary>
     void ShowEnergyBarRange(int low, int high, bool active)
     {
-        int size = high - low;
         for (int i = low; i < high; i++)
         {
             EnergyBars[i].SetActive(active);

@@ -192,18 +192,15 @@ public class LobbyPlayerData : NetworkLobbyPlayer
         get { return m_PlayerName; }
         set
         {
-            string playerName = value;
-
-            // Dirty bits 1, 2 and 4 mark the name, avatar and ready flag; OnSerialize and
-            // OnDeserialize check the same bits.
-            int dirtyBit = 1;
             if (NetworkServer.localClientActive && !syncVarHookGuard)
             {
                 syncVarHookGuard = true;
                 OnPlayerName(value);
                 syncVarHookGuard = false;
             }
-            SetSyncVar<string>(playerName, ref m_PlayerName, (uint)dirtyBit);
+            // Dirty bits 1, 2 and 4 mark the name, avatar and ready flag; OnSerialize and
+            // OnDeserialize check the same bits.
+            SetSyncVar<string>(value, ref m_PlayerName, 1u);
         }
     }
 
@@ -212,16 +209,13 @@ public class LobbyPlayerData : NetworkLobbyPlayer
         get { return m_AvatarID; }
         set
         {
-            int avatarID = value;
-
-            int dirtyBit = 2;
             if (NetworkServer.localClientActive && !syncVarHookGuard)
             {
                 syncVarHookGuard = true;
                 OnAvatarID(value);
                 syncVarHookGuard = false;
             }
-            SetSyncVar<int>(avatarID, ref m_AvatarID, (uint)dirtyBit);
+            SetSyncVar<int>(value, ref m_AvatarID, 2u);
         }
     }
 

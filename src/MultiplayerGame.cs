@@ -89,7 +89,6 @@ public class MultiplayerGame : NetworkBehaviour
     {
         NetworkPlayer player1 = null;
         NetworkPlayer player2 = null;
-        NetworkPlayer aip = null;
 
         foreach (NetworkPlayer np in m_NetworkPlayers)
         {
@@ -113,7 +112,6 @@ public class MultiplayerGame : NetworkBehaviour
     {
         NetworkPlayer player1 = null;
         NetworkPlayer player2 = null;
-        NetworkPlayer aip = null;
 
         foreach (NetworkPlayer np in m_NetworkPlayers)
         {
@@ -222,8 +220,7 @@ public class MultiplayerGame : NetworkBehaviour
     /// </summary>
     public override bool OnSerialize(NetworkWriter writer, bool forceAll)
     {
-        bool wrote = false;
-        return wrote;
+        return false;
     }
 
     public override void OnDeserialize(NetworkReader reader, bool initialState)

@@ -55,7 +55,6 @@ public class ServerSelectMenu : MonoBehaviour
     public void SetServer(int intServer)
     {
         PlayerPrefs.SetInt(SERVER_PREFKEY, intServer);
-        MultiplayerServer server = (MultiplayerServer)intServer;
 
         foreach (GameObject go in CheckMarks)
         {

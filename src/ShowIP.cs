@@ -13,7 +13,6 @@ public class ShowIP : MonoBehaviour {
 	{
 		// The legacy Network API reports the local address here.
 		string ip = Network.player.ipAddress;
-		int port = 443;
 
 		GUI.Label(new Rect(140.0f, 20.0f, 250, 40), "IP Address:" + ip);
 	}

@@ -13,8 +13,7 @@ public class SmallPaddlePU : PaddlePowerUp {
     {
         curObject = objTransform;
         curScale = objTransform.localScale;
-        Vector3 temp = new Vector3(curScale.x/2, curScale.y, curScale.z/2);
-        objTransform.localScale = temp;
+        objTransform.localScale = new Vector3(curScale.x/2, curScale.y, curScale.z/2);
         // The base call gets null and LEFT in place of the passed transform and hand.
         base.OnActivate(_duration, null, Hand_Vive.LEFT);
     }
