@@ -157,7 +157,7 @@ public class BallVelocityNet : NetworkBehaviour
         while (targets.Count < 10) {
             bool hitInBounds = false;
             direction = ForceForward(direction);
-            RaycastHit[] hits = Physics.SphereCastAll(position, 0.5f, direction, 300f, LayerMask.GetMask(new string[] { "Level" }), QueryTriggerInteraction.Collide);
+            RaycastHit[] hits = Physics.SphereCastAll(position, 0.5f, direction, 300f, LayerMask.GetMask("Level"), QueryTriggerInteraction.Collide);
             // SphereCastAll returns hits in no set order, so they are sorted nearest first before
             // the first valid one is taken.
             System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));

@@ -5,10 +5,6 @@ using UnityEngine;
 /// </summary>
 public class RaycastSelectable : MonoBehaviour {
 
-	public RaycastSelectable()
-	{
-	}
-
 	public virtual void OnHover()
 	{
 	}

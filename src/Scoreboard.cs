@@ -9,10 +9,6 @@ public class Scoreboard : MonoBehaviour {
     [SerializeField] Text m_Score01;
     [SerializeField] Text m_Score02;
 
-    public Scoreboard()
-	{
-	}
-
     public void SetScore(int score01, int score02)
     {
         m_Score01.text = score01.ToString();

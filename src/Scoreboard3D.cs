@@ -14,10 +14,6 @@ public class Scoreboard3D : MonoBehaviour {
     [SerializeField] GameObject[] m_Score02;
  
 
-    public Scoreboard3D()
-	{
-	}
-
     void Awake()
     {
         // Starting at zero hides every digit object except index 0 before the first update

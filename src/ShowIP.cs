@@ -5,10 +5,6 @@ using UnityEngine.Networking;
 /// Debug overlay that prints this machine's IP address.
 /// </summary>
 public class ShowIP : MonoBehaviour {
-	public ShowIP()
-	{
-	}
-
 	void OnGUI()
 	{
 		// The legacy Network API reports the local address here.

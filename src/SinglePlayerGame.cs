@@ -12,9 +12,6 @@ using UnityEngine.Serialization;
 public class SinglePlayerGame : MonoBehaviour
 {
 
-    public SinglePlayerGame()
-    {
-    }
     void Start()
     {
 

@@ -1,8 +1,4 @@
 using UnityEngine;
 
 public class Stage01 : Stage {
-
-	public Stage01()
-	{
-	}
 }

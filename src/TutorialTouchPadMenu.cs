@@ -42,7 +42,7 @@ public class TutorialTouchPadMenu : TouchPadMenu
 
         // All input is ignored unless a tutorial object is in the scene, a wave is playing and the
         // start text is showing.
-        if (FindObjectOfType<PowerUpTutorial>() == true || FindObjectOfType<MoveTutorialBlocks>() == true)
+        if (FindObjectOfType<PowerUpTutorial>() || FindObjectOfType<MoveTutorialBlocks>())
         {
             if (Singleton<ArcadeMode>.I.PlayingWave && Singleton<PowerUpTutorial>.I.startTextShowing)
             {

@@ -3,7 +3,6 @@ using UnityEngine.Networking;
 
 namespace Unity
 {
-    [System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Auto, CharSet = System.Runtime.InteropServices.CharSet.Auto)]
     public class GeneratedNetworkCode
     {
         // uint[]
