@@ -132,7 +132,7 @@ public class BallShooter_Network : NetworkBehaviour
 		}
 		NetworkWriter writer = new NetworkWriter();
 		writer.Write((short)0);
-		writer.Write((short)2);
+		writer.Write(MsgType.Rpc);
 		writer.WritePackedUInt32((uint)kRpcRpcNewBall);
 		writer.Write(GetComponent<NetworkIdentity>().netId);
 		SendRPCInternal(writer, 0, "RpcNewBall");

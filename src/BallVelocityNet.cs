@@ -441,7 +441,7 @@ public class BallVelocityNet : NetworkBehaviour
 
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)2);
+        networkWriter.Write(MsgType.Rpc);
         networkWriter.WritePackedUInt32((uint)kRpcRpcSyncNetTargets);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         Unity.GeneratedNetworkCode._WriteArrayUInt32_None(networkWriter, netTargets);
@@ -460,7 +460,7 @@ public class BallVelocityNet : NetworkBehaviour
 
         NetworkWriter networkWriter = new NetworkWriter();
         networkWriter.Write((short)0);
-        networkWriter.Write((short)2);
+        networkWriter.Write(MsgType.Rpc);
         networkWriter.WritePackedUInt32((uint)kRpcRpcSetOwner);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         networkWriter.WritePackedUInt32((uint)playerID);

@@ -241,7 +241,7 @@ public class EndMatchMultiMenu : NetworkBehaviour
 		}
 		NetworkWriter writer = new NetworkWriter();
 		writer.Write((short)0);
-		writer.Write((short)2);
+		writer.Write(MsgType.Rpc);
 		writer.WritePackedUInt32((uint)kRpcRpcInitialize);
 		writer.Write(GetComponent<NetworkIdentity>().netId);
 		writer.WritePackedUInt32(playerID);
@@ -260,7 +260,7 @@ public class EndMatchMultiMenu : NetworkBehaviour
 		}
 		NetworkWriter writer = new NetworkWriter();
 		writer.Write((short)0);
-		writer.Write((short)2);
+		writer.Write(MsgType.Rpc);
 		writer.WritePackedUInt32((uint)kRpcRpcShow);
 		writer.Write(GetComponent<NetworkIdentity>().netId);
 		writer.WritePackedUInt32((uint)playerScore);

@@ -178,7 +178,7 @@ public class NetworkPlayer : NetworkBehaviour
 
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)2);
+        writer.Write(MsgType.Rpc);
         writer.WritePackedUInt32((uint)kRpcRpcSetState);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.WritePackedUInt32((uint)state);

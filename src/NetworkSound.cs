@@ -78,7 +78,7 @@ public class NetworkSound : NetworkBehaviour
 
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)2);
+        writer.Write(MsgType.Rpc);
         writer.WritePackedUInt32((uint)kRpcRpcPlaySFX);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.Write(path);
@@ -95,7 +95,7 @@ public class NetworkSound : NetworkBehaviour
 
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)2);
+        writer.Write(MsgType.Rpc);
         writer.WritePackedUInt32((uint)kRpcRpcPlayMusic);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.Write(path);

@@ -68,7 +68,7 @@ public class PopupManager : NetworkBehaviour
 
         NetworkWriter writer = new NetworkWriter();
         writer.Write((short)0);
-        writer.Write((short)2);
+        writer.Write(MsgType.Rpc);
         writer.WritePackedUInt32((uint)kRpcRpcShowPopup);
         writer.Write(GetComponent<NetworkIdentity>().netId);
         writer.WritePackedUInt32((uint)type);

@@ -164,8 +164,8 @@ public class PowerUpTutorial : Singleton<PowerUpTutorial>
             {
                 case PowerUpTypes.NONE:
                     InstructionController.InfoText.text = NONE_TEXT;
-                    // After NONE, the icon at index 3 is the next one to highlight.
-                    StartCoroutine(ShowNextIcon(3));
+                    // After NONE, the laser gun's icon is the next one to highlight.
+                    StartCoroutine(ShowNextIcon((int)PowerUpTypes.LaserGun));
                     break;
 
                 case PowerUpTypes.BigPaddle:

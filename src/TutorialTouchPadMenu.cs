@@ -184,8 +184,8 @@ public class TutorialTouchPadMenu : TouchPadMenu
             yield return new WaitForSeconds(LASER_GUN_INSTRUCTION_DELAY);
 
             Singleton<PowerUpTutorialUI>.I.HideInstructionShowNext();
-            Singleton<PowerUpTutorialUI>.I.SetActiveMenuIcon(3);
-            Singleton<PowerUpTutorial>.I.SwitchSelectable(3);
+            Singleton<PowerUpTutorialUI>.I.SetActiveMenuIcon((int)PowerUpTypes.LaserGun);
+            Singleton<PowerUpTutorial>.I.SwitchSelectable((int)PowerUpTypes.LaserGun);
 
             Singleton<PowerUpTutorialUI>.I.RightRenderModel.BlinkTrigger();
             Singleton<PowerUpTutorialUI>.I.LeftRenderModel.BlinkTrigger();

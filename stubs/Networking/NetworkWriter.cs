@@ -92,7 +92,7 @@ namespace UnityEngine.Networking
     public class MsgType
     {
         internal const short ObjectDestroy = 1;
-        internal const short Rpc = 2;
+        public const short Rpc = 2;
         internal const short ObjectSpawn = 3;
         internal const short Owner = 4;
         public const short Command = 5;
