@@ -299,8 +299,8 @@ public class ArcadeUIManagerEndless : Singleton<ArcadeUIManagerEndless> {
 	private void TimedBar()
 	{
 		TimeBarActive = true;
-		GameObject temp = Instantiate(PowerUpBarPrefab, PowerUpBarAnchor.position, Quaternion.identity);
-		TimeBar = temp.transform;
+		GameObject bar = Instantiate(PowerUpBarPrefab, PowerUpBarAnchor.position, Quaternion.identity);
+		TimeBar = bar.transform;
 	}
 
 	private void UsesBar()
@@ -312,8 +312,8 @@ public class ArcadeUIManagerEndless : Singleton<ArcadeUIManagerEndless> {
 	{
 		// Each use bar sits one unit further right than the previous, e.g. index 2 is 2 units from
 		// the anchor.
-		GameObject temp = Instantiate(PowerUpBarPrefab, PowerUpBarAnchor.position + new Vector3(PUUSES_BAR_OFFSET * index, 0, 0), Quaternion.identity);
-		PowerUpUsesBars.Add(temp);
+		GameObject bar = Instantiate(PowerUpBarPrefab, PowerUpBarAnchor.position + new Vector3(PUUSES_BAR_OFFSET * index, 0, 0), Quaternion.identity);
+		PowerUpUsesBars.Add(bar);
 	}
 
 	// This gets called everytime a use is consumed.

@@ -125,7 +125,7 @@ public class BallVelocityNet : NetworkBehaviour
     /// that sent the path skips the echo once so it does not restart a path it has already applied.
     /// </summary>
     [ClientRpc]
-    private void RpcSyncNetTargets(uint[] netTargets, float[] durations, float elapsed) {
+    private void RpcSyncNetTargets(uint[] netTargets, float[] times, float elapsed) {
         if (m_Ignore) {
             m_Ignore = false;
             return;
@@ -136,7 +136,7 @@ public class BallVelocityNet : NetworkBehaviour
         m_Owned = false;
         m_Stop = false;
         m_Scored = false;
-        SetTargets(netTargets, durations);
+        SetTargets(netTargets, times);
     }
 
     private Vector3 ForceForward(Vector3 direction) {
@@ -431,7 +431,7 @@ public class BallVelocityNet : NetworkBehaviour
         ((BallVelocityNet)obj).RpcSetOwner((int)reader.ReadPackedUInt32());
     }
 
-    public void CallRpcSyncNetTargets(uint[] netTargets, float[] durations, float elapsed)
+    public void CallRpcSyncNetTargets(uint[] netTargets, float[] times, float elapsed)
     {
         if (!NetworkServer.active)
         {
@@ -445,7 +445,7 @@ public class BallVelocityNet : NetworkBehaviour
         networkWriter.WritePackedUInt32((uint)kRpcRpcSyncNetTargets);
         networkWriter.Write(GetComponent<NetworkIdentity>().netId);
         Unity.GeneratedNetworkCode._WriteArrayUInt32_None(networkWriter, netTargets);
-        Unity.GeneratedNetworkCode._WriteArraySingle_None(networkWriter, durations);
+        Unity.GeneratedNetworkCode._WriteArraySingle_None(networkWriter, times);
         networkWriter.Write(elapsed);
         SendRPCInternal(networkWriter, 0, "RpcSyncNetTargets");
     }
@@ -526,12 +526,12 @@ public class BallVelocityNet : NetworkBehaviour
             return;
         }
         // The mask is read first, then the fields in the same order the writer used them.
-        int num = (int)reader.ReadPackedUInt32();
-		if ((num & 1) != 0)
+        int dirtyBits = (int)reader.ReadPackedUInt32();
+		if ((dirtyBits & 1) != 0)
 		{
 			Speed = (byte) reader.ReadPackedUInt32();
 		}
-		if ((num & 2) != 0)
+		if ((dirtyBits & 2) != 0)
 		{
 			Volleys = (byte) reader.ReadPackedUInt32();
 		}

@@ -150,12 +150,12 @@ public static class CustomSerialization
         return ((_byte & (1 << pos)) != 0);
     }
 
-    static void Set(ref uint _byte, int pos, bool value)
+    static void Set(ref uint _uint, int pos, bool value)
     {
         if (value)
-            _byte = (_byte | (uint)(1 << pos));
+            _uint = (_uint | (uint)(1 << pos));
         else
-            _byte = (uint)(_byte & ~(1 << pos));
+            _uint = (uint)(_uint & ~(1 << pos));
     }
 
     static bool Get(uint _uint, int pos)

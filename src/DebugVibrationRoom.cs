@@ -11,11 +11,11 @@ public class DebugVibrationRoom : MonoBehaviour {
     {
         m_PC = FindObjectOfType<PlayerController>();
         // Either trigger pulses both controllers with the inspector duration and strength.
-        m_PC.GetLeftPaddle().PaddleTriggerPressedDownEvent += RightTriggerHandler;
-        m_PC.GetRightPaddle().PaddleTriggerPressedDownEvent += RightTriggerHandler;
+        m_PC.GetLeftPaddle().PaddleTriggerPressedDownEvent += TriggerHandler;
+        m_PC.GetRightPaddle().PaddleTriggerPressedDownEvent += TriggerHandler;
     }
 
-    private void RightTriggerHandler()
+    private void TriggerHandler()
     {
         m_PC.GetRightPaddle().GetComponent<HandController>().PulseForDuration(Duration, Strength);
         m_PC.GetLeftPaddle().GetComponent<HandController>().PulseForDuration(Duration, Strength);
@@ -23,8 +23,8 @@ public class DebugVibrationRoom : MonoBehaviour {
 
     void OnDestroy()
     {
-        m_PC.GetLeftPaddle().PaddleTriggerPressedDownEvent -= RightTriggerHandler;
-        m_PC.GetRightPaddle().PaddleTriggerPressedDownEvent -= RightTriggerHandler;
+        m_PC.GetLeftPaddle().PaddleTriggerPressedDownEvent -= TriggerHandler;
+        m_PC.GetRightPaddle().PaddleTriggerPressedDownEvent -= TriggerHandler;
     }
 
 }

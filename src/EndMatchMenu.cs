@@ -9,7 +9,7 @@ public class EndMatchMenu : MonoBehaviour
     public const string TIME_FORMAT = "{0:D2}:{1:D2}.{2:D3}";
     public const string RANK_FORMAT = "{0:D6}";
 
-    const string WIN_TILE = "Level Cleared!";
+    const string WIN_TITLE = "Level Cleared!";
     const string LOSE_TITLE = "Game Over";
     const string CLICK_ANIM = "point";
     const string HOVER_ANIM = "point";
@@ -54,7 +54,7 @@ public class EndMatchMenu : MonoBehaviour
 
     IEnumerator CoInitialize(uint playerID, bool won, int msClear) 
     {
-        TitleTM.text = won ? WIN_TILE : LOSE_TITLE;
+        TitleTM.text = won ? WIN_TITLE : LOSE_TITLE;
         AvatarIcon.material.mainTexture = Resources.Load<Texture2D>(AvatarUtils.GetAvatarIconPath(playerID, won));
 
         if (won)

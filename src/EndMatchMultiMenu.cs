@@ -8,7 +8,7 @@ using System.Collections;
 /// </summary>
 public class EndMatchMultiMenu : NetworkBehaviour
 {
-	private const string WIN_TILE = "Victory!";
+	private const string WIN_TITLE = "Victory!";
 	private const string LOSE_TITLE = "Defeat...";
 
 	private const float TWEEN_DURATION = 2.0f;
@@ -115,7 +115,7 @@ public class EndMatchMultiMenu : NetworkBehaviour
 		{
 			TweenInImmediate();
 			if (localPlayerID == PlayerIDOwner)
-				StartCoroutine(TweenIn(fast));
+				StartCoroutine(LeaveAfterDelay(fast));
 		}
 	}
 
@@ -138,7 +138,7 @@ public class EndMatchMultiMenu : NetworkBehaviour
 	/// <summary>
 	/// Waits ten seconds, or none when fast, then leaves as if Main Menu were pressed.
 	/// </summary>
-	private IEnumerator TweenIn(bool fast)
+	private IEnumerator LeaveAfterDelay(bool fast)
 	{
 		if (!fast)
 		{
@@ -200,9 +200,9 @@ public class EndMatchMultiMenu : NetworkBehaviour
 		{
 			Destroy(ball.gameObject);
 		}
-		foreach (BallShooter_Network ball in FindObjectsOfType<BallShooter_Network>())
+		foreach (BallShooter_Network shooter in FindObjectsOfType<BallShooter_Network>())
 		{
-			Destroy(ball.gameObject);
+			Destroy(shooter.gameObject);
 		}
 
 		// Show the disconnect screen.

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class EndMatchMultiMenuOffline : MonoBehaviour
 {
-	private const string WIN_TILE = "Victory!";
+	private const string WIN_TITLE = "Victory!";
 	private const string LOSE_TITLE = "Defeat...";
 
 	private const float TWEEN_DURATION = 2.0f;
@@ -34,7 +34,7 @@ public class EndMatchMultiMenuOffline : MonoBehaviour
 		if (Datastore.Has("last_match"))
 		{
 			EndMatchMultiMenu.EndMatchInfo info = Datastore.Get<EndMatchMultiMenu.EndMatchInfo>("last_match");
-			TitleTM.text = info.Won ? WIN_TILE : LOSE_TITLE;
+			TitleTM.text = info.Won ? WIN_TITLE : LOSE_TITLE;
 			// The loser's avatar gets the opposite flag, so each side shows the win or lose
 			// material.
 			PlayerAvatarIcon.material = Resources.Load<Material>(AvatarUtils.GetAvatarMaterialPath(info.PlayerID, info.Won));

@@ -61,14 +61,14 @@ public class RocketLauncher : PaddlePowerUp
 
     private IEnumerator ScaleRocketIn()
     {
-        float m_Elapsed = 0;
+        float elapsed = 0;
         var currScale = m_CurrentRocket.transform.localScale;
         // The Lerp is taken from the starting scale, so with 60 fps frames of about 0.0167 s it
         // takes about 12 frames. The last step can go past t=1, which Vector3.Lerp clamps.
-        while (m_Elapsed < 0.2f)
+        while (elapsed < 0.2f)
         {
-            m_Elapsed += Time.deltaTime;
-            m_CurrentRocket.transform.localScale = Vector3.Lerp(currScale, m_RocketPrototype.transform.localScale, m_Elapsed / 0.2f);
+            elapsed += Time.deltaTime;
+            m_CurrentRocket.transform.localScale = Vector3.Lerp(currScale, m_RocketPrototype.transform.localScale, elapsed / 0.2f);
             yield return null;
         }
     }

@@ -23,28 +23,28 @@ public class WallHitEffectScript : MonoBehaviour
             // such as a front-wall hit, spawns nothing.
             if (norm == Vector3.right) // If HIT the RIGHT wall side
             {
-                GameObject hitSound = Instantiate(wallHitEffect, pos, Quaternion.LookRotation(Vector3.forward,Vector3.up));
-                hitSound.name = "LeftWallHitEffect";
+                GameObject hitEffect = Instantiate(wallHitEffect, pos, Quaternion.LookRotation(Vector3.forward,Vector3.up));
+                hitEffect.name = "LeftWallHitEffect";
             }
             else if (norm == Vector3.left) // If HIT the LEFT wall side
             {
-                GameObject hitSound = Instantiate(wallHitEffect, pos, Quaternion.LookRotation(Vector3.back, Vector3.up));
-                hitSound.name = "RightWallHitEffect";
+                GameObject hitEffect = Instantiate(wallHitEffect, pos, Quaternion.LookRotation(Vector3.back, Vector3.up));
+                hitEffect.name = "RightWallHitEffect";
             }
             else if (norm == Vector3.back) // If HIT the BACK wall side
             {
-                GameObject hitSound = Instantiate(wallHitEffect, pos, Quaternion.LookRotation(Vector3.right, Vector3.up));
-                hitSound.name = "BackWallHitEffect";
+                GameObject hitEffect = Instantiate(wallHitEffect, pos, Quaternion.LookRotation(Vector3.right, Vector3.up));
+                hitEffect.name = "BackWallHitEffect";
             }
             else if (norm.ToString() == Vector3.down.ToString()) // If HIT the FLOOR
             {
-                GameObject hitSound = Instantiate(wallHitEffect, pos, Quaternion.LookRotation(Vector3.left, Vector3.forward));
-                hitSound.name = "UpWallHitEffect";
+                GameObject hitEffect = Instantiate(wallHitEffect, pos, Quaternion.LookRotation(Vector3.left, Vector3.forward));
+                hitEffect.name = "UpWallHitEffect";
             }
             else if (norm.ToString() == Vector3.up.ToString()) // If HIT the CEILING
             {
-                GameObject hitSound = Instantiate(wallHitEffect, pos, Quaternion.LookRotation(Vector3.right, Vector3.forward));
-                hitSound.name = "DownWallHitEffect";
+                GameObject hitEffect = Instantiate(wallHitEffect, pos, Quaternion.LookRotation(Vector3.right, Vector3.forward));
+                hitEffect.name = "DownWallHitEffect";
             }
         }
     }

@@ -17,16 +17,16 @@ namespace Unity
                 return new uint[] { };
             }
 
-            uint[] arrayElement = new uint[arraySizeUShort];
+            uint[] array = new uint[arraySizeUShort];
 
             for (int i = 0; i < arraySizeUShort; i++)
             {
                 // Packed encoding matches WritePackedUInt32 in the uint writers, so small values
                 // take fewer bytes.
-                arrayElement[i] = reader.ReadPackedUInt32();
+                array[i] = reader.ReadPackedUInt32();
             }
 
-            return arrayElement;
+            return array;
 
         }
 
@@ -39,15 +39,15 @@ namespace Unity
                 return new float[] { };
             }
 
-            float[] arrayElement = new float[arraySizeUShort];
+            float[] array = new float[arraySizeUShort];
 
             for (int i = 0; i < arraySizeUShort; i++)
             {
                 // Plain four-byte floats, matching writer.Write(float) in the float writers.
-                arrayElement[i] = reader.ReadSingle();
+                array[i] = reader.ReadSingle();
             }
 
-            return arrayElement;
+            return array;
         }
 
         public static void _WriteArrayUInt32_None(NetworkWriter writer, uint[] value)
