@@ -89,47 +89,6 @@ namespace Unity
             
         }
 
-        /// <summary>
-        /// Writes the same bytes as _WriteArrayUInt32_None, so _ReadArrayUInt32_None reads its
-        /// output; ws does the same for floats.
-        /// </summary>
-        public static void wr(NetworkWriter writer, uint[] value)
-        {
-            if (value == null)
-            {
-                writer.Write((ushort)0);
-                return;
-            }
-
-            ushort arraySize = (ushort)value.Length;
-
-            writer.Write(arraySize);
-
-            for (ushort i = 0; i < value.Length; i++)
-            {
-                writer.WritePackedUInt32(value[i]);
-            }
-        }
-
-        public static void ws(NetworkWriter writer, float[] value)
-        {
-            if (value == null)
-            {
-                writer.Write((ushort)0);
-                return;
-            }
-
-            ushort arraySize = (ushort)value.Length;
-
-            writer.Write(arraySize);
-
-            for (ushort i = 0; i < value.Length; i++)
-            {
-                writer.Write(value[i]);
-            }
-
-        }
-
         public static void _ReadStructPlayerList_NetworkPlayers(NetworkReader reader, NetworkPlayers.PlayerList instance)
         {
             ushort Count = reader.ReadUInt16();
