@@ -13,7 +13,7 @@ public class PaddleSelect : MonoBehaviour
         // to the selector's position.
         if (other.gameObject.layer == LayerMask.NameToLayer("Paddle"))
         {
-            Transform move = other.transform.transform.parent;
+            Transform move = other.transform.parent;
             gameObject.transform.parent = move;
             other.gameObject.transform.position = gameObject.transform.position;
 
