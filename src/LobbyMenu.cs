@@ -429,8 +429,8 @@ public class LobbyMenu : MonoBehaviour
         m_ActiveField.characterLimit = 0;
 
         System.Text.StringBuilder sb = new System.Text.StringBuilder(length);
-        // Buffer capacity equals the field's limit, so the read text is capped to that length.
-        SteamVR.instance.overlay.GetKeyboardText(sb, (uint)length);
+        // The buffer size counts the terminating null, so the read text fills the field's limit.
+        SteamVR.instance.overlay.GetKeyboardText(sb, (uint)length + 1);
 
         m_ActiveField.text = sb.ToString();
         m_ActiveField.characterLimit = length;

@@ -21,14 +21,14 @@ public class LobbyTests
         Assert.Equal("Ann", Object.FindObjectOfType<LobbyMenu>().NameField.text);
 
         World.Click("NameButton");
-        SteamVR.instance.overlay.Type("Robin\n");
+        SteamVR.instance.overlay.Type("Bartholomew-\n");
         World.Click("Singleplayer");
         World.Click("Avatar2", 110);
         World.Click("Back", 30);
         World.Click("Avatar3", 110);
         World.Click("Ready", 30);
 
-        Assert.Equal("Robin", PlayerPrefs.GetString("player_name"));
+        Assert.Equal("Bartholomew-", PlayerPrefs.GetString("player_name"));
         Assert.Equal(3, Datastore.Get<int>("chosen_playerID"));
         Assert.Contains("canvas shown: AvatarName3", Host.Output);
         Assert.Equal("Endless", SceneManager.GetActiveScene().name);
